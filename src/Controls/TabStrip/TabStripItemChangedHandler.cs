@@ -1,0 +1,14 @@
+using QuataVik.FlexibleTreeView.Controls.TabStrip;
+using QuataVik.FlexibleTreeView.Interface;
+using QuataVik.FlexibleTreeView.Themes;
+using System.ComponentModel;
+using System.Drawing.Design;
+using System.Drawing.Drawing2D;
+using System.Drawing.Imaging;
+using System.Windows.Forms;
+
+namespace QuataVik.FlexibleTreeView.Controls.TabStrip
+{
+	[Browsable(false)]
+	public delegate void TabStripItemChangedHandler(TabStripItemChangedEventArgs e);
+}

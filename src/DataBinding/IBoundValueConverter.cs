@@ -1,0 +1,9 @@
+namespace QuataVik.FlexibleTreeView.DataBinding
+{
+	public interface IBoundValueConverter
+	{
+		object ConvertToTreeviewType(object value, MemberMetadata metadata, out bool handled);
+
+		object ConvertToDataSourceType(object value, MemberMetadata metadata, out bool handled);
+	}
+}

@@ -1,0 +1,7 @@
+namespace QuataVik.FlexibleTreeView.Events.NodeControls
+{
+	public class FormatValueEventArgs : NodeControlValueEventArgs
+	{
+		public string FormattedValue;
+	}
+}

@@ -1,0 +1,7 @@
+namespace QuataVik.FlexibleTreeView.Nodes
+{
+    public interface IIndexable<T>
+    {
+        T Id { get; set; }
+    }
+}

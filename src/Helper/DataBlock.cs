@@ -1,0 +1,13 @@
+using QuataVik.FlexibleTreeView.Interface;
+using System;
+
+internal sealed class DataBlock
+{
+	public byte[] Data;
+
+	public int Offset;
+
+	public int Length;
+
+	public DateTime Timestamp;
+}

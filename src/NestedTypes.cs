@@ -1,0 +1,465 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Drawing;
+using QuataVik.FlexibleTreeView.Columns;
+using QuataVik.FlexibleTreeView.Summaries.Items;
+
+namespace QuataVik.FlexibleTreeView
+{
+  public partial class FlexibleTreeView
+  {
+    #region Nested type: VisibleNodeControlEnumerator
+
+    // ленивая загрузка
+    private sealed partial class VisibleNodeControlEnumerator : IEnumerable<NodeControls.NodeControl>, IEnumerable, IEnumerator<NodeControls.NodeControl>, IDisposable, IEnumerator
+    {
+      private int state;
+      private NodeControls.NodeControl current;
+      private int initialThreadId;
+      public FlexibleTreeView Owner;
+      private ColumnFilter filterFlags;
+      public ColumnFilter FilterFlags;
+      private int columnId;
+      public int ColumnId;
+      private int nodeControlCount;
+      private bool visibleOnly;
+      private bool sortableOnly;
+      private int index;
+
+      public VisibleNodeControlEnumerator(int state)
+      {
+        this.state = state;
+        this.initialThreadId = Environment.CurrentManagedThreadId;
+      }
+
+      bool IEnumerator.MoveNext()
+      {
+        FlexibleTreeView treeView = Owner;
+
+        if (state == 0)
+        {
+          state = -1;
+
+          nodeControlCount = treeView.NodeControls.Count;
+          if (nodeControlCount <= 0)
+            return false;
+
+          visibleOnly = (filterFlags & ColumnFilter.Visible) != 0;
+          if (visibleOnly && !treeView.IsSuspended())
+            return false;
+
+          sortableOnly = (filterFlags & ColumnFilter.Sortable) != 0;
+
+          if ((filterFlags & ColumnFilter.HasColumn) != 0)
+            if (columnId != -1 && treeView.Columns.Find(columnId)?.Visible == false)
+              return false;
+
+          index = 0;
+        }
+        else if (state == 1)
+        {
+          state = -1;
+          index++;
+        }
+        else
+          return false;
+
+        for (; index < nodeControlCount; index++)
+        {
+          NodeControls.NodeControl nodeControl = treeView.NodeControls[index];
+
+          if ((columnId != -1 && nodeControl.ColumnId != columnId)
+            || (nodeControl.ColumnId != -1 && treeView.Columns.Count > 0 && nodeControl.Column?.Visible == false)
+            || (visibleOnly && !nodeControl.Visible)
+            || (sortableOnly && !nodeControl.Sortable)
+            )
+            continue;
+
+          current = nodeControl;
+          state = 1;
+          return true;
+        }
+
+        return false;
+      }
+    }
+
+    #endregion
+
+    #region Nested type: NodeLayoutHelper
+
+    private sealed partial class NodeLayoutHelper : IDisposable
+    {
+      private readonly FlexibleTreeView owner;
+
+      private readonly Drawing.DrawContext drawContext;
+
+      public NodeLayoutHelper(FlexibleTreeView owner)
+      {
+        this.owner = owner;
+        drawContext = new Drawing.DrawContext(owner);
+      }
+
+      #region IDisposable Members
+
+      public void Dispose()
+      {
+        Dispose2(true);
+        GC.SuppressFinalize(this);
+      }
+
+      protected void Dispose2(bool isOriginalDisposing)
+      {
+        if (isOriginalDisposing)
+        {
+          drawContext.Dispose();
+        }
+      }
+
+      #endregion
+
+      #region Private methods
+
+      private bool ShouldDrawControl(Nodes.Node node, NodeControls.NodeControl lastNodeControl)
+      {
+        if (node.HasChildren || node.LoadOnDemand)
+        {
+          if (owner.controlFilterMode != 0)
+            return owner.IsNodeControlVisible(node, lastNodeControl);
+          return true;
+        }
+        return false;
+      }
+
+      #endregion
+
+      #region Node Enumerator
+
+      public IEnumerable<NodeControls.NodeControlData> GetNodeControlData(Nodes.Node node, ControlPartFilter layoutContext)
+      {
+        return new NodeControlDataEnumerator(-2) { Owner = this, Node = node, LayoutContext = layoutContext };
+      }
+
+      private void CalculateBounds(Nodes.Node node, Rectangle rect, out Size symbolSize, out Rectangle bounds)
+      {
+        symbolSize = FlexibleTreeView.plusMinusControl.MeasurePaddedSize(node, drawContext);
+        bounds = new Rectangle(rect.X, rect.Y + (rect.Height - symbolSize.Height) / 2, symbolSize.Width, symbolSize.Height);
+        if (bounds.Width > rect.Width)
+          bounds.Width = rect.Width;
+
+        if (bounds.Bottom > rect.Bottom)
+          bounds.Height = Math.Max(rect.Bottom - bounds.Y, 0);
+      }
+
+      private IEnumerable<NodeControls.NodeControlData> CreateLayoutData(Nodes.Node node, Rectangle rect, Rectangle portion, ControlPartFilter flags)
+      {
+        return new ColumnlessControlIterator(-2) { Owner = this, Node = node, ColumnRect = rect, RowRect = portion, Flags = flags };
+      }
+
+      private IEnumerable<NodeControls.NodeControlData> CreateBoundData(Nodes.Node node, Rectangle rect, Rectangle portion, ControlPartFilter flags)
+      {
+        return new ColumnControlIterator(-2) { Owner = this, Node = node, ColumnRect = rect, ClipRect = portion, Flags = flags };
+      }
+
+      private IEnumerable<NodeControls.NodeControlData> CreateSpacingData(Nodes.Node node, Rectangle rect, Rectangle portion, ControlPartFilter flags)
+      {
+        return new WrapLayoutEnumerator(-2) { treeView = this, startNode = node, bounds = rect, initialBounds = portion, flags = flags };
+      }
+
+      private IEnumerable<NodeControls.NodeControlData> CreateHeaderData(Nodes.Node node, Rectangle rect, ControlPartFilter flags)
+      {
+        return new ColumnLayoutIterator(-2) { Owner = this, Node = node, ClipRect = rect, Flags = flags };
+      }
+
+      static Dictionary<Columns.TreeColumn, ColumnLayout> ComputeColumnOffsets(List<Columns.TreeColumn> columns, int left)
+      {
+        int x = 0;
+        var cp = new Dictionary<Columns.TreeColumn, ColumnLayout>();
+        for (int i = 0; i < columns.Count; i++)
+        {
+          var p = new ColumnLayout { Start2 = left, End = left - x };
+
+          cp.Add(columns[i], p);
+
+          x += columns[i].Width;
+          left = x;
+        }
+        return cp;
+      }
+
+      private IEnumerable<NodeControls.NodeControlData> CreateColumnData(Nodes.Node node, List<NodeControls.NodeControl> nodeControls, Rectangle rect, ControlPartFilter flags, List<Columns.TreeColumn> columns, int maxLineHeight)
+      {
+        return new ColumnLayoutEnumerator(-2)
+        {
+          Owner = this,
+          startNode = node,
+          allControls = nodeControls,
+          initialBounds = rect,
+          flags = flags,
+          allColumns = columns,
+          columnCount = maxLineHeight
+        };
+      }
+
+      private IEnumerable<NodeControls.NodeControlData> CreateControlListData(Nodes.Node node, List<NodeControls.NodeControl> nodeControls, Rectangle rect, ControlPartFilter flags)
+      {
+        return new ControlLayoutEnumerator(-2) { treeView = this, startNode = node, allControls = nodeControls, initialBounds = rect, flags = flags };
+      }
+
+      NodeControls.NodeControlData LayoutNodeControls(Nodes.Node node, List<NodeControls.NodeControl> nodeControls, Rectangle bounds)
+      {
+        // Поиск контрола с максимальной высотой
+        NodeControls.NodeControl nodeControl = null;
+        Size nodeSize = Size.Empty;
+        int maxHeight = 0;
+        for (int i = 0; i < nodeControls.Count; i++)
+        {
+          NodeControls.NodeControl item = nodeControls[i];
+          drawContext.Bounds = bounds;
+          nodeSize = item.MeasurePaddedSize(node, drawContext);
+          int width = (item.FillFreeSpace ? bounds.Width : nodeSize.Width);
+          if (nodeSize.Height > maxHeight)
+          {
+            maxHeight = nodeSize.Height;
+            nodeControl = item;
+          }
+
+          bounds.X += width;
+          bounds.Width -= width;
+        }
+
+        if (nodeControl != null)
+        {
+          bounds.Height = maxHeight;
+          return new NodeControls.NodeControlData(nodeControl, nodeSize, bounds);
+        }
+
+        return null;
+      }
+
+      #endregion
+
+      internal sealed partial class NodeControlDataEnumerator : IEnumerable<NodeControls.NodeControlData>, IEnumerable, IEnumerator<NodeControls.NodeControlData>, IDisposable, IEnumerator
+      {
+        private int state;
+        private NodeControls.NodeControlData current;
+        private int initialThreadId;
+        public NodeLayoutHelper Owner;
+        private Nodes.Node node;
+        public Nodes.Node Node;
+        private ControlPartFilter layoutContext;
+        public ControlPartFilter LayoutContext;
+        private Rectangle bounds;
+        private Rectangle controlBounds;
+        private int cursor;
+        private int depth;
+        private bool hasExpander;
+        private IEnumerator<NodeControls.NodeControlData> innerEnumerator;
+
+        public NodeControlDataEnumerator(int state)
+        {
+          this.state = state;
+          this.initialThreadId = Environment.CurrentManagedThreadId;
+        }
+      }
+    }
+
+    #endregion
+
+    #region Nested type: SummaryCellEnumerator
+    /// <summary>
+    /// Ленивая загрузка итоговых строк
+    /// </summary>
+    private sealed partial class SummaryCellEnumerator : IEnumerable<SummaryEntry>, IEnumerable, IEnumerator<SummaryEntry>, IDisposable, IEnumerator
+    {
+      private int state;
+      private SummaryEntry current;
+      private int initialThreadId;
+      private IEnumerable sourceRows;
+      public IEnumerable Rows;
+      private Columns.TreeColumn column;
+      public Columns.TreeColumn Column;
+      private SummaryEntry cellInfo;
+      public SummaryEntry Cell;
+      public FlexibleTreeView Owner;
+      private Rectangle rowBounds;
+      private Rectangle visibleBounds;
+      private Rectangle itemBounds;
+      private IEnumerator<List<ISummaryItem>> groupEnumerator;
+      private List<ISummaryItem> currentGroup;
+      private bool leftToRight;
+      private int endIndex;
+      private int step;
+      private int index;
+      private int cursorX;
+
+      public SummaryCellEnumerator(int state)
+      {
+        this.state = state;
+        this.initialThreadId = Environment.CurrentManagedThreadId;
+      }
+
+      bool IEnumerator.MoveNext()
+      {
+        bool succeeded = false;
+        try
+        {
+          FlexibleTreeView treeView = Owner;
+          bool resume;
+
+          if (state == 0)
+          {
+            state = -1;
+
+            Collection<List<ISummaryItem>> groups = GroupSummaryItems(sourceRows, column);
+            if (groups.Count == 0)
+            {
+              succeeded = true;
+              return false;
+            }
+
+            rowBounds = cellInfo.itemBounds;
+            visibleBounds = cellInfo.contentBounds;
+            rowBounds.Inflate(-1, -1);
+            itemBounds = new Rectangle(0, rowBounds.Y, 0, treeView.GetCachedNodeWidth() + 3 + 3);
+
+            groupEnumerator = groups.GetEnumerator();
+            state = -3;
+            resume = false;
+          }
+          else if (state == 1)
+          {
+            state = -3;
+            resume = true;
+          }
+          else
+          {
+            succeeded = true;
+            return false;
+          }
+
+          while (resume || groupEnumerator.MoveNext())
+          {
+            bool hasItems = resume;
+
+            if (!resume)
+            {
+              currentGroup = groupEnumerator.Current;
+
+              // Если в данной строке есть итоговые записи
+              hasItems = currentGroup.Count > 0;
+              if (hasItems)
+              {
+                if (currentGroup[0].Alignment == Enums.eHorizontalAlignment.Left
+                  || currentGroup[currentGroup.Count - 1].Stretch)
+                {
+                  leftToRight = true;
+                  index = 0;
+                  endIndex = currentGroup.Count - 1;
+                  step = 1;
+                }
+                else
+                {
+                  leftToRight = false;
+                  index = currentGroup.Count - 1;
+                  endIndex = 0;
+                  step = -1;
+                }
+                // Флаг переопределения начала столбца
+                cursorX = -1;
+              }
+            }
+            resume = false;
+
+            while (hasItems && (leftToRight ? index <= endIndex : index >= endIndex))
+            {
+              ISummaryItem item = currentGroup[index];
+
+              index += step;
+
+              if (leftToRight)
+              {
+                #region Расчет ограничительного прямоугольника для отрисовки суммированного значения слева направо
+
+                if (cursorX == -1)
+                  cursorX = rowBounds.X;
+                itemBounds.X = cursorX;
+
+                if (item.Stretch)
+                  itemBounds.Width = rowBounds.Right - cursorX;
+                else
+                {
+                  itemBounds.Width = item.Width;
+                  cursorX += item.Width + 1;
+                }
+
+                #endregion
+              }
+              else
+              {
+                #region Расчет ограничительного прямоугольника для отрисовки суммированного значения справа налево
+
+                if (cursorX == -1)
+                  cursorX = rowBounds.Right;
+
+                if (item.Stretch)
+                {
+                  itemBounds.X = rowBounds.X;
+                  itemBounds.Width = cursorX - itemBounds.X;
+                }
+                else
+                {
+                  itemBounds.X = cursorX - item.Width;
+                  itemBounds.Width = item.Width;
+                  cursorX = itemBounds.X - 1;
+                }
+
+                #endregion
+              }
+
+              #region Проверяем видимость итогового значения
+
+              itemBounds.Intersect(rowBounds);
+              if (itemBounds.Width == 0 || itemBounds.Height == 0) //  Видимости нет
+                break;
+
+              SummaryEntry entry = default(SummaryEntry);
+              entry.itemBounds = itemBounds;
+
+              itemBounds.Intersect(visibleBounds);
+              if (itemBounds.Width == 0 || itemBounds.Height == 0)  // Данной строки итогового значения не видно
+                continue;
+
+              entry.item = item;
+              entry.contentBounds = itemBounds;
+
+              current = entry;
+              state = 1;
+              succeeded = true;
+              return true;
+
+              #endregion
+            }
+
+            // Установим прямоугольник для отрисовки нового итогового значения строго под предыдущим
+            itemBounds.Y += itemBounds.Height + 1;
+            currentGroup = null;
+          }
+
+          ReleaseGroupEnumerator();
+          groupEnumerator = null;
+          succeeded = true;
+          return false;
+        }
+        finally
+        {
+          if (!succeeded)
+            ((IDisposable)this).Dispose();
+        }
+      }
+    }
+    #endregion
+  }
+}

@@ -1,0 +1,9 @@
+using System;
+
+internal static class EnumExtensions
+{
+    public static bool Contains<T>(this IBitFlags enumsStatus, T value) where T : Enum
+    {
+        return enumsStatus[(ulong)(object)value];
+    }
+}

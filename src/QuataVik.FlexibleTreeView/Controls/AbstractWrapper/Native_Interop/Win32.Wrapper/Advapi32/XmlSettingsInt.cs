@@ -1,0 +1,16 @@
+internal sealed class IntegerHolder
+{
+    private int number = 0;
+
+    public int Value
+    {
+        get
+        {
+            return number;
+        }
+        set
+        {
+            number = value;
+        }
+    }
+}

@@ -1,0 +1,26 @@
+using QuataVik.FlexibleTreeView.Nodes;
+
+namespace QuataVik.FlexibleTreeView {
+
+    using Column;
+    using NodeControls;
+
+    public class LinkEventArgs : NodeControlEventArgs {
+        private string p_Link;
+        private TreeColumn p_Column;
+
+        internal LinkEventArgs(Node node, NodeControl nodeControl, TreeColumn column, string link) : base(node, nodeControl) {
+            p_Link = link;
+            p_Column = column;
+        }
+
+        public string Link {
+            get { return p_Link; }
+        }
+
+        public TreeColumn Column {
+            get { return p_Column; }
+        }
+    }
+
+}

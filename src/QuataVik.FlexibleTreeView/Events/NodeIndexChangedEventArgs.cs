@@ -1,0 +1,37 @@
+namespace QuataVik.FlexibleTreeView
+{
+    /// <summary>
+    /// Represents the arguments of the NodeIndexChanged event
+    /// </summary>
+    public class NodeIndexChangedEventArgs : NodeEventArgs
+    {
+        private int oldIndex;
+        private int newIndex;
+
+        /// <summary>
+        /// The old index of the node
+        /// </summary>
+        public int OldIndex
+        {
+            get { return this.oldIndex; }
+        }
+
+        private void SetOldIndex(int value)
+        {
+            this.oldIndex = value;
+        }
+
+        /// <summary>
+        /// The new index of the node
+        /// </summary>
+        public int NewIndex
+        {
+            get { return this.newIndex; }
+        }
+
+        private void SetNewIndex(int value)
+        {
+            this.newIndex = value;
+        }
+    }
+}

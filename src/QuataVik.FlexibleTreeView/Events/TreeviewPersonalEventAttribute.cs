@@ -1,0 +1,14 @@
+using System;
+
+namespace QuataVik.FlexibleTreeView
+{
+    internal sealed class TreeviewPersonalEventAttribute : Attribute
+    {
+        public bool IsPersonal = true;
+
+        public TreeviewPersonalEventAttribute()
+        {
+            this.IsPersonal = true;
+        }
+    }
+}

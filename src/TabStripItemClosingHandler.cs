@@ -1,0 +1,11 @@
+using System.ComponentModel;
+using System.Drawing.Design;
+using System.Drawing.Drawing2D;
+using System.Drawing.Imaging;
+using System.Windows.Forms;
+
+namespace QuataVik.FlexibleTreeView.Controls.TabStrip
+{
+	[Browsable(false)]
+	public delegate void TabStripItemClosingHandler(TabStripItemClosingEventArgs e);
+}

@@ -1,0 +1,8 @@
+namespace QuataVik.FlexibleTreeView.Text
+{
+	public enum eStringTrimming
+	{
+		None = 0,
+		EllipsisCharacter = 3
+	}
+}

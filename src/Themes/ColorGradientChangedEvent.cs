@@ -1,0 +1,4 @@
+namespace QuataVik.FlexibleTreeView.Themes
+{
+	public delegate void ColorGradientChangedEvent(ColorGradient pGradient);
+}

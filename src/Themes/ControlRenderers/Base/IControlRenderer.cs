@@ -1,0 +1,7 @@
+namespace QuataVik.FlexibleTreeView.Themes.ControlRenderers.Base
+{
+	public interface IControlRenderer
+	{
+		void Render(ControlRendererArgs renderArgs);
+	}
+}

@@ -1,0 +1,8 @@
+namespace QuataVik.FlexibleTreeView.Themes.ControlRenderers.Base
+{
+    public enum eControlRender
+    {
+        ProgressBar,
+        Button
+    }
+}

@@ -1,0 +1,23 @@
+using System.Drawing;
+using QuataVik.FlexibleTreeView.Nodes;
+using QuataVik.FlexibleTreeView.Drawing;
+
+namespace QuataVik.FlexibleTreeView.NodeControls
+{
+    public class NodePaintBox : NodeControl
+    {
+        protected override Size MeasureSize(Node node, DrawContext context)
+        {
+            var size = Size.Empty;
+
+            Treeview?.RaiseNodeControlPaint(node, this, context, ref size);
+
+            return size;
+        }
+
+        protected internal override void Draw(Node node, DrawContext context)
+        {
+            Treeview?.RaiseNodeControlPaint(node, this, context);
+        }
+    }
+}
