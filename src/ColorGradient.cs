@@ -52,6 +52,15 @@ namespace QuataVik.FlexibleTreeView.Themes
 			Initialize(ownerTheme, gradientId, angle);
 		}
 
+		internal ColorGradient() : this(Color.Empty, Color.Empty, 90, eColorGradient.None)
+		{ }
+
+		internal ColorGradient(ColorGradient source) : this(source.Top, source.Bottom, source.Angle, eColorGradient.None)
+		{ }
+
+		public ColorGradient(Color solidColor) : this(solidColor, solidColor, 90, eColorGradient.None)
+		{ }
+
 		internal ColorGradient(Color top, Color bottom, int angle, eColorGradient gradientId)
 		{
 			/*

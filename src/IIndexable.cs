@@ -1,10 +1,5 @@
 using System.Windows.Forms;
-using QuataVik.FlexibleTreeView.Actions.Lines;
-using QuataVik.FlexibleTreeView.Tooltips;
-using QuataVik.FlexibleTreeView.Rendering;
-using QuataVik.FlexibleTreeView.Actions.Expanding;
 using QuataVik.FlexibleTreeView.Themes;
-using QuataVik.FlexibleTreeView.Events.Nodes;
 using QuataVik.FlexibleTreeView.Summaries.Collections;
 using QuataVik.FlexibleTreeView.Columns;
 using QuataVik.FlexibleTreeView.Events;

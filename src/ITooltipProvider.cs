@@ -6,7 +6,6 @@ using QuataVik.FlexibleTreeView.NodeControls;
 using QuataVik.FlexibleTreeView.Enums;
 using QuataVik.FlexibleTreeView.DataBinding;
 using QuataVik.FlexibleTreeView.DragDrop;
-using QuataVik.FlexibleTreeView.Localization;
 using QuataVik.FlexibleTreeView.Events.Nodes;
 using QuataVik.FlexibleTreeView.Events;
 

@@ -14,6 +14,7 @@ namespace QuataVik.FlexibleTreeView.Text
 		MeasureOnly = 4,
 		HighlightTag = 8,
 		ClipByBounds = 0x10,
-		ForceAntiAlias = 0x20
+		ForceAntiAlias = 0x20,
+		SupportHtmlHotLink = 0x40
 	}
 }

@@ -194,7 +194,7 @@ namespace QuataVik.FlexibleTreeView.NodeControls
 			_dropDownWindow = new PopupHost();
 			_dropDownWindow.Opened += new EventHandler(DropDownOpened);
 			_dropDownWindow.Closed += new ToolStripDropDownClosedEventHandler(DropDownClosed);
-			_dropDownWindow.ShowPopup(ShowBorder);
+			_dropDownWindow.SetShowBorder(ShowBorder);
 			_dropDownWindow.SetBorderColor(BorderColor);
 			_dropDownWindow.SetAutoFocus(AutoFocus);
 			_dropDownWindow.Show(Treeview, popupContent, location);

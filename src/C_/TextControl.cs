@@ -68,7 +68,7 @@ namespace QuataVik.FlexibleTreeView.NodeControls
 			get { return base.ContentAlign; }
 			set
 			{
-				TextFormat.Alignment = value.ToHorzStringAlignment();
+				TextFormat.Alignment = TextHelper.ToHorzStringAlignment(value);
 				base.ContentAlign = value;
 			}
 		}

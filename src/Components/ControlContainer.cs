@@ -2,16 +2,24 @@ using System;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
+using QuataVik.FlexibleTreeView.Drawing;
+using QuataVik.FlexibleTreeView.Enums;
 using QuataVik.FlexibleTreeView.Nodes;
 using QuataVik.FlexibleTreeView.NodeControls;
 
-namespace QuataVik.FlexibleTreeView
+namespace QuataVik.FlexibleTreeView.Controls.ControlContainer
 {
 	[ToolboxItem(false)]
 	public partial class ControlContainer : Control, ICloneable
 	{
 		private Node node;
 		internal TreeAction changedAction;
+
+		internal event TreeAction evOnUpdate
+		{
+			add { changedAction += value; }
+			remove { changedAction -= value; }
+		}
 		private bool smoothUpdate = true;
 		private eObjectVisibility visibility = eObjectVisibility.Always;
 		internal bool rendered;
@@ -29,9 +37,9 @@ namespace QuataVik.FlexibleTreeView
             {
                 if (!Object.ReferenceEquals(node, value))
                 {
-                    if (node != null) node.UnregisterControl(this);
+                    if (node != null) node.RemoveControlContainer(this);
                     node = value;
-                    if (node != null) node.RegisterControl(this);
+                    if (node != null) node.AddControlContainer(this);
                 }
             }
         }
@@ -218,7 +226,7 @@ namespace QuataVik.FlexibleTreeView
         /// </summary>
         protected virtual ControlContainer CreateInstance()
         {
-            return new ControlContainer();
+            return new ControlContainer(null, null, null);
         }
 
         protected virtual Control CloneControl()
@@ -250,8 +258,8 @@ namespace QuataVik.FlexibleTreeView
         {
             if (VisibilityManager != null && Node != null && Node.IsAttached)
             {
-                if (pBind) VisibilityManager.VisibilityChanged += Node.Treeview.RefreshIfShowControlsWhenFocusedOrSelected;
-                else VisibilityManager.VisibilityChanged -= Node.Treeview.RefreshIfShowControlsWhenFocusedOrSelected;
+                if (pBind) VisibilityManager.VisibilityChanged += Node.Treeview.RefreshVisibility;
+                else VisibilityManager.VisibilityChanged -= Node.Treeview.RefreshVisibility;
             }
         }
 
@@ -264,8 +272,7 @@ namespace QuataVik.FlexibleTreeView
             if (!Object.ReferenceEquals(pNode, Node))
                 throw new InvalidOperationException();
             if (Control == null) return false;
-            int pos = context.IsObjectVisible(pNode, this.Visibility, false);
-            return pos != -1 && pos == 1;
+            return context.IsNodeVisible(pNode, this.Visibility, false) == true;
         }
 
         public static Node GetControlNode(Object pControl)

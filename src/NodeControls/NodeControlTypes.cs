@@ -7,11 +7,19 @@ namespace QuataVik.FlexibleTreeView.NodeControls
 		void ProposePreferredSize(NodeControl sender, Size preferredSize);
 	}
 
+	/// <summary>
+	/// Marks a node control that the treeview draws after the other node controls of the node, on top of them.
+	/// </summary>
+	public interface IDrawPrioritizedControl
+	{
+	}
+
 	public enum eEditStartMode
 	{
 		Disabled = 0,
 		Click = 1,
-		ClickOnSelected = 2
+		ClickOnSelected = 2,
+		ShortcutKey = 3
 	}
 
 	public enum eNodeControlChangeType

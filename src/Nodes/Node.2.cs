@@ -8,10 +8,9 @@ namespace QuataVik.FlexibleTreeView.Nodes
    /// <summary>
    /// Contains all information required to create a node item
    /// </summary>
-   [Serializable()]
    public partial class Node : IComparable<Node>, ICloneable
    {
-      private static IEnumerable<T> FindNodes<T>(Node parent, Predicate<T> match, bool directChildrenOnly) where T : Node
+      internal static IEnumerable<T> FindNodes<T>(Node parent, Predicate<T> match, bool directChildrenOnly) where T : Node
       {
          if (match == null)
             throw new ArgumentNullException("match");

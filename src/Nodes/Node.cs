@@ -9,9 +9,39 @@ namespace QuataVik.FlexibleTreeView.Nodes
     /// <summary>
     /// Represents the basic Node object of a FlexibleTree
     /// </summary>
-    [Serializable]
     public partial class Node : IComparable<Node>, ICloneable
     {
+        /// <summary>
+        /// Gets the first child node of the given type whose text equals the given text,
+        /// searching all levels unless only direct children are requested
+        /// </summary>
+        public T FindChildNodeByText<T>(string text, bool directChildrenOnly) where T : Node
+        {
+            foreach (T node in FindNodesByText<T>(this, text, directChildrenOnly))
+            {
+                return node;
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// Gets the child nodes of the given type whose text equals the given text,
+        /// searching all levels unless only direct children are requested
+        /// </summary>
+        public IEnumerable<T> FindChildNodesByText<T>(string text, bool directChildrenOnly) where T : Node
+        {
+            return FindNodesByText<T>(this, text, directChildrenOnly);
+        }
+
+        /// <summary>
+        /// Gets the child nodes of the given type whose tag equals the given tag,
+        /// searching all levels unless only direct children are requested
+        /// </summary>
+        public IEnumerable<T> FindChildNodesByTag<T>(object tag, bool directChildrenOnly) where T : Node
+        {
+            return FindNodesByTag<T>(this, tag, directChildrenOnly);
+        }
+
         /// <summary>
         /// Yields the child nodes of the given type whose tag equals the given tag,
         /// descending into all levels unless only direct children are requested

@@ -39,7 +39,9 @@ namespace QuataVik.FlexibleTreeView.Nodes
 		Index = 12,
 		Enabled = 13,
 		Selected = 14,
-		Deselected = 15
+		Deselected = 15,
+		Font = Content,
+		Style = Look
 	}
 
 	public enum eNodeExpansionMode

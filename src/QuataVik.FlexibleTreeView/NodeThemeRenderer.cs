@@ -210,7 +210,7 @@ internal sealed class NodeThemeRenderer : IControlRenderer
         }
 
         // innerer Rahmen
-        if (args.GetOwner() == ButtonState.Hover)
+        if (args.GetOwner() == ButtonState.Hot)
         {
             rect = new Rectangle(bounds.X + 1, bounds.Y + 1, bounds.Width - 2, bounds.Height);
 
@@ -271,7 +271,7 @@ internal sealed class NodeThemeRenderer : IControlRenderer
                 break;
             }
 
-            case ButtonState.Hover:
+            case ButtonState.Hot:
             {
                 SetCurrentBorderColor(GetSelectedColor());
                 red = GetHoverColor().R;

@@ -177,6 +177,25 @@ namespace QuataVik.FlexibleTreeView.Drawing
 		[System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
 		private static readonly DrawContext sharedContext = new DrawContext();
 
+		internal DrawContext() : this(null)
+		{
+		}
+
+		internal DrawContext(FlexibleTreeView tv)
+		{
+			IsEnabled = false;
+			treeview = tv;
+			Bounds = Rectangle.Empty;
+			SelectionState = QuataVik.FlexibleTreeView.Nodes.eNodeSelectionState.None;
+			contentSize = Size.Empty;
+			if (tv != null)
+			{
+				GetColor = tv.GetColor;
+				GetColorGradient = tv.GetColorGradient;
+				textStyle = tv.TextStyle;
+			}
+		}
+
 		internal DrawContext(FlexibleTreeView tv, Image image)
 		{
 			Graphics = Graphics.FromImage(image);
@@ -341,7 +360,7 @@ namespace QuataVik.FlexibleTreeView.Drawing
 		/// <param name="node">Tested node.</param>
 		/// <param name="visibility">Visible node part.</param>
 		/// <returns>True - if visible; otherwise false.</returns>
-		public static Boolean IsObjectVisible(FlexibleTreeView treeview, QuataVik.FlexibleTreeView.Nodes.Node node, QuataVik.FlexibleTreeView.Enums.eObjectVisibility visibility)
+		public static Boolean? IsObjectVisible(FlexibleTreeView treeview, QuataVik.FlexibleTreeView.Nodes.Node node, QuataVik.FlexibleTreeView.Enums.eObjectVisibility visibility)
 		{
 			ArgumentChecks.RequireNotNull(treeview, "treeview");
 			ArgumentChecks.RequireNotNull(node, "node");
@@ -352,7 +371,7 @@ namespace QuataVik.FlexibleTreeView.Drawing
 			}
 		}
 
-		internal Boolean IsNodeVisible(QuataVik.FlexibleTreeView.Nodes.Node node, QuataVik.FlexibleTreeView.Enums.eObjectVisibility visibility, bool performNodeMeasure)
+		internal Boolean? IsNodeVisible(QuataVik.FlexibleTreeView.Nodes.Node node, QuataVik.FlexibleTreeView.Enums.eObjectVisibility visibility, bool performNodeMeasure)
 		{
 			if (visibility == QuataVik.FlexibleTreeView.Enums.eObjectVisibility.Never)
 			{
@@ -393,7 +412,7 @@ namespace QuataVik.FlexibleTreeView.Drawing
 					return (Boolean)true;
 				}
 			}
-			return Boolean.Undefined;
+			return null;
 		}
 
 		/// <summary>

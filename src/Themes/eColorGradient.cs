@@ -2,6 +2,7 @@ namespace QuataVik.FlexibleTreeView.Themes
 {
     public enum eColorGradient
     {
+        None = 0,
         HotNodeBkgnd = 0x120013,
 		HotNodeBkgndInactive = 0x180019,
 		HotDisabledNodeBkgnd = 0x150016,

@@ -1042,6 +1042,16 @@ internal readonly struct TextRenderingScope : IDisposable
         }
     }
 
+    public TextRenderingScope (QuataVik.FlexibleTreeView.Drawing.DrawContext context)
+        : this(context.Graphics, context.Treeview, context.drawState)
+    {
+    }
+
+    public TextRenderingScope (Graphics target, FlexibleTreeView treeView)
+        : this(target, treeView, (DrawFlags)0)
+    {
+    }
+
     #endregion Constructor
 
     #region Properties

@@ -9,6 +9,11 @@ using System.Windows.Forms;
 
 internal class TreeNodeSelectionHandler : ChangeTracker
 {
+	public TreeNodeSelectionHandler(FlexibleTreeView treeview)
+		: base(treeview)
+	{
+	}
+
 	protected Node GetAnchorNode()
 	{
 		return TreeViewHost.Values.FindOrDefault<Node>(StateKey.AnchorNode);
@@ -167,7 +172,7 @@ internal class TreeNodeSelectionHandler : ChangeTracker
 			{
 				if (node == null)
 				{
-					TreeViewHost.Nodes[0].Focus(can_scroll: false);
+					TreeViewHost.Nodes[0].Focus(false);
 					break;
 				}
 				MoveUp(node.Row);
@@ -180,14 +185,14 @@ internal class TreeNodeSelectionHandler : ChangeTracker
 				if (node == null)
 				{
 					node = TreeViewHost.Nodes[0];
-					node.Focus(can_scroll: false);
+					node.Focus(false);
 				}
 				MoveDown(TreeViewHost.LastNode.Row - node.Row);
 			}
 			args.Handled = true;
 			break;
 		case Keys.Escape:
-			TreeViewHost.ResetDragState(can_stop_drag: true);
+			TreeViewHost.ResetDragState(true);
 			TreeViewHost.HideTooltip();
 			break;
 		case Keys.Return:
@@ -349,7 +354,7 @@ internal class TreeNodeSelectionHandler : ChangeTracker
 			}
 			else if (!args.Node.IsFocused)
 			{
-				TreeViewHost.TrySelectNode(args.Node, change_selection: true, exit_editing: true, clear_old_node_focus: true);
+				TreeViewHost.TrySelectNode(args.Node, true, true, true);
 			}
 		}
 		TreeViewHost.Values[StateKey.MouseDownNode] = (flag ? args.Node : null);
@@ -362,8 +367,8 @@ internal class TreeNodeSelectionHandler : ChangeTracker
 		{
 			HandleMouseSelect(args);
 		}
-		TreeViewHost.SetAnimationEnabled(can_drag: false);
-		TreeViewHost.ResetDragState(can_stop_drag: false);
+		TreeViewHost.SetAnimationEnabled(false);
+		TreeViewHost.ResetDragState(false);
 		NodeControl nodeControl = TreeViewHost.Values.FindOrDefault<NodeControl>(StateKey.MouseDownNodeControl);
 		if (nodeControl != null && (args.NodeControl == null || nodeControl != args.NodeControl))
 		{
@@ -375,7 +380,7 @@ internal class TreeNodeSelectionHandler : ChangeTracker
 	{
 		if (TreeViewHost.HasSelection)
 		{
-			TreeViewHost.DeselectRows(change_focus: true, clear_selection: true, -1);
+			TreeViewHost.DeselectRows(true, true, -1);
 		}
 	}
 

@@ -1,5 +1,4 @@
 using QuataVik.FlexibleTreeView.Controls.TabStrip;
-using QuataVik.FlexibleTreeView.Interface;
 using QuataVik.FlexibleTreeView.Themes;
 using System.ComponentModel;
 using System.Drawing.Design;

@@ -8,6 +8,7 @@ using QuataVik.FlexibleTreeView.Drawing;
 using QuataVik.FlexibleTreeView.DataBinding;
 using QuataVik.FlexibleTreeView.Enums;
 using QuataVik.FlexibleTreeView.Helpers;
+using QuataVik.FlexibleTreeView.Properties;
 
 namespace QuataVik.FlexibleTreeView.NodeControls
 {
@@ -127,6 +128,16 @@ namespace QuataVik.FlexibleTreeView.NodeControls
         {
             var value = GetValueCore(node, fieldName);
             return ConvertGetValue<T>(fieldName, value);
+        }
+
+        protected internal virtual T ConvertGetValue<T>(string propertyName, object value)
+        {
+            if (value is T typedValue) return typedValue;
+            if (value == null || value is DBNull) return default(T);
+            var targetType = Nullable.GetUnderlyingType(typeof(T)) ?? typeof(T);
+            if (targetType.IsEnum)
+                return (T)(value is string text ? Enum.Parse(targetType, text) : Enum.ToObject(targetType, value));
+            return (T)Convert.ChangeType(value, targetType, CultureInfo.CurrentCulture);
         }
 
         protected internal virtual object ConvertSetValue(string propertyName, Type targetType, object value)

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
+using QuataVik.FlexibleTreeView.Enums;
 using QuataVik.FlexibleTreeView.Nodes;
 
 namespace QuataVik.FlexibleTreeView {
@@ -45,7 +46,7 @@ namespace QuataVik.FlexibleTreeView {
             get { return pNodeControls; }
         }
 
-        internal void Set(Node node1, Node node2, SortOrder sortOrder, eCompareResult eCompareResult, Dictionary<SortOrder, List<NodeControl>> nodeControls) {
+        internal void Initialize(Node node1, Node node2, SortOrder sortOrder, eCompareResult eCompareResult, Dictionary<SortOrder, List<NodeControl>> nodeControls) {
             pNode1 = node1;
             pNode2 = node2;
             pSortOrder = sortOrder;

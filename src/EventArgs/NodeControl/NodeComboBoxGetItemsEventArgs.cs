@@ -4,6 +4,7 @@ using QuataVik.FlexibleTreeView.Nodes;
 namespace QuataVik.FlexibleTreeView {
 
     using NodeControls;
+    using Events.NodeControls;
 
     public class NodeComboBoxGetItemsEventArgs : NodeControlEventArgs {
         public IList Items;

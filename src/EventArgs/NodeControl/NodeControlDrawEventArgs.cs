@@ -1,5 +1,5 @@
 using System;
-using QuataVik.FlexibleTreeView.Column;
+using QuataVik.FlexibleTreeView.Drawing;
 using QuataVik.FlexibleTreeView.Nodes;
 using QuataVik.FlexibleTreeView.Themes;
 
@@ -14,28 +14,28 @@ namespace QuataVik.FlexibleTreeView {
         public Node Node {
             get { return pNode; }
         }
-        internal void PrivateSetNode(Node p) {
+        internal void SetNode(Node p) {
             pNode = p;
         }
 
         public NodeControl NodeControl {
             get { return pNodeControl; }
         }
-        internal void PrivateSetNodeControl(NodeControl p) {
+        internal void SetNodeControl(NodeControl p) {
             pNodeControl = p;
         }
 
         public DrawContext Context {
             get { return pDrawContext; }
         }
-        internal void PrivateSetDrawContext(DrawContext p) {
+        internal void SetDrawContext(DrawContext p) {
             pDrawContext = p;
         }
 
-        internal void Set(Node p_Node, NodeControl p_NodeControl, DrawContext p_Context) {
-            this.PrivateSetNode(p_Node);
-            this.PrivateSetNodeControl(p_NodeControl);
-            this.PrivateSetDrawContext(p_Context);
+        internal void Initialize(Node p_Node, NodeControl p_NodeControl, DrawContext p_Context) {
+            this.SetNode(p_Node);
+            this.SetNodeControl(p_NodeControl);
+            this.SetDrawContext(p_Context);
         }
     }
 }

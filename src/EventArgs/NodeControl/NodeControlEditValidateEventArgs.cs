@@ -1,5 +1,4 @@
 using System.ComponentModel;
-using QuataVik.FlexibleTreeView.Column;
 using QuataVik.FlexibleTreeView.Nodes;
 
 namespace QuataVik.FlexibleTreeView {

@@ -3,6 +3,7 @@ using QuataVik.FlexibleTreeView.Nodes;
 namespace QuataVik.FlexibleTreeView {
 
     using NodeControls;
+    using Events.NodeControls;
 
     public class NodeEditedEventArgs : NodeControlEventArgs {
         private object pOldValue;

@@ -1,7 +1,7 @@
 using System.Drawing;
 
 namespace QuataVik.FlexibleTreeView {
-    using EditControls;
+    using Components.Editors;
     using Nodes;
     using NodeControls;
 

@@ -2,8 +2,9 @@ using QuataVik.FlexibleTreeView.Nodes;
 
 namespace QuataVik.FlexibleTreeView {
 
-    using EditControls;
+    using Components.Editors;
     using NodeControls;
+    using Events.NodeControls;
 
     public class NodeEditorEventArgs : NodeControlEventArgs {
         public readonly IEditorControl Editor;

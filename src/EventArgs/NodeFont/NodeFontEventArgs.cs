@@ -4,6 +4,7 @@ using QuataVik.FlexibleTreeView.Nodes;
 namespace QuataVik.FlexibleTreeView {
 
     using NodeControls;
+    using Events.NodeControls;
 
     public class NodeFontEventArgs : NodeControlEventArgs {
         private Font pFont;
@@ -13,7 +14,10 @@ namespace QuataVik.FlexibleTreeView {
             set { pFont = value; }
         }
 
-        internal void Set(Node p_Node, NodeControl p_NodeControl, Font p_Font) {
+        internal NodeFontEventArgs(Node node, NodeControl nodeControl) : base(node, nodeControl) {
+        }
+
+        internal void Initialize(Node p_Node, NodeControl p_NodeControl, Font p_Font) {
             this.PrivateSetNode(p_Node);
             this.PrivateSetNodeControl(p_NodeControl);
             pFont = p_Font;

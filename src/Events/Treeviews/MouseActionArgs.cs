@@ -23,6 +23,12 @@ namespace QuataVik.FlexibleTreeView.Events.Treeviews
     private TreeColumn column;
 
 
+    internal MouseActionArgs(MouseEventArgs e)
+      : base(e.Button, e.Clicks, e.X, e.Y, e.Delta)
+    {
+    }
+
+
     public bool Handled
     {
       get { return this.handled; }

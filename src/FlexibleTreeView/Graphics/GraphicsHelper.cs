@@ -6,6 +6,8 @@ namespace QuataVik.FlexibleTreeView
 	using System.Drawing.Imaging;
 	using System.Windows.Forms;
 	using System.Windows.Forms.VisualStyles;
+	using QuataVik.FlexibleTreeView.Drawing;
+	using QuataVik.FlexibleTreeView.Themes;
 	using ContentAlignment = System.Drawing.ContentAlignment;
 
 	internal static class GraphicsHelper
@@ -94,6 +96,32 @@ namespace QuataVik.FlexibleTreeView
 		}
 		#endregion
 
+		#region CreateRoundRectPath
+        public static GraphicsPath CreateRoundRectPath(Rectangle rect, float tlr, float trr, float brr, float blr)
+        {
+            GraphicsPath path = new GraphicsPath();
+            if (rect.Width > 0 && rect.Height > 0)
+            {
+                //build the rounded frame. The tricky part is to rebuild the lost single-pixel around the bounding rectangle.
+                float left = rect.X;
+                float top = rect.Y;
+                float width = rect.Width;
+                float height = rect.Height;
+
+                path.AddBezier(left, top + tlr, left, top, left + tlr, top, left + tlr, top);
+                path.AddLine(left + tlr, top, left + width - trr, top);
+                path.AddBezier(left + width - trr, top, left + width, top, left + width, top + trr, left + width, top + trr);
+                path.AddLine(left + width, top + trr, left + width, top + height - brr);
+                path.AddBezier(left + width, top + height - brr, left + width, top + height, left + width - brr, top + height, left + width - brr, top + height);
+                path.AddLine(left + width - brr, top + height, left + blr, top + height);
+                path.AddBezier(left + blr, top + height, left, top + height, left, top + height - blr, left, top + height - blr);
+                path.AddLine(left, top + height - blr, left, top + tlr);
+            }
+
+            return path;
+        }
+		#endregion
+
 		#region GetActualImage
         private static Bitmap GetActualImage(DrawContext context, Image image)
         {
@@ -101,7 +129,7 @@ namespace QuataVik.FlexibleTreeView
 
             if (bmp != null)
             {
-                if (!context.Enabled && context.TreeView.Options.Appearance.GrayscaleWhenDisabled)
+                if (!context.IsEnabled && context.Treeview.Options.Appearance.GrayscaleWhenDisabled)
                 {
                     bmp = (Bitmap)bmp.Clone();
                     BitmapManager.ChangeGrayscaleState(bmp);
@@ -190,12 +218,12 @@ namespace QuataVik.FlexibleTreeView
 
             if (gradient.Top == gradient.Bottom)
             {
-                Brush b = ThemeManager.Instance.LoadBrush(gradient.Top);
+                Brush b = ThemeManager.GetResourceTracker().GetSolidBrush(gradient.Top);
                 context.Graphics.FillRectangle(b, rect);
             }
             else
             {
-                using (LinearGradientBrush brush = ThemeManager.Instance.LoadBrush(rect, gradient.Top, gradient.Bottom, gradient.Angle))
+                using (LinearGradientBrush brush = ThemeManager.GetResourceTracker().CreateGradientBrush(rect, gradient.Top, gradient.Bottom, gradient.Angle))
                 {
                     context.Graphics.FillRectangle(brush, rect);
                 }
@@ -219,10 +247,10 @@ namespace QuataVik.FlexibleTreeView
                 return;
 
             if (gradient.Top == gradient.Bottom)
-                graphics.FillPath(ThemeManager.Instance.LoadBrush(gradient.Top), path);
+                graphics.FillPath(ThemeManager.GetResourceTracker().GetSolidBrush(gradient.Top), path);
             else
             {
-                using (LinearGradientBrush brush = ThemeManager.Instance.LoadBrush(rect, gradient.Top, gradient.Bottom, gradient.Angle))
+                using (LinearGradientBrush brush = ThemeManager.GetResourceTracker().CreateGradientBrush(rect, gradient.Top, gradient.Bottom, gradient.Angle))
                     graphics.FillPath(brush, path);
             }
         }
@@ -361,6 +389,79 @@ namespace QuataVik.FlexibleTreeView
 
             return result;
         } 
+        #endregion
+
+        #region GetCursorSize
+        public static Size GetCursorSize()
+        {
+            Size s = Cursor.Current.Size;
+
+            using (Bitmap backgr = new Bitmap(s.Width, s.Height))
+            {
+                using (Graphics gr = Graphics.FromImage(backgr))
+                {
+                    //draw the cursor
+                    Cursor.Current.Draw(gr, new Rectangle(new Point(0, 0), Cursor.Current.Size));
+
+                    //shrink bottom border...
+                    for (int i = backgr.Height - 1; i >= 0; --i)
+                    {
+                        if (!IsLineEmpty(backgr, i, true))
+                        {
+                            s.Height = i;
+                            break;
+                        }
+                    }
+
+                    //shrink right border...
+                    for (int i = backgr.Width - 1; i >= 0; --i)
+                    {
+                        if (!IsLineEmpty(backgr, i, false))
+                        {
+                            s.Width = i;
+                            break;
+                        }
+                    }
+                }
+            }
+
+            return s;
+        }
+
+        private static bool IsLineEmpty(Bitmap bmp, int index, bool isRow)
+        {
+            int length = isRow ? bmp.Width : bmp.Height;
+
+            for (int i = 0; i < length; i++)
+            {
+                Color c = isRow ? bmp.GetPixel(i, index) : bmp.GetPixel(index, i);
+
+                if (c.A != 0)
+                {
+                    return false;
+                }
+            }
+
+            return true;
+        }
+        #endregion
+
+        #region GetDist
+        public static double GetDist(Point p, Point p2)
+        {
+            return Math.Sqrt(Math.Pow(p.X - p2.X, 2) + Math.Pow(p.Y - p2.Y, 2));
+        }
+        #endregion
+
+        #region ColorToString
+        public static string ColorToString(Color pColor)
+        {
+            if (pColor.IsEmpty)
+            {
+                return "empty";
+            }
+            return string.Format("Argb: 0x{0:X2}{1:X2}{2:X2}{3:X2}", pColor.A, pColor.R, pColor.G, pColor.B);
+        }
         #endregion
 
         #endregion

@@ -4,7 +4,6 @@ using System.Diagnostics.CodeAnalysis;
 using System.Drawing;
 using QuataVik.FlexibleTreeView.Drawing;
 using QuataVik.FlexibleTreeView.Enums;
-using QuataVik.FlexibleTreeView.Events.Nodes;
 using QuataVik.FlexibleTreeView.Helpers;
 using QuataVik.FlexibleTreeView.Nodes;
 using QuataVik.FlexibleTreeView.Text;
@@ -53,7 +52,7 @@ namespace QuataVik.FlexibleTreeView.NodeControls
         if (f_DescriptionSupportHtml != value)
         {
           f_DescriptionSupportHtml = value;
-          SetFlag(EditFlag.DescriptionDimension, value & TitleSupportHtml);
+          SetFlag(EditFlag.SupportHtml, value & TitleSupportHtml);
           OnControlChanged(eNodeControlChangeType.Style);
         }
       }
@@ -69,7 +68,7 @@ namespace QuataVik.FlexibleTreeView.NodeControls
         if (f_DescriptionWrapMode != value)
         {
           f_DescriptionWrapMode = value;
-          SetFlag(EditFlag.TitleDimension, IsWrapSupported());
+          SetFlag(EditFlag.WordWrap, IsWrapSupported());
           OnControlChanged(eNodeControlChangeType.WrapMode);
         }
       }

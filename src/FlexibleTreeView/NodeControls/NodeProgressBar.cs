@@ -160,7 +160,7 @@ namespace QuataVik.FlexibleTreeView.NodeControls
 			diagram.SetOutlineColor(this.GetBarColor(node, this.BarEndColorFieldName));
 
 			diagram.Context = context;
-			context.Treeview.ThemeManager.GetControlRenderer(eControlRender.ProgressBar, this.diagram);
+			context.Treeview.ThemeManager.RenderControl(eControlRender.ProgressBar, this.diagram);
 		}
 
 		private Color? GetBarColor(Node node, string fieldName)

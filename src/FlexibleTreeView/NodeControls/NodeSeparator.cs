@@ -1,6 +1,5 @@
 using QuataVik.FlexibleTreeView.Nodes;
 using QuataVik.FlexibleTreeView.Drawing;
-using QuataVik.FlexibleTreeView.NodeControls.Design;
 using System.Drawing;
 using System.Windows.Forms;
 using QuataVik.FlexibleTreeView.Themes;

@@ -8,7 +8,6 @@ using QuataVik.FlexibleTreeView.Components.Editors;
 using System.ComponentModel;
 using System;
 using QuataVik.FlexibleTreeView.Themes;
-using QuataVik.FlexibleTreeView.Renderers;
 
 namespace QuataVik.FlexibleTreeView.NodeControls
 {
@@ -91,7 +90,7 @@ namespace QuataVik.FlexibleTreeView.NodeControls
 				if (this.textWrapMode != value)
 				{
 					this.textWrapMode = value;
-					this.SetFlag(EditFlag.WordWrap, this.textWrapMode != eTextWrapMode.NoWrap);
+					this.SetFlag(EditFlag.WordWrap, this.textWrapMode != eTextWrapMode.Disabled);
 					OnControlChanged(eNodeControlChangeType.WrapMode);
 				}
 
@@ -100,7 +99,7 @@ namespace QuataVik.FlexibleTreeView.NodeControls
 
 		private bool ShouldSerializeTextWrapMode()
 		{
-			return this.TextWrapMode != eTextWrapMode.NoWrap;
+			return this.TextWrapMode != eTextWrapMode.Disabled;
 		}
 
 		string staticValue;
@@ -138,7 +137,7 @@ namespace QuataVik.FlexibleTreeView.NodeControls
 				return Size.Empty;
 			}
 			Font font = this.GetFont(node, context);
-			return this.MeasureText(text, context, font, this.SupportHtml, this.TextWrapMode != eTextWrapMode.NoWrap);
+			return this.MeasureText(text, context, font, this.SupportHtml, this.TextWrapMode != eTextWrapMode.Disabled);
 		}
 
 		protected internal override void Draw(Node node, DrawContext context)
@@ -154,12 +153,12 @@ namespace QuataVik.FlexibleTreeView.NodeControls
 			}
 			Font font = this.GetFont(node, context, true);
 
-			eTextOptions options = this.SupportHtml ? eTextOptions.RememberTags : eTextOptions.None;
-			if (this.TextWrapMode != eTextWrapMode.NoWrap)
+			eTextOptions options = this.SupportHtml ? eTextOptions.SupportHtml : eTextOptions.None;
+			if (this.TextWrapMode != eTextWrapMode.Disabled)
 			{
 				options |= eTextOptions.WrapText;
 			}
-			if (Treeview.IsSearching())
+			if (Treeview.IsTagHighlightingEnabled())
 			{
 				options |= eTextOptions.HighlightTag;
 			}
@@ -172,8 +171,8 @@ namespace QuataVik.FlexibleTreeView.NodeControls
 			string text = this.GetValueAsString(node);
 			Font font = this.GetFont(node, context, true);
 
-			eTextOptions options = eTextOptions.RememberTags;
-			if (this.TextWrapMode != eTextWrapMode.NoWrap)
+			eTextOptions options = eTextOptions.SupportHtml;
+			if (this.TextWrapMode != eTextWrapMode.Disabled)
 			{
 				options |= eTextOptions.WrapText;
 			}
@@ -189,6 +188,14 @@ namespace QuataVik.FlexibleTreeView.NodeControls
 		protected override IEditorControl CreateEditor()
 		{
 			return this.Treeview.EditorRepository.TextBoxEditor;
+		}
+
+		protected override void InitializeEditor(Node node, DrawContext context, Font font)
+		{
+			ITextBoxEditorControl editor = this.GetEditor();
+			editor.MaxLength = this.MaxLength;
+			editor.Text = this.GetValueAsString(node);
+			editor.TextChanged += this_TextChanged;
 		}
 
 		void this_TextChanged(object sender, EventArgs e)

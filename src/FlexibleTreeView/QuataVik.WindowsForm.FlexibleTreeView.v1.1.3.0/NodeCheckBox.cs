@@ -3,8 +3,12 @@ using System.Windows.Forms;
 using System.Drawing;
 
 using QuataVik.FlexibleTreeView.Drawing;
+using QuataVik.FlexibleTreeView.Enums;
+using QuataVik.FlexibleTreeView.Events.Treeviews;
+using QuataVik.FlexibleTreeView.Nodes;
+using QuataVik.FlexibleTreeView.Themes;
 
-namespace QuataVik.FlexibleTreeView
+namespace QuataVik.FlexibleTreeView.NodeControls
 {
 	/// <summary>
 	/// A bindable checkbox or other check based control, that allows a 
@@ -32,6 +36,18 @@ namespace QuataVik.FlexibleTreeView
 			set { _editable = value; }
 		}
 
+        private bool _isBoundToCheckState = true;
+        /// <summary>
+        /// Gets or sets a value indicating whether the field named by <see cref="BindableControl.DataFieldName"/> holds
+        /// the node's check state, so that data binding keeps the bound field and the node's CheckState in step.
+        /// </summary>
+        [DefaultValue(true), Category("Data")]
+        public bool IsBoundToCheckState
+        {
+            get { return _isBoundToCheckState; }
+            set { _isBoundToCheckState = value; }
+        }
+
         /// <summary>
         /// Returns a value indicating whether the value of the <see cref="BindableControl.DataFieldName"/> 
         /// property needs to be persisted.
@@ -57,10 +73,10 @@ namespace QuataVik.FlexibleTreeView
 			switch (GetCheckState(pNode))
 			{
 				case eCheckState.Checked:
-					if (pNode.CheckType == eCheckType.Checkbox) return eVisualElement.CheckboxChecked;
+					if (pNode.CheckType == eCheckType.CheckBox) return eVisualElement.CheckboxChecked;
 					else return eVisualElement.RadioButtonChecked;
 				case eCheckState.Unchecked:
-					if (pNode.CheckType == eCheckType.Checkbox) return eVisualElement.CheckboxUnchecked;
+					if (pNode.CheckType == eCheckType.CheckBox) return eVisualElement.CheckboxUnchecked;
 					else return eVisualElement.RadioButtonUnchecked;
 				default:
 					return eVisualElement.CheckboxUnknown;
@@ -75,7 +91,7 @@ namespace QuataVik.FlexibleTreeView
         /// <returns>The size of the object's content</returns>
         protected override Size MeasureSize(Node pNode, DrawContext pContext)
 		{
-			Size retval = pContext.TreeView.ThemeManager.MeasureVisualElement(GetVisualElement(pNode), pContext);
+			Size retval = pContext.Treeview.ThemeManager.MeasureVisualElement(GetVisualElement(pNode), pContext);
 			retval.Height += 2;
 			retval.Width += 2;
 			return retval;
@@ -89,7 +105,7 @@ namespace QuataVik.FlexibleTreeView
 		protected internal override void Draw(Node pNode, DrawContext pContext)
 		{
 			pContext.ObjectContentFullBounds.Inflate(-1, -1);
-			pContext.TreeView.ThemeManager.DrawVisualElement(pNode, GetVisualElement(pNode), pContext, ref pContext.ObjectContentFullBounds);
+			pContext.Treeview.ThemeManager.DrawVisualElement(pNode, GetVisualElement(pNode), pContext, ref pContext.ObjectContentFullBounds);
 		}
 
 		/// <summary>
@@ -123,7 +139,7 @@ namespace QuataVik.FlexibleTreeView
 		{
 			if (Editable && pArgs.KeyCode == Keys.Space)
 			{
-				foreach (Node lNode in TreeView.SelectedNodes)
+				foreach (Node lNode in Treeview.SelectedNodes)
 					if (lNode.Enabled) this.SetNextCheckState(lNode);
 				pArgs.Handled = true;
 			}
@@ -131,7 +147,9 @@ namespace QuataVik.FlexibleTreeView
 
         private eCheckState GetCheckState(Node pNode)
 		{
-			return (eCheckState)GetValue(pNode);			
+			object value = GetValue(pNode);
+			if (value == null) return pNode.CheckState;
+			return (eCheckState)value;
 		}
 
         /// <summary>
@@ -158,7 +176,7 @@ namespace QuataVik.FlexibleTreeView
         /// <param name="pNode1">The node 1.</param>
         /// <param name="pNode2">The node 2.</param>
         /// <returns></returns>
-        protected internal override eCompareResult CompareNodes(Node pNode1, Node pNode2)
+        public override eCompareResult CompareNodes(Node pNode1, Node pNode2)
 		{
 			if (ReferenceEquals(pNode1, pNode2) || GetCheckState(pNode1) == GetCheckState(pNode2))
 				return eCompareResult.Equal;

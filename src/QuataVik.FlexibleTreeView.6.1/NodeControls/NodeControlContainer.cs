@@ -23,9 +23,9 @@ namespace QuataVik.FlexibleTreeView.NodeControls
             ControlContainer container = GetValue(node) as ControlContainer;
             if (container != null)
             {
-                if (container.Prepare(node, context))
+                if (container.KeepControl(node, context))
                 {
-                    container.Initialize(this, context.Bounds.Size);
+                    container.ProposePreferredSize(this, context.Bounds.Size);
                     if (FillFreeSpace)
                     {
                         Size size = container.Control.Size;
@@ -41,7 +41,7 @@ namespace QuataVik.FlexibleTreeView.NodeControls
         {
             ControlContainer container = GetValue(node) as ControlContainer;
             if (container != null)
-                container.Draw(node, context);
+                container.RenderControl(node, context);
         }
     }
 }

@@ -6,7 +6,6 @@ namespace QuataVik.FlexibleTreeView.NodeControls
     using System.Drawing;
     using System.Globalization;
     using QuataVik.FlexibleTreeView.Components.Editors;
-    using QuataVik.FlexibleTreeView.Data;
     using QuataVik.FlexibleTreeView.Drawing;
     using QuataVik.FlexibleTreeView.Enums;
     using QuataVik.FlexibleTreeView.Nodes;

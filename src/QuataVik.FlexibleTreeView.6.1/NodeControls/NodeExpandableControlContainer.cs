@@ -35,7 +35,7 @@ namespace QuataVik.FlexibleTreeView.NodeControls
             ControlContainer container = GetValue<ControlContainer>(node, ContainerFieldName);
             if (container != null)
             {
-                if (container.Prepare(node, context))
+                if (container.KeepControl(node, context))
                     return container.Control.Size;
             }
             return Size.Empty;
@@ -43,7 +43,7 @@ namespace QuataVik.FlexibleTreeView.NodeControls
         protected override void DrawCustomArea(Node node, DrawContext context)
         {
             ControlContainer container = GetValue<ControlContainer>(node, ContainerFieldName);
-            if (container != null) container.Draw(node, context);
+            if (container != null) container.RenderControl(node, context);
         }
     }
 }

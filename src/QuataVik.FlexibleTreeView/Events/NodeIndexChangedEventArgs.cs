@@ -1,5 +1,8 @@
 namespace QuataVik.FlexibleTreeView
 {
+    using QuataVik.FlexibleTreeView.Events.Nodes;
+    using QuataVik.FlexibleTreeView.Nodes;
+
     /// <summary>
     /// Represents the arguments of the NodeIndexChanged event
     /// </summary>
@@ -7,6 +10,12 @@ namespace QuataVik.FlexibleTreeView
     {
         private int oldIndex;
         private int newIndex;
+
+        internal NodeIndexChangedEventArgs(Node node, int oldIndex, int newIndex) : base(node)
+        {
+            this.SetOldIndex(oldIndex);
+            this.SetNewIndex(newIndex);
+        }
 
         /// <summary>
         /// The old index of the node

@@ -20,6 +20,15 @@ namespace QuataVik.FlexibleTreeView.Nodes {
 		public IEnumerator<Node> GetEnumerator() =>
 			GetNodes().GetEnumerator();
 
+		internal IEnumerable<Node> GetNodes() =>
+			rows.Keys;
+
+		internal Node[] ToArray() {
+			var nodes = new Node[rows.Count];
+			rows.Keys.CopyTo(nodes, 0);
+			return nodes;
+		}
+
 		internal void Clear() =>
 			rows.Clear();
 

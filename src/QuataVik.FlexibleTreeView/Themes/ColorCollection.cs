@@ -547,11 +547,11 @@ namespace QuataVik.FlexibleTreeView.Themes
             {
                 get
                 {
-                    return this.colors.GetColor((int)eColor.NodeSelectionRectBackcolor);
+                    return this.colors.GetColor((int)eColor.NodeSelectionRectBkgnd);
                 }
                 set
                 {
-                    this.colors.SetColor((int)eColor.NodeSelectionRectBackcolor, value);
+                    this.colors.SetColor((int)eColor.NodeSelectionRectBkgnd, value);
                 }
             }
 
@@ -570,11 +570,11 @@ namespace QuataVik.FlexibleTreeView.Themes
             {
                 get
                 {
-                    return this.colors.GetColor((int)eColor.NodeSelectionRectBordercolor);
+                    return this.colors.GetColor((int)eColor.NodeSelectionRectBorder);
                 }
                 set
                 {
-                    this.colors.SetColor((int)eColor.NodeSelectionRectBordercolor, value);
+                    this.colors.SetColor((int)eColor.NodeSelectionRectBorder, value);
                 }
             }
 
@@ -818,11 +818,11 @@ namespace QuataVik.FlexibleTreeView.Themes
                 {
                     get
                     {
-                        return this.colors.GetColor((int)eColor.NodeControlColorPickerBackcolor);
+                        return this.colors.GetColor((int)eColor.NCColorPickerBorder);
                     }
                     set
                     {
-                        this.colors.SetColor((int)eColor.NodeControlColorPickerBackcolor, value);
+                        this.colors.SetColor((int)eColor.NCColorPickerBorder, value);
                     }
                 }
 
@@ -854,11 +854,11 @@ namespace QuataVik.FlexibleTreeView.Themes
                 {
                     get
                     {
-                        return this.colors.GetColor((int)eColor.NodeControlExpandableDescrEn);
+                        return this.colors.GetColor((int)eColor.NCExpandableDescrEnabled);
                     }
                     set
                     {
-                        this.colors.SetColor((int)eColor.NodeControlExpandableDescrEn, value);
+                        this.colors.SetColor((int)eColor.NCExpandableDescrEnabled, value);
                     }
                 }
 
@@ -877,11 +877,11 @@ namespace QuataVik.FlexibleTreeView.Themes
                 {
                     get
                     {
-                        return this.colors.GetColor((int)eColor.NodeControlExpandableDescrEnInactive);
+                        return this.colors.GetColor((int)eColor.NCExpandableDescrEnabledInactive);
                     }
                     set
                     {
-                        this.colors.SetColor((int)eColor.NodeControlExpandableDescrEnInactive, value);
+                        this.colors.SetColor((int)eColor.NCExpandableDescrEnabledInactive, value);
                     }
                 }
 
@@ -900,11 +900,11 @@ namespace QuataVik.FlexibleTreeView.Themes
                 {
                     get
                     {
-                        return this.colors.GetColor((int)eColor.NodeControlExpandableDescrEnSel);
+                        return this.colors.GetColor((int)eColor.NCExpandableDescrEnabledSelected);
                     }
                     set
                     {
-                        this.colors.SetColor((int)eColor.NodeControlExpandableDescrEnSel, value);
+                        this.colors.SetColor((int)eColor.NCExpandableDescrEnabledSelected, value);
                     }
                 }
 
@@ -923,11 +923,11 @@ namespace QuataVik.FlexibleTreeView.Themes
                 {
                     get
                     {
-                        return this.colors.GetColor((int)eColor.NodeControlExpandableDescrEnSelInactive);
+                        return this.colors.GetColor((int)eColor.NCExpandableDescrEnabledSelectedInactive);
                     }
                     set
                     {
-                        this.colors.SetColor((int)eColor.NodeControlExpandableDescrEnSelInactive, value);
+                        this.colors.SetColor((int)eColor.NCExpandableDescrEnabledSelectedInactive, value);
                     }
                 }
 
@@ -946,11 +946,11 @@ namespace QuataVik.FlexibleTreeView.Themes
                 {
                     get
                     {
-                        return this.colors.GetColor((int)eColor.NodeControlExpandableDescrEnFoc);
+                        return this.colors.GetColor((int)eColor.NCExpandableDescrEnabledFocused);
                     }
                     set
                     {
-                        this.colors.SetColor((int)eColor.NodeControlExpandableDescrEnFoc, value);
+                        this.colors.SetColor((int)eColor.NCExpandableDescrEnabledFocused, value);
                     }
                 }
 
@@ -969,11 +969,11 @@ namespace QuataVik.FlexibleTreeView.Themes
                 {
                     get
                     {
-                        return this.colors.GetColor((int)eColor.NodeControlExpandableDescrEnFocInactive);
+                        return this.colors.GetColor((int)eColor.NCExpandableDescrEnabledFocusedInactive);
                     }
                     set
                     {
-                        this.colors.SetColor((int)eColor.NodeControlExpandableDescrEnFocInactive, value);
+                        this.colors.SetColor((int)eColor.NCExpandableDescrEnabledFocusedInactive, value);
                     }
                 }
 
@@ -992,11 +992,11 @@ namespace QuataVik.FlexibleTreeView.Themes
                 {
                     get
                     {
-                        return this.colors.GetColor((int)eColor.NodeControlExpandableDescrEnHot);
+                        return this.colors.GetColor((int)eColor.NCExpandableDescrEnabledHot);
                     }
                     set
                     {
-                        this.colors.SetColor((int)eColor.NodeControlExpandableDescrEnHot, value);
+                        this.colors.SetColor((int)eColor.NCExpandableDescrEnabledHot, value);
                     }
                 }
 
@@ -1015,11 +1015,11 @@ namespace QuataVik.FlexibleTreeView.Themes
                 {
                     get
                     {
-                        return this.colors.GetColor((int)eColor.NodeControlExpandableDescrEnHotInactive);
+                        return this.colors.GetColor((int)eColor.NCExpandableDescrEnabledHotInactive);
                     }
                     set
                     {
-                        this.colors.SetColor((int)eColor.NodeControlExpandableDescrEnHotInactive, value);
+                        this.colors.SetColor((int)eColor.NCExpandableDescrEnabledHotInactive, value);
                     }
                 }
 
@@ -1038,11 +1038,11 @@ namespace QuataVik.FlexibleTreeView.Themes
                 {
                     get
                     {
-                        return this.colors.GetColor((int)eColor.NodeControlExpandableDescrDis);
+                        return this.colors.GetColor((int)eColor.NCExpandableDescrDisabled);
                     }
                     set
                     {
-                        this.colors.SetColor((int)eColor.NodeControlExpandableDescrDis, value);
+                        this.colors.SetColor((int)eColor.NCExpandableDescrDisabled, value);
                     }
                 }
 
@@ -1061,11 +1061,11 @@ namespace QuataVik.FlexibleTreeView.Themes
                 {
                     get
                     {
-                        return this.colors.GetColor((int)eColor.NodeControlExpandableDescrDisSel);
+                        return this.colors.GetColor((int)eColor.NCExpandableDescrDisabledSelected);
                     }
                     set
                     {
-                        this.colors.SetColor((int)eColor.NodeControlExpandableDescrDisSel, value);
+                        this.colors.SetColor((int)eColor.NCExpandableDescrDisabledSelected, value);
                     }
                 }
 
@@ -1084,11 +1084,11 @@ namespace QuataVik.FlexibleTreeView.Themes
                 {
                     get
                     {
-                        return this.colors.GetColor((int)eColor.NodeControlExpandableDescrDisFoc);
+                        return this.colors.GetColor((int)eColor.NCExpandableDescrDisabledFocused);
                     }
                     set
                     {
-                        this.colors.SetColor((int)eColor.NodeControlExpandableDescrDisFoc, value);
+                        this.colors.SetColor((int)eColor.NCExpandableDescrDisabledFocused, value);
                     }
                 }
 
@@ -1107,11 +1107,11 @@ namespace QuataVik.FlexibleTreeView.Themes
                 {
                     get
                     {
-                        return this.colors.GetColor((int)eColor.NodeControlExpandableDescrDisHot);
+                        return this.colors.GetColor((int)eColor.NCExpandableDescrDisabledHot);
                     }
                     set
                     {
-                        this.colors.SetColor((int)eColor.NodeControlExpandableDescrDisHot, value);
+                        this.colors.SetColor((int)eColor.NCExpandableDescrDisabledHot, value);
                     }
                 }
 
@@ -1211,11 +1211,11 @@ namespace QuataVik.FlexibleTreeView.Themes
             {
                 get
                 {
-                    return this.colors.GetColor((int)eColor.Enabled);
+                    return this.colors.GetColor((int)eColor.TextEnabled);
                 }
                 set
                 {
-                    this.colors.SetColor((int)eColor.Enabled, value);
+                    this.colors.SetColor((int)eColor.TextEnabled, value);
                 }
             }
 
@@ -1234,11 +1234,11 @@ namespace QuataVik.FlexibleTreeView.Themes
             {
                 get
                 {
-                    return this.colors.GetColor((int)eColor.EnabledSelected);
+                    return this.colors.GetColor((int)eColor.TextEnabledSelected);
                 }
                 set
                 {
-                    this.colors.SetColor((int)eColor.EnabledSelected, value);
+                    this.colors.SetColor((int)eColor.TextEnabledSelected, value);
                 }
             }
 
@@ -1257,11 +1257,11 @@ namespace QuataVik.FlexibleTreeView.Themes
             {
                 get
                 {
-                    return this.colors.GetColor((int)eColor.EnabledSelectedInactive);
+                    return this.colors.GetColor((int)eColor.TextEnabledSelectedInactive);
                 }
                 set
                 {
-                    this.colors.SetColor((int)eColor.EnabledSelectedInactive, value);
+                    this.colors.SetColor((int)eColor.TextEnabledSelectedInactive, value);
                 }
             }
 
@@ -1280,11 +1280,11 @@ namespace QuataVik.FlexibleTreeView.Themes
             {
                 get
                 {
-                    return this.colors.GetColor((int)eColor.EnabledFocused);
+                    return this.colors.GetColor((int)eColor.TextEnabledFocused);
                 }
                 set
                 {
-                    this.colors.SetColor((int)eColor.EnabledFocused, value);
+                    this.colors.SetColor((int)eColor.TextEnabledFocused, value);
                 }
             }
 
@@ -1303,11 +1303,11 @@ namespace QuataVik.FlexibleTreeView.Themes
             {
                 get
                 {
-                    return this.colors.GetColor((int)eColor.EnabledFocusedInactive);
+                    return this.colors.GetColor((int)eColor.TextEnabledFocusedInactive);
                 }
                 set
                 {
-                    this.colors.SetColor((int)eColor.EnabledFocusedInactive, value);
+                    this.colors.SetColor((int)eColor.TextEnabledFocusedInactive, value);
                 }
             }
 
@@ -1326,11 +1326,11 @@ namespace QuataVik.FlexibleTreeView.Themes
             {
                 get
                 {
-                    return this.colors.GetColor((int)eColor.EnabledHot);
+                    return this.colors.GetColor((int)eColor.TextEnabledHot);
                 }
                 set
                 {
-                    this.colors.SetColor((int)eColor.EnabledHot, value);
+                    this.colors.SetColor((int)eColor.TextEnabledHot, value);
                 }
             }
 
@@ -1349,11 +1349,11 @@ namespace QuataVik.FlexibleTreeView.Themes
             {
                 get
                 {
-                    return this.colors.GetColor((int)eColor.EnabledHotInactive);
+                    return this.colors.GetColor((int)eColor.TextEnabledHotInactive);
                 }
                 set
                 {
-                    this.colors.SetColor((int)eColor.EnabledHotInactive, value);
+                    this.colors.SetColor((int)eColor.TextEnabledHotInactive, value);
                 }
             }
 
@@ -1372,11 +1372,11 @@ namespace QuataVik.FlexibleTreeView.Themes
             {
                 get
                 {
-                    return this.colors.GetColor((int)eColor.Disabled);
+                    return this.colors.GetColor((int)eColor.TextDisabled);
                 }
                 set
                 {
-                    this.colors.SetColor((int)eColor.Disabled, value);
+                    this.colors.SetColor((int)eColor.TextDisabled, value);
                 }
             }
 
@@ -1395,11 +1395,11 @@ namespace QuataVik.FlexibleTreeView.Themes
             {
                 get
                 {
-                    return this.colors.GetColor((int)eColor.DisabledSelected);
+                    return this.colors.GetColor((int)eColor.TextDisabledSelected);
                 }
                 set
                 {
-                    this.colors.SetColor((int)eColor.DisabledSelected, value);
+                    this.colors.SetColor((int)eColor.TextDisabledSelected, value);
                 }
             }
 
@@ -1418,11 +1418,11 @@ namespace QuataVik.FlexibleTreeView.Themes
             {
                 get
                 {
-                    return this.colors.GetColor((int)eColor.DisabledFocused);
+                    return this.colors.GetColor((int)eColor.TextDisabledFocused);
                 }
                 set
                 {
-                    this.colors.SetColor((int)eColor.DisabledFocused, value);
+                    this.colors.SetColor((int)eColor.TextDisabledFocused, value);
                 }
             }
 
@@ -1441,11 +1441,11 @@ namespace QuataVik.FlexibleTreeView.Themes
             {
                 get
                 {
-                    return this.colors.GetColor((int)eColor.DisabledHot);
+                    return this.colors.GetColor((int)eColor.TextDisabledHot);
                 }
                 set
                 {
-                    this.colors.SetColor((int)eColor.DisabledHot, value);
+                    this.colors.SetColor((int)eColor.TextDisabledHot, value);
                 }
             }
 
@@ -1487,11 +1487,11 @@ namespace QuataVik.FlexibleTreeView.Themes
             {
                 get
                 {
-                    return this.colors.GetColor((int)eColor.LinkHotForeColor);
+                    return this.colors.GetColor((int)eColor.LinkForeColorHot);
                 }
                 set
                 {
-                    this.colors.SetColor((int)eColor.LinkHotForeColor, value);
+                    this.colors.SetColor((int)eColor.LinkForeColorHot, value);
                 }
             }
 

@@ -10,6 +10,10 @@ namespace QuataVik.FlexibleTreeView.Text.Html
 {
     public class HtmlTextTag
     {
+        internal HtmlTextTag()
+        {
+        }
+
         internal HtmlTextTag(HtmlTextTag tag)
         {
             this.ForeColor = tag.ForeColor;

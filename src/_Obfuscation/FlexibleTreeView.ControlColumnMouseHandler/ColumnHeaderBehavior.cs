@@ -2,6 +2,9 @@ internal sealed class ColumnHeaderBehavior : TreeColumnHeader {
     [global::System.Diagnostics.DebuggerBrowsable(global::System.Diagnostics.DebuggerBrowsableState.Never)]
     private global::QuataVik.FlexibleTreeView.Columns.TreeColumn menuColumn;
 
+    public ColumnHeaderBehavior(global::QuataVik.FlexibleTreeView.FlexibleTreeView treeview) : base(treeview, null) {
+    }
+
     public override bool AcceptsMouseInput {
         get {
             return true;

@@ -12,9 +12,7 @@ namespace QuataVik.FlexibleTreeView.Nodes {
 
 	using QuataVik.FlexibleTreeView.Properties;
 	using QuataVik.FlexibleTreeView.Themes;
-	using QuataVik.FlexibleTreeView.Events.Nodes;
 	using QuataVik.FlexibleTreeView.Enums;
-	using QuataVik.FlexibleTreeView.Actions.Sorting;
 	using QuataVik.FlexibleTreeView.Controls.ControlContainer;
 	using QuataVik.FlexibleTreeView.Drawing;
 	using QuataVik.FlexibleTreeView.Exceptions;
@@ -1077,16 +1075,16 @@ namespace QuataVik.FlexibleTreeView.Nodes {
 		public virtual ColorGradient GetBackColor(DrawContext context) {
 			if(!IsAttached || IsTreeRoot) return null;
 
-			eColorGradient el = context.IsEnabled ? (context.IsFocused ? eColorGradient.selGradientMain_ByFocus :
-																											eColorGradient.selGradientMain_ByLostFocus)
+			eColorGradient el = context.IsEnabled ? (context.IsFocused ? eColorGradient.NodeBkgnd :
+																											eColorGradient.NodeBkgndInactive)
 																							:
-																							(context.IsFocused ? eColorGradient.selGradientMain_ByFocus_sideNodes :
-																																	 eColorGradient.selGradientMain_ByLostFocus_sideNodes);
+																							(context.IsFocused ? eColorGradient.NodeBkgndDisabled :
+																																	 eColorGradient.NodeBkgndDisabledInactive);
 
 			FlexibleTreeView treeview;
 			if(readonlyStyle != null) {
 				if(readonlyStyle.IsInherited && !RealParent.IsTreeRoot) return RealParent.GetBackColor(context);
-				ColorGradient grad = readonlyStyle.gradients.GetBackColor(el, false, false);
+				ColorGradient grad = readonlyStyle.gradients.Lookup(el, false, false);
 				if(grad != null) return grad;
 			}
 
@@ -1786,6 +1784,17 @@ namespace QuataVik.FlexibleTreeView.Nodes {
 
 				SwitchVisibility(isVisible);
 			}
+		}
+
+		private void Node_InvalidateVisibility(FlexibleTreeView treeView, Node node) {
+			node.Node_InvalidateVisibility(treeView);
+
+			if(node.childNodes == null) return;
+
+			var children = new List<Node>(node.childNodes);
+			children.AddRange(node.childNodes.Filtered);
+
+			foreach(var child in children) Node_InvalidateVisibility(treeView, child);
 		}
 
 		/// <summary>

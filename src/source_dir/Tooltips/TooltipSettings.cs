@@ -22,7 +22,7 @@ namespace QuataVik.FlexibleTreeView.Components.Tooltips
 
         private bool ShouldSerializePosition()
         {
-            return Position != eTooltipPosition.MouseCursor;
+            return Position != eTooltipPosition.Standard;
         }
 
         [Description("Gets or sets the order of retrieving a tooltip text when many objects are under the mouse cursor.")]

@@ -32,7 +32,7 @@ namespace QuataVik.FlexibleTreeView {
 
         #region Private Routines
 
-        internal void PrivateSetNodes(Node node1, Node node2) {
+        internal void SetNodesForGroupSorting(Node node1, Node node2) {
             PrivateSetNode1(node1);
             IsNode1Group = false;
             PrivateSetNode2(node2);

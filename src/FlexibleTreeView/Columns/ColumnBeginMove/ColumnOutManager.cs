@@ -3,6 +3,7 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Drawing.Imaging;
 using System.Windows.Forms;
+using QuataVik.FlexibleTreeView;
 using QuataVik.FlexibleTreeView.Columns;
 using QuataVik.FlexibleTreeView.Columns.Base;
 using QuataVik.FlexibleTreeView.Drawing;
@@ -36,12 +37,14 @@ internal sealed class ColumnDragController : BaseRenderer
 	[System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
 	private bool moveCancelled;
 
-	public override bool DragActive
+	public ColumnDragController(FlexibleTreeView treeview)
+		: base(treeview)
 	{
-		get
-		{
-			return dragStarted;
-		}
+	}
+
+	public override bool DragActive()
+	{
+		return dragStarted;
 	}
 
 	public override void Dispose()
@@ -61,7 +64,7 @@ internal sealed class ColumnDragController : BaseRenderer
 		}
 	}
 
-	internal override void OutEvent()
+	internal override void BeginCapture()
 	{
 		TreeViewHost.Capture = true;
 	}

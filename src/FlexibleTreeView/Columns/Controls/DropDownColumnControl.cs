@@ -5,6 +5,7 @@ using System.Windows.Forms;
 using QuataVik.FlexibleTreeView.Drawing;
 using QuataVik.FlexibleTreeView.Events.Columns;
 using QuataVik.FlexibleTreeView.Events.Treeviews;
+using QuataVik.FlexibleTreeView.Controls.Popup;
 
 namespace QuataVik.FlexibleTreeView.Columns.Controls
 {

@@ -33,7 +33,7 @@ namespace QuataVik.FlexibleTreeView.Columns.Controls
 		/// </summary>
 		protected FlexibleTreeView Treeview
 		{
-			get { return this.mOwner.GetOwnerColumn().GetCollection().GetTreeview(); }
+			get { return this.mOwner.GetOwnerColumn().GetCollection().GetOwner(); }
 		}
 
 		/// <summary>

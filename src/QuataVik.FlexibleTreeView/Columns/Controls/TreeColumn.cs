@@ -14,6 +14,7 @@ using System.Drawing.Design;
 using System.Windows.Forms;
 using System.Windows.Forms.VisualStyles;
 using ContentAlignment = System.Drawing.ContentAlignment;
+using ColumnStyle = QuataVik.FlexibleTreeView.Columns.Base.ColumnStyle;
 
 namespace QuataVik.FlexibleTreeView.Columns
 {
@@ -802,7 +803,7 @@ namespace QuataVik.FlexibleTreeView.Columns
         if (SortOrder != SortOrder.None)
         {
           // draw sort mark and measure it
-          headerSortMarkVisual = SortOrder == SortOrder.Ascending ? eVisualElement.ColumnSortMarkAsc : eVisualElement.ColumnSortMarkDesc;
+          headerSortMarkVisual = SortOrder == SortOrder.Ascending ? eVisualElement.ColumnSortUp : eVisualElement.ColumnSortDown;
           headerSortMarkSize = context.Treeview.ThemeManager.MeasureVisualElement(headerSortMarkVisual, context);
           context.Bounds.Width -= (headerSortMarkSize.Width + 2);
         }
@@ -1016,7 +1017,7 @@ namespace QuataVik.FlexibleTreeView.Columns
           break;
       }
       // Align the image vertically
-      VerticalAlignment contentVertAlignment = GraphicsHelper.GetContentVertAlignment(TextAlign);
+      VerticalAlignment contentVertAlignment = GraphicsHelper.GetVerticalAlignment(TextAlign);
       switch (contentVertAlignment)
       {
         case VerticalAlignment.Bottom:
@@ -1109,7 +1110,7 @@ namespace QuataVik.FlexibleTreeView.Columns
 
       if (columnContext.ShowSortMark && SortOrder != SortOrder.None)
       {
-        eVisualElement headerSortMarkVisual = SortOrder == SortOrder.Ascending ? eVisualElement.ColumnSortMarkAsc : eVisualElement.ColumnSortMarkDesc;
+        eVisualElement headerSortMarkVisual = SortOrder == SortOrder.Ascending ? eVisualElement.ColumnSortUp : eVisualElement.ColumnSortDown;
         Size headerSortMarkSize = context.Treeview.ThemeManager.MeasureVisualElement(headerSortMarkVisual, context);
         context.Bounds.Width -= (headerSortMarkSize.Width + 2);
       }

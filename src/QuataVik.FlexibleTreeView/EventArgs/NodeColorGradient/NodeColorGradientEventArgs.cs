@@ -1,5 +1,6 @@
 using QuataVik.FlexibleTreeView.Nodes;
 using QuataVik.FlexibleTreeView.Themes;
+using QuataVik.FlexibleTreeView.Events.Nodes;
 
 namespace QuataVik.FlexibleTreeView {
 
@@ -11,7 +12,10 @@ namespace QuataVik.FlexibleTreeView {
             get { return pGradientId; }
         }
 
-        internal void Set(Node p_Node, eColorGradient p_GradientId, ColorGradient p_Gradient) {
+        internal NodeColorGradientEventArgs(Node node) : base(node) {
+        }
+
+        internal void Initialize(Node p_Node, eColorGradient p_GradientId, ColorGradient p_Gradient) {
             this.PrivateSetNode(p_Node);
             pGradientId = p_GradientId;
             Gradient = p_Gradient;

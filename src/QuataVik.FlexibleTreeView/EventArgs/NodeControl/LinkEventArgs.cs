@@ -2,8 +2,9 @@ using QuataVik.FlexibleTreeView.Nodes;
 
 namespace QuataVik.FlexibleTreeView {
 
-    using Column;
+    using Columns;
     using NodeControls;
+    using Events.NodeControls;
 
     public class LinkEventArgs : NodeControlEventArgs {
         private string p_Link;

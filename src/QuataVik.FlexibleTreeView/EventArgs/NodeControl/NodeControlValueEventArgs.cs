@@ -3,6 +3,7 @@ using QuataVik.FlexibleTreeView.Nodes;
 namespace QuataVik.FlexibleTreeView {
 
     using NodeControls;
+    using Events.NodeControls;
 
     public class NodeControlValueEventArgs : NodeControlEventArgs {
         private string pFieldName;
@@ -15,7 +16,7 @@ namespace QuataVik.FlexibleTreeView {
             pFieldName = p;
         }
 
-        internal void Set(Node p_Node, NodeControl p_NodeControl, string p_FieldName) {
+        internal void Initialize(Node p_Node, NodeControl p_NodeControl, string p_FieldName) {
             this.PrivateSetNode(p_Node);
             this.PrivateSetNodeControl(p_NodeControl);
             this.PrivateSetFieldName(p_FieldName);

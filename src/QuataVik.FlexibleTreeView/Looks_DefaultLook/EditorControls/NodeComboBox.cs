@@ -104,7 +104,7 @@ namespace QuataVik.FlexibleTreeView.NodeControls
 			if (InteractiveDropDownItems)
 			{
 				IList list = new ArrayList();
-				Treeview.OnInteractiveChoiceList(node, this, ref list);
+				Treeview.RaiseNodeComboBoxGetItems(node, this, ref list);
 				return list;
 			}
 

@@ -77,7 +77,7 @@ namespace QuataVik.FlexibleTreeView.DataBinding
             if (value == null)
                 return null;
             Type srcType = value.GetType();
-            if (!NullableValues.ConvertOrDefault(value))
+            if (!NullableValues.IsNullOrDBNull(value))
                 if (srcType != propertyType && Nullable.GetUnderlyingType(propertyType) != srcType)
                     try
                     {

@@ -13,6 +13,15 @@ namespace QuataVik.FlexibleTreeView.DragDrop
         readonly FlexibleTreeView ownerTreeview;
 
         readonly BitFlags _Properties;
+
+        internal DragDropOptions(FlexibleTreeView treeview)
+        {
+            ownerTreeview = treeview;
+            // AutoCollapse, ShowDragContent and AllowReorder are on by default
+            _Properties = new BitFlags(4 | 8 | 64);
+            DragStartSensitivity = 4;
+            AutoExpandMode = eDragAutoExpandMode.PlusMinusAndNodeBody;
+        }
         #region Public properties
         /// <summary>
         /// Gets or sets a value indicating whether the user can drag nodes within or outside of the treeview. 
@@ -141,11 +150,11 @@ namespace QuataVik.FlexibleTreeView.DragDrop
         {
             get
             {
-                return ownerTreeview.Colors.GetColor(Themes.eFlexibleTreeViewColors.DropMark);
+                return ownerTreeview.Colors.GetColor((int)Themes.eColor.DropMark);
             }
             set
             {
-                ownerTreeview.Colors.SetColor(Themes.eFlexibleTreeViewColors.DropMark, value);
+                ownerTreeview.Colors.SetColor((int)Themes.eColor.DropMark, value);
             }
         }
 #pragma warning disable IDE0051 // Rimuovi membri privati non utilizzati

@@ -16,9 +16,13 @@ sealed class ColumnResizeBehavior : TreeColumnHeader
     [DebuggerBrowsable(DebuggerBrowsableState.Never)]
     private int initialColWidth;
 
-    public override bool ReadCapture
+    public ColumnResizeBehavior(QuataVik.FlexibleTreeView.FlexibleTreeView treeview) : base(treeview, null)
     {
-        get { return TreeView.Capture; }
+    }
+
+    public override bool AcceptsMouseInput
+    {
+        get { return TreeViewHost.Capture; }
     }
 
     public void BeginResize(TreeColumn column, Point mousePoint)
@@ -28,18 +32,18 @@ sealed class ColumnResizeBehavior : TreeColumnHeader
 
         initialColWidth = column.Width;
         startPoint = mousePoint;
-        startPoint.X += TreeView.ScrollXShift;
+        startPoint.X += TreeViewHost.ScrollXShift;
     }
 
     public override void Dispose()
     {
-        TreeView.Capture = false;
+        TreeViewHost.Capture = false;
         GC.SuppressFinalize(this);
     }
 
     internal override void BeginCapture()
     {
-        TreeView.Capture = true;
+        TreeViewHost.Capture = true;
     }
 
     internal override void HandleFocusLost(Boolean actionDone)
@@ -54,14 +58,14 @@ sealed class ColumnResizeBehavior : TreeColumnHeader
     internal override void HandleMouseUp(MouseActionArgs e, DrawContext context1)
     {
         initialColWidth = -1;
-        TreeView.Capture = false;
+        TreeViewHost.Capture = false;
     }
 
     internal override bool HandleMouseMove(MouseEventArgs e, DrawContext context1)
     {
         if (initialColWidth != -1)
         {
-            int w = initialColWidth + e.Location.X + TreeView.ScrollXShift - startPoint.X;
+            int w = initialColWidth + e.Location.X + TreeViewHost.ScrollXShift - startPoint.X;
 
             ActionResizeColumn(w);
         }
@@ -71,7 +75,7 @@ sealed class ColumnResizeBehavior : TreeColumnHeader
 
     private void ActionResizeColumn(int width)
     {
-        if (TreeView.Options.Column.AutoFitColumns == false)
+        if (TreeViewHost.Options.Column.AutoFitColumns == false)
             Column.Width = width;
         else
         {
@@ -97,7 +101,7 @@ sealed class ColumnResizeBehavior : TreeColumnHeader
         if (e.KeyCode == Keys.Escape)
         {
             ActionResizeColumn(initialColWidth);
-            TreeView.RefreshLayout(true);
+            TreeViewHost.FullRepaint();
 
             e.Handled = true;
             return;

@@ -7,6 +7,7 @@ using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 
+using QuataVik.FlexibleTreeView;
 using QuataVik.FlexibleTreeView.Themes;
 using QuataVik.FlexibleTreeView.Themes.ControlRenderers.Base;
 
@@ -62,7 +63,7 @@ sealed class ProgressBarRenderer2 : IControlRenderer
         if (progressRect.Width > 0 && progressRect.Height > 0)
         {
             float gradValue = controlRendererArgsEx.GetPercentage();
-            Color color = GraphicsHelper.GetIntermediateColor(progressColorStart, progressColorEnd, gradValue);
+            Color color = GraphicsHelper.GetMixedColor(progressColorStart, progressColorEnd, (int)(gradValue * 255));
             progressRect.Width = (int)(gradValue * rect.Width);
             controlRendererArgsEx.Context.Graphics.FillRectangle(new SolidBrush(color), progressRect);
         }
@@ -76,6 +77,35 @@ sealed class ProgressBarRenderer2 : IControlRenderer
     private static void DrawBorder(Graphics context, Rectangle rect)
     {
         PaintHelper.DrawRectangle(context, rect, Color.FromArgb(178, 178, 178));
+    }
+}
+
+static class PaintHelper
+{
+    public static void DrawSolidRectangle(Graphics graphics, Rectangle rect, Color color)
+    {
+        using (SolidBrush brush = new SolidBrush(color))
+            graphics.FillRectangle(brush, rect);
+    }
+
+    public static void DrawHorizontalGradientRectangle(Graphics graphics, Rectangle rect, Color color)
+    {
+        // fills the upper half with the color fading out to the middle
+        Rectangle topRect = new Rectangle(rect.X, rect.Y, rect.Width, rect.Height / 2);
+        if (topRect.Width <= 0 || topRect.Height <= 0)
+            return;
+
+        using (LinearGradientBrush brush = new LinearGradientBrush(topRect, color, Color.FromArgb(0, color), LinearGradientMode.Vertical))
+        {
+            brush.WrapMode = WrapMode.TileFlipXY;
+            graphics.FillRectangle(brush, topRect);
+        }
+    }
+
+    public static void DrawRectangle(Graphics graphics, Rectangle rect, Color color)
+    {
+        using (Pen pen = new Pen(color))
+            graphics.DrawRectangle(pen, rect.X, rect.Y, rect.Width - 1, rect.Height - 1);
     }
 }
 
@@ -193,7 +223,7 @@ static class ProviderFactory
             byte originalDatum = originalData[i];
             provider.WriteByte(i, ref originalDatum);
         }
-        if (provider.Length != originalData.Length)
+        if (provider.Length() != originalData.Length)
             return false;
 
         for (int i = 0; i < originalData.Length; ++i)
@@ -206,7 +236,7 @@ static class ProviderFactory
 
         // Then clear it and make sure it's empty
         provider.Flush();
-        if (provider.Length != 0)
+        if (provider.Length() != 0)
             return false;
 
         return true;

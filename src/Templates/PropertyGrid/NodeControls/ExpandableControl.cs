@@ -124,7 +124,7 @@ namespace QuataVik.FlexibleTreeView.NodeControls
                 if (flagTitleSupportHtml != value)
                 {
                     flagTitleSupportHtml = value;
-                    SetFlag(EditFlag.TitleSupportHtml, value);
+                    SetFlag(EditFlag.SupportHtml, value);
                     OnControlChanged(eNodeControlChangeType.Style);
                 }
             }
@@ -141,14 +141,14 @@ namespace QuataVik.FlexibleTreeView.NodeControls
                 if (flagTitleWrapMode != value)
                 {
                     flagTitleWrapMode = value;
-                    SetFlag(EditFlag.TitleSupportWrap, IsWrapSupported());
+                    SetFlag(EditFlag.WordWrap, IsWrapSupported());
                     OnControlChanged(eNodeControlChangeType.WrapMode);
                 }
             }
         }
         private bool ShouldSerializeTitleWrapMode()
         {
-            return TitleWrapMode != eTextWrapMode.NoWrap;
+            return TitleWrapMode != eTextWrapMode.Disabled;
         }
         /// <summary>
         /// Gets or sets the padding between the title and a node control when expanded.
@@ -298,7 +298,7 @@ namespace QuataVik.FlexibleTreeView.NodeControls
                 if (TitleWrapMode == eTextWrapMode.WordWrap) opt |= eTextOptions.WrapText;
 
                 #region Title
-                if (Treeview.HighlightTags()) opt |= eTextOptions.HighlightTag;
+                if (Treeview.IsTagHighlightingEnabled()) opt |= eTextOptions.HighlightTag;
                 string title = GetTitleText(node);
                 Font titleFont = null;
                 if (!string.IsNullOrEmpty(title))
@@ -350,7 +350,7 @@ namespace QuataVik.FlexibleTreeView.NodeControls
         /// <returns>True if a control supports title word wrap</returns>
         protected virtual bool IsWrapSupported()
         {
-            return TitleWrapMode != eTextWrapMode.NoWrap;
+            return TitleWrapMode != eTextWrapMode.Disabled;
         }
         /// <summary>
         /// Gets a title text of the node control.
@@ -416,7 +416,7 @@ namespace QuataVik.FlexibleTreeView.NodeControls
         }
         private Size MeasureTitleSize(string text, Font font, DrawContext context)
         {
-            return MeasureText(text, context, font, TitleSupportHtml, TitleWrapMode != eTextWrapMode.NoWrap);
+            return MeasureText(text, context, font, TitleSupportHtml, TitleWrapMode != eTextWrapMode.Disabled);
         }
         /// <summary>
         /// Determines if the node control's title is expanded.
@@ -482,7 +482,7 @@ namespace QuataVik.FlexibleTreeView.NodeControls
             int clientHeight = context.Bounds.Height;
             context.Bounds.Height = titleHeight;
             eTextOptions opt = eTextOptions.SupportHtml;
-            if (TitleWrapMode != eTextWrapMode.NoWrap) opt |= eTextOptions.WrapText;
+            if (TitleWrapMode != eTextWrapMode.Disabled) opt |= eTextOptions.WrapText;
             var tag = HtmlTextHelper.HitTestTag(title, context, titleFont, formatTitle, opt);
             context.Bounds.Height = clientHeight;
             return tag;

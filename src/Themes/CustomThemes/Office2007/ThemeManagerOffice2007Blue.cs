@@ -2,8 +2,8 @@ namespace QuataVik.FlexibleTreeView.Themes.CustomThemes.Office2007
 {
 	#region Using directives
     
-    using System;
-    using System.Drawing;
+    using global::System;
+    using global::System.Drawing;
     using QuataVik.FlexibleTreeView.Drawing;
     using QuataVik.FlexibleTreeView.Exceptions;
     using QuataVik.FlexibleTreeView.Helpers;
@@ -14,6 +14,11 @@ namespace QuataVik.FlexibleTreeView.Themes.CustomThemes.Office2007
     
 	public class ThemeManagerOffice2007Blue: ThemeManager 
 	{
+		public ThemeManagerOffice2007Blue()
+		{
+			this.ControlRenderers.Add(eControlRender.Button, new NodeThemeRenderer());
+			this.ControlRenderers.Add(eControlRender.ProgressBar, new ProgressBarRenderer3());
+		}
 	
 		#region Properties
 		public override eVisualTheme SupportedTheme
@@ -44,11 +49,11 @@ namespace QuataVik.FlexibleTreeView.Themes.CustomThemes.Office2007
 			this.Colors[eColor.HotNodeBorder] = Color.FromArgb(156, 222, 255);
 			this.Colors.Gradients.CreateAndSet(eColorGradient.HotNodeBkgnd, Color.FromArgb(239, 255, 255), Color.FromArgb(214, 239, 255), eGradientAngle.TopToBottom);
 			this.Colors[eColor.HotNodeBorderInactive] = Color.FromArgb(150, this.Colors[eColor.HotNodeBorder]);
-			ColorGradient g = this.Colors.Gradients.epq(eColorGradient.HotNodeBkgnd, false, false);
+			ColorGradient g = this.Colors.Gradients.Lookup(eColorGradient.HotNodeBkgnd, false, false);
 			this.Colors.Gradients.CreateAndSet(eColorGradient.HotNodeBkgndInactive, Color.FromArgb(150, g.Top), Color.FromArgb(150, g.Bottom), eGradientAngle.TopToBottom);
 			this.Colors[eColor.HotDisabledNodeBorder] = this.Colors[eColor.HotNodeBorder];
-			g = this.Colors.Gradients.epq(eColorGradient.HotNodeBkgnd, false, false).SoftClone();
-			this.Colors.Gradients.epq(eColorGradient.HotDisabledNodeBkgnd, g, false);
+			g = this.Colors.Gradients.Lookup(eColorGradient.HotNodeBkgnd, false, false).SoftClone();
+			this.Colors.Gradients.AssignGradient(eColorGradient.HotDisabledNodeBkgnd, g, false);
 			this.Colors[eColor.NodeSelectionRectBorder] = Color.FromArgb(147, 145, 176);
 			this.Colors[eColor.NodeSelectionRectBkgnd] = Color.FromArgb(50, Color.Gray);
 			this.Colors[eColor.SelectedNodeBorder] = Color.FromArgb(135, 159, 183);
@@ -56,28 +61,28 @@ namespace QuataVik.FlexibleTreeView.Themes.CustomThemes.Office2007
 			this.Colors[eColor.SelectedNodeBorderInactive] = Color.FromArgb(182, 225, 252);
 			this.Colors.Gradients.CreateAndSet(eColorGradient.SelectedNodeBkgndInactive, Color.FromArgb(235, 249, 253), Color.FromArgb(211, 240, 246), eGradientAngle.TopToBottom);
 			this.Colors[eColor.SelectedDisabledNodeBorder] = this.Colors[eColor.SelectedNodeBorder];
-			g = this.Colors.Gradients.epq(eColorGradient.SelectedNodeBkgnd, false, false).SoftClone();
-			this.Colors.Gradients.epq(eColorGradient.SelectedDisabledNodeBkgnd, g, false);
+			g = this.Colors.Gradients.Lookup(eColorGradient.SelectedNodeBkgnd, false, false).SoftClone();
+			this.Colors.Gradients.AssignGradient(eColorGradient.SelectedDisabledNodeBkgnd, g, false);
 			this.Colors[eColor.FocusRectForeground] = Color.Black;
-			this.Colors[eColor.FocusRectBkgnd] = GraphicsHelper.MergeColors(Color.White, this.Colors[eColor.FocusRectForeground], 50);
+			this.Colors[eColor.FocusRectBkgnd] = GraphicsHelper.GetMixedColor(Color.White, this.Colors[eColor.FocusRectForeground], 50);
 			this.Colors[eColor.FocusedNodeBorder] = this.Colors[eColor.SelectedNodeBorder];
-			g = this.Colors.Gradients.epq(eColorGradient.SelectedNodeBkgnd, false, false).SoftClone();
-			this.Colors.Gradients.epq(eColorGradient.FocusedNodeBkgnd, g, false);
+			g = this.Colors.Gradients.Lookup(eColorGradient.SelectedNodeBkgnd, false, false).SoftClone();
+			this.Colors.Gradients.AssignGradient(eColorGradient.FocusedNodeBkgnd, g, false);
 			this.Colors[eColor.FocusedNodeBorderInactive] = this.Colors[eColor.SelectedNodeBorderInactive];
-			g = this.Colors.Gradients.epq(eColorGradient.SelectedNodeBkgndInactive, false, false).SoftClone();
-			this.Colors.Gradients.epq(eColorGradient.FocusedNodeBkgndInactive, g, false);
+			g = this.Colors.Gradients.Lookup(eColorGradient.SelectedNodeBkgndInactive, false, false).SoftClone();
+			this.Colors.Gradients.AssignGradient(eColorGradient.FocusedNodeBkgndInactive, g, false);
 			this.Colors[eColor.FocusedDisabledNodeBorder] = this.Colors[eColor.FocusedNodeBorder];
-			g = this.Colors.Gradients.epq(eColorGradient.FocusedNodeBkgnd, false, false).SoftClone();
-			this.Colors.Gradients.epq(eColorGradient.FocusedDisabledNodeBkgnd, g, false);
+			g = this.Colors.Gradients.Lookup(eColorGradient.FocusedNodeBkgnd, false, false).SoftClone();
+			this.Colors.Gradients.AssignGradient(eColorGradient.FocusedDisabledNodeBkgnd, g, false);
 			this.Colors[eColor.SoftSelectedNodeBorder] = this.Colors[eColor.HotNodeBorder];
-			g = this.Colors.Gradients.epq(eColorGradient.HotNodeBkgnd, false, false).SoftClone();
-			this.Colors.Gradients.epq(eColorGradient.SoftSelectedNodeBkgnd, g, false);
+			g = this.Colors.Gradients.Lookup(eColorGradient.HotNodeBkgnd, false, false).SoftClone();
+			this.Colors.Gradients.AssignGradient(eColorGradient.SoftSelectedNodeBkgnd, g, false);
 			this.Colors[eColor.SoftSelectedNodeBorderInactive] = Color.FromArgb(150, this.Colors[eColor.SoftSelectedNodeBorder]);
-			g = this.Colors.Gradients.epq(eColorGradient.SoftSelectedNodeBkgnd, false, false);
+			g = this.Colors.Gradients.Lookup(eColorGradient.SoftSelectedNodeBkgnd, false, false);
 			this.Colors.Gradients.CreateAndSet(eColorGradient.SoftSelectedNodeBkgndInactive, Color.FromArgb(150, g.Top), Color.FromArgb(150, g.Bottom), eGradientAngle.TopToBottom);
 			this.Colors[eColor.SoftSelectedDisabledNodeBorder] = this.Colors[eColor.SoftSelectedNodeBorder];
-			g = this.Colors.Gradients.epq(eColorGradient.SoftSelectedNodeBkgnd, false, false).SoftClone();
-			this.Colors.Gradients.epq(eColorGradient.SoftSelectedDisabledNodeBkgnd, g, false);
+			g = this.Colors.Gradients.Lookup(eColorGradient.SoftSelectedNodeBkgnd, false, false).SoftClone();
+			this.Colors.Gradients.AssignGradient(eColorGradient.SoftSelectedDisabledNodeBkgnd, g, false);
 			this.Colors.Gradients.CreateAndSet(eColorGradient.EvenRowBkgnd, Color.FromArgb(237, 246, 255));
 			this.Colors.Gradients.CreateAndSet(eColorGradient.OddRowBkgnd, Color.Empty);
 			this.Colors.Gradients.CreateAndSet(eColorGradient.TreeviewBackground, Color.White, Color.White, eGradientAngle.TopToBottom);

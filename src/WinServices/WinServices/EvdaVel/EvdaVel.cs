@@ -247,19 +247,24 @@ internal sealed class EntryWriter : IKeyValueWriter
 
 internal sealed class TreeColumnHandler : TreeColumnHeader
 {
+    public TreeColumnHandler(QuataVik.FlexibleTreeView.FlexibleTreeView treeview)
+        : base(treeview, null)
+    {
+    }
+
     public void AttachColumns(TreeColumn column, TreeColumnControl control)
     {
-        Column(column);
-        ColumnControl(control);
+        Column = column;
+        ColumnControl = control;
     }
 
     internal override void HandleMouseDown(MouseActionArgs args, DrawContext context)
     {
-        ObjectBounds columnBounds = Column().Bounds;
-        ObjectBounds controlBounds = Column().GetControlBounds(ColumnControl());
+        ObjectBounds columnBounds = Column.Bounds;
+        ObjectBounds controlBounds = Column.GetControlBounds(ColumnControl);
         Rectangle rowBounds = TreeViewHost.GetRowBounds();
         context.Bounds = new Rectangle(columnBounds.StartPos + controlBounds.StartPos - TreeViewHost.ScrollXShift, rowBounds.Y, controlBounds.Size, rowBounds.Height);
-        ColumnControl().MouseDown(args, context);
+        ColumnControl.MouseDown(args, context);
     }
 }
 

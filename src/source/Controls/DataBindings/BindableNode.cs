@@ -31,6 +31,16 @@ namespace QuataVik.FlexibleTreeView.DataBinding
 
         /// <summary>
         /// Initializes a new instance of the 
+        /// <see cref="QuataVik.FlexibleTreeView.DataBinding.BindableNode"/> class
+        /// without an identifier (used by <see cref="CreateInstance"/>).
+        /// </summary>
+        protected BindableNode() :
+                 base()
+        {
+        }
+
+        /// <summary>
+        /// Initializes a new instance of the 
         /// <see cref="QuataVik.FlexibleTreeView.DataBinding.BindableNode"/> class.
         /// </summary>
         /// <param name="id">An object that uniquely identifies the node

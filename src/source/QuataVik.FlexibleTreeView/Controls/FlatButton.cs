@@ -6,7 +6,7 @@ using System.ComponentModel;
 using System.Drawing.Design;
 using eTextRenderingHint = System.Drawing.Text.TextRenderingHint;
 
-namespace QuataVik.FlexibleTreeView
+namespace QuataVik.FlexibleTreeView.Controls
 {
 	/// <summary>Represents a clickable button control that uses flat style and
 	/// can have a different border color when hot and a different text color when disabled.</summary>
@@ -133,7 +133,7 @@ namespace QuataVik.FlexibleTreeView
 
 			if (Image != null)
 			{
-				Point vPoint = GraphicsHelper.GetImageLocation(ImageAlign, ref vBounds, Image.Size);
+				Point vPoint = GraphicsHelper.CalculatePoint(ImageAlign, ref vBounds, Image.Size);
 				vPoint.X += ImageHorzShift;
 				e.Graphics.DrawImage(Image, vPoint.X, vPoint.Y, Image.Width, Image.Height);
 			}

@@ -455,7 +455,7 @@ namespace QuataVik.FlexibleTreeView.NodeControls
 			{
 				return bounds.Location;
 			}
-			Point result = GraphicsHelper.AlignContent(ContentAlign, ref bounds, controlBounds);
+			Point result = GraphicsHelper.CalculatePoint(ContentAlign, ref bounds, controlBounds);
 			return new Point(Math.Max(result.X, bounds.X), Math.Max(result.Y, bounds.Y));
 		}
 
@@ -520,7 +520,7 @@ namespace QuataVik.FlexibleTreeView.NodeControls
 
 		protected internal virtual void MouseDownPreProcess(MouseActionArgs args, DrawContext context)
 		{
-			if (IsInternal || !args.Node.Enabled || !HasFlag(EditFlag.HtmlEnabled))
+			if (IsInternal || !args.Node.Enabled || !HasFlag(EditFlag.SupportHtml))
 			{
 				return;
 			}
@@ -556,7 +556,7 @@ namespace QuataVik.FlexibleTreeView.NodeControls
 		protected internal virtual void MouseMove(MouseActionArgs args, DrawContext context)
 		{
 			HostingHotNode = args.Node;
-			if (!IsInternal && HasFlag(EditFlag.HtmlEnabled) && Treeview.CanStartDragDrop())
+			if (!IsInternal && HasFlag(EditFlag.SupportHtml) && Treeview.CanStartDragDrop())
 			{
 				HtmlTextTag htmlTag = GetHtmlTag(args.Node, context);
 				if (htmlTag?.Link != null && args.Node.Enabled)
@@ -604,7 +604,7 @@ namespace QuataVik.FlexibleTreeView.NodeControls
 				return;
 			}
 			Treeview.ResetCursor();
-			if (HasFlag(EditFlag.HtmlEnabled))
+			if (HasFlag(EditFlag.SupportHtml))
 			{
 				Invalidate();
 			}
@@ -778,9 +778,14 @@ namespace QuataVik.FlexibleTreeView.NodeControls
 			OnControlChanged(eNodeControlChangeType.Visibility);
 		}
 
-		protected internal virtual Boolean IsVisibleForNode(Node node)
+		protected internal virtual bool? IsVisibleForNode(Node node)
 		{
-			return Boolean.Undefined;
+			return null;
+		}
+
+		protected virtual HtmlTextTag GetHtmlTag(Node node, DrawContext context)
+		{
+			throw new InvalidOperationException();
 		}
 	}
 }

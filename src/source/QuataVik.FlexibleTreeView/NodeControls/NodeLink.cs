@@ -17,7 +17,7 @@ namespace QuataVik.FlexibleTreeView.NodeControls
         {
             DataFieldName = ResourceStrings.GetString(-552951324);
             LinkDataFieldName = ResourceStrings.GetString(-552951317);
-            SetFlag(EditFlag.CustomBinding, true);
+            SetFlag(EditFlag.SupportHtml, true);
         }
 
         protected override bool ShouldSerializeDataFieldName()
@@ -81,7 +81,7 @@ namespace QuataVik.FlexibleTreeView.NodeControls
                 if (_wrapMode != value)
                 {
                     _wrapMode = value;
-                    SetFlag(EditFlag.Wrap, _wrapMode != eTextWrapMode.NoWrap);
+                    SetFlag(EditFlag.WordWrap, _wrapMode != eTextWrapMode.Disabled);
                     OnControlChanged(eNodeControlChangeType.WrapMode);
                 }
             }
@@ -89,7 +89,7 @@ namespace QuataVik.FlexibleTreeView.NodeControls
 
         private bool ShouldSerializeTextWrapMode()
         {
-            return (this.TextWrapMode != eTextWrapMode.NoWrap);
+            return (this.TextWrapMode != eTextWrapMode.Disabled);
         }
 
         public override string GetValueAsString(Node node)
@@ -105,7 +105,7 @@ namespace QuataVik.FlexibleTreeView.NodeControls
             var text = GetValueAsString(node);
             var font = GetFont(node, context);
 
-            return MeasureText(text, context, font, true, (this.TextWrapMode != eTextWrapMode.NoWrap));
+            return MeasureText(text, context, font, true, (this.TextWrapMode != eTextWrapMode.Disabled));
         }
 
         protected internal override void Draw(Node node, DrawContext context)
@@ -117,7 +117,7 @@ namespace QuataVik.FlexibleTreeView.NodeControls
 
             eTextOptions textOptions = eTextOptions.SupportHtml;
 
-            if (this.TextWrapMode != eTextWrapMode.NoWrap)
+            if (this.TextWrapMode != eTextWrapMode.Disabled)
             {
                 textOptions |= eTextOptions.WrapText;
             }
@@ -138,7 +138,7 @@ namespace QuataVik.FlexibleTreeView.NodeControls
 
             eTextOptions textOptions = eTextOptions.SupportHtml;
 
-            if (this.TextWrapMode != eTextWrapMode.NoWrap)
+            if (this.TextWrapMode != eTextWrapMode.Disabled)
             {
                 textOptions |= eTextOptions.WrapText;
             }

@@ -83,7 +83,7 @@ namespace QuataVik.FlexibleTreeView.NodeControls
 
             Rectangle rect = context.Bounds;
 
-            ApplyPaddingToRect(ref rect, isMeasurement: false);
+            ApplyPaddingToRect(ref rect, add: false);
 
             rect.Width = markerWidth;
 

@@ -1,3 +1,4 @@
+using System.Drawing;
 using System.Windows.Forms;
 using QuataVik.FlexibleTreeView.Themes;
 using QuataVik.FlexibleTreeView.Nodes;

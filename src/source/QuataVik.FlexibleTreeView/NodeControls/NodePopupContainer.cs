@@ -12,14 +12,14 @@ namespace QuataVik.FlexibleTreeView.NodeControls
         {
             var size = Size.Empty;
 
-            Treeview?.RaiseNodeControlPaint(node, this, context, ref size);
+            Treeview?.OnMeasureNodeControl(node, this, context, ref size);
 
             return size;
         }
 
         protected internal override void Draw(Node node, DrawContext context)
         {
-            Treeview?.RaiseNodeControlPaint(node, this, context);
+            Treeview?.OnPaintNodeControl(node, this, context);
         }
     }
 }

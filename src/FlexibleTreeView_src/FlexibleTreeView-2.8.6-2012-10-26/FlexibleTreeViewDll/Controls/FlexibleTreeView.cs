@@ -2,9 +2,6 @@ using System;
 using System.Windows.Forms;
 using QuataVik.FlexibleTreeView.NodeControls;
 using QuataVik.FlexibleTreeView.Nodes;
-using QuataVik.FlexibleTreeView.Rendering;
-using QuataVik.FlexibleTreeView.Editors;
-using QuataVik.FlexibleTreeView.Editing;
 
 namespace QuataVik.FlexibleTreeView
 {

@@ -1,6 +1,4 @@
-using QuataVik.FlexibleTreeView.Rendering;
 using QuataVik.FlexibleTreeView.Nodes;
-using QuataVik.FlexibleTreeView.Nodes.Arguments;
 
 namespace QuataVik.FlexibleTreeView.NodeControls
 {

@@ -1,5 +1,4 @@
 using System.Windows.Forms;
-using QuataVik.FlexibleTreeView.Nodes.Arguments;
 
 namespace QuataVik.FlexibleTreeView.Nodes
 {

@@ -11,20 +11,20 @@ using System.Drawing.Design;
 
 namespace QuataVik.FlexibleTreeView.Columns.Base
 {
-	public class ColumnStyle : ColumnColorCollection, IColorStore, IColorGradientStore
+	public class ColumnStyle : ColumnColorCollection, IColorPalette, IDrawProxyHost
 	{
 		private const int COLOR_COUNT = 16;
 		private const int COLOR_FIRST_ID = 88;
 
         #region Internal fields
 		[DebuggerBrowsable(DebuggerBrowsableState.Never)]
-		private readonly ColorChangedCallback _changeCallback;
+		private readonly ActionCallback _changeCallback;
 
 		[DebuggerBrowsable(DebuggerBrowsableState.Never)]
-		private GetColorHandler _getColor;
+		private Drawing.GetColorHandler _getColor;
 
 		[DebuggerBrowsable(DebuggerBrowsableState.Never)]
-		private GetColorGradientHandler _getColorGradient;
+		private Drawing.GetColorGradientHandler _getColorGradient;
 
 		[DebuggerBrowsable(DebuggerBrowsableState.Never)]
 		private readonly ColorGradientStorage _colorGradients;
@@ -34,7 +34,7 @@ namespace QuataVik.FlexibleTreeView.Columns.Base
         #endregion
 
 
-		internal ColumnStyle(ColorChangedCallback changeCallback)
+		internal ColumnStyle(ActionCallback changeCallback)
 		{
 			_colors = new Color[COLOR_COUNT];
 

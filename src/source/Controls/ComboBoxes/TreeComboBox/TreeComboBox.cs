@@ -6,6 +6,7 @@ using System.Windows.Forms;
 using QuataVik.FlexibleTreeView.Events;
 using QuataVik.FlexibleTreeView.Events.Treeviews;
 using QuataVik.FlexibleTreeView.Nodes;
+using QuataVik.FlexibleTreeView.Controls.Popup;
 
 namespace QuataVik.FlexibleTreeView.Controls.TreeComboBox
 {

@@ -181,7 +181,7 @@ namespace QuataVik.FlexibleTreeView.Themes.CustomThemes.System
             Colors[eColor.TextEnabledHot] = Colors[eColor.TextEnabled];
             Colors[eColor.TextEnabledHotInactive] = Colors[eColor.TextEnabledSelectedInactive];
             Colors[eColor.TextDisabled] = SystemColors.GrayText;
-            Colors[eColor.TextDisabledSelected] = GraphicsHelper.MergeColors(Color.White, Colors[eColor.TextEnabledSelected], 50);
+            Colors[eColor.TextDisabledSelected] = GraphicsHelper.GetMixedColor(Color.White, Colors[eColor.TextEnabledSelected], 50);
             Colors[eColor.TextDisabledFocused] = Colors[eColor.TextDisabledSelected];
             Colors[eColor.TextDisabledHot] = Colors[eColor.TextDisabled];
             Colors[eColor.LinkForeColor] = Color.Blue;
@@ -192,8 +192,8 @@ namespace QuataVik.FlexibleTreeView.Themes.CustomThemes.System
             Colors[eColor.HotNodeBorderInactive] = Color.FromArgb(50, Colors[eColor.HotNodeBorder]);
             Colors.Gradients.CreateAndSet(eColorGradient.HotNodeBkgndInactive, Color.FromArgb(50, SystemColors.Highlight));
             Colors[eColor.HotDisabledNodeBorder] = Colors[eColor.HotNodeBorder];
-            var cg = Colors.Gradients.Get(eColorGradient.HotNodeBkgnd, false, false).SoftClone();
-            Colors.Gradients.Set(eColorGradient.HotDisabledNodeBkgnd, cg, false);
+            var cg = Colors.Gradients.Lookup(eColorGradient.HotNodeBkgnd, false, false).SoftClone();
+            Colors.Gradients.AssignGradient(eColorGradient.HotDisabledNodeBkgnd, cg, false);
             Colors[eColor.NodeSelectionRectBorder] = Color.Silver;
             Colors[eColor.NodeSelectionRectBkgnd] = Color.FromArgb(50, Color.Gray);
             Colors[eColor.SelectedNodeBorder] = Color.FromArgb(182, 225, 252);
@@ -201,28 +201,28 @@ namespace QuataVik.FlexibleTreeView.Themes.CustomThemes.System
             Colors[eColor.SelectedNodeBorderInactive] = Color.FromArgb(182, 225, 252);
             Colors.Gradients.CreateAndSet(eColorGradient.SelectedNodeBkgndInactive, Color.FromArgb(110, SystemColors.Highlight));
             Colors[eColor.SelectedDisabledNodeBorder] = Colors[eColor.SelectedNodeBorder];
-            cg = Colors.Gradients.Get(eColorGradient.SelectedNodeBkgnd, false, false).SoftClone();
-            Colors.Gradients.Set(eColorGradient.SelectedDisabledNodeBkgnd, cg, false);
+            cg = Colors.Gradients.Lookup(eColorGradient.SelectedNodeBkgnd, false, false).SoftClone();
+            Colors.Gradients.AssignGradient(eColorGradient.SelectedDisabledNodeBkgnd, cg, false);
             Colors[eColor.FocusRectForeground] = Color.Black;
-            Colors[eColor.FocusRectBkgnd] = GraphicsHelper.MergeColors(Color.White, Colors[eColor.FocusRectForeground], 50);
+            Colors[eColor.FocusRectBkgnd] = GraphicsHelper.GetMixedColor(Color.White, Colors[eColor.FocusRectForeground], 50);
             Colors[eColor.FocusedNodeBorder] = Colors[eColor.SelectedNodeBorder];
-            cg = Colors.Gradients.Get(eColorGradient.SelectedNodeBkgnd, false, false).SoftClone();
-            Colors.Gradients.Set(eColorGradient.FocusedNodeBkgnd, cg, false);
+            cg = Colors.Gradients.Lookup(eColorGradient.SelectedNodeBkgnd, false, false).SoftClone();
+            Colors.Gradients.AssignGradient(eColorGradient.FocusedNodeBkgnd, cg, false);
             Colors[eColor.FocusedNodeBorderInactive] = Colors[eColor.SelectedNodeBorderInactive];
-            cg = Colors.Gradients.Get(eColorGradient.SelectedNodeBkgndInactive, false, false).SoftClone();
-            Colors.Gradients.Set(eColorGradient.FocusedNodeBkgndInactive, cg, false);
+            cg = Colors.Gradients.Lookup(eColorGradient.SelectedNodeBkgndInactive, false, false).SoftClone();
+            Colors.Gradients.AssignGradient(eColorGradient.FocusedNodeBkgndInactive, cg, false);
             Colors[eColor.FocusedDisabledNodeBorder] = Colors[eColor.FocusedNodeBorder];
-            cg = Colors.Gradients.Get(eColorGradient.FocusedNodeBkgnd, false, false).SoftClone();
-            Colors.Gradients.Set(eColorGradient.FocusedDisabledNodeBkgnd, cg, false);
+            cg = Colors.Gradients.Lookup(eColorGradient.FocusedNodeBkgnd, false, false).SoftClone();
+            Colors.Gradients.AssignGradient(eColorGradient.FocusedDisabledNodeBkgnd, cg, false);
             Colors[eColor.SoftSelectedNodeBorder] = Colors[eColor.HotNodeBorder];
-            cg = Colors.Gradients.Get(eColorGradient.HotNodeBkgnd, false, false).SoftClone();
-            Colors.Gradients.Set(eColorGradient.SoftSelectedNodeBkgnd, cg, false);
+            cg = Colors.Gradients.Lookup(eColorGradient.HotNodeBkgnd, false, false).SoftClone();
+            Colors.Gradients.AssignGradient(eColorGradient.SoftSelectedNodeBkgnd, cg, false);
             Colors[eColor.SoftSelectedNodeBorderInactive] = Color.FromArgb(50, Colors[eColor.SoftSelectedNodeBorder]);
-            var cg1 = Colors.Gradients.Get(eColorGradient.SoftSelectedNodeBkgnd, false, false);
+            var cg1 = Colors.Gradients.Lookup(eColorGradient.SoftSelectedNodeBkgnd, false, false);
             Colors.Gradients.CreateAndSet(eColorGradient.SoftSelectedNodeBkgndInactive, Color.FromArgb(50, cg1.Top), Color.FromArgb(50, cg1.Bottom), eGradientAngle.TopToBottom);
             Colors[eColor.SoftSelectedDisabledNodeBorder] = Colors[eColor.SoftSelectedNodeBorder];
-            cg = Colors.Gradients.Get(eColorGradient.SoftSelectedNodeBkgnd, false, false).SoftClone();
-            Colors.Gradients.Set(eColorGradient.SoftSelectedDisabledNodeBkgnd, cg, false);
+            cg = Colors.Gradients.Lookup(eColorGradient.SoftSelectedNodeBkgnd, false, false).SoftClone();
+            Colors.Gradients.AssignGradient(eColorGradient.SoftSelectedDisabledNodeBkgnd, cg, false);
 
             Colors.Gradients.CreateAndSet(eColorGradient.EvenRowBkgnd, Color.FromArgb(50, Color.Gray));      
             Colors.Gradients.CreateAndSet(eColorGradient.OddRowBkgnd, Color.Empty);
@@ -520,7 +520,7 @@ namespace QuataVik.FlexibleTreeView.Themes.CustomThemes.System
                 case eVisualElement.ColumnBackgroundPressed:
                     context.Graphics.FillRectangle(SystemBrushes.Control, rect);
 
-                    using (var pen = new Pen(ThemeManager.GetResourceTracker().GetColorBrush(Color.White)))
+                    using (var pen = new Pen(ThemeManager.GetResourceTracker().GetSolidBrush(Color.White)))
                     {
                         context.Graphics.DrawLine(pen, rect.X, rect.Y, rect.X, rect.Bottom - 2);
                         context.Graphics.DrawLine(pen, rect.X, rect.Y, rect.Right - 2, rect.Y);

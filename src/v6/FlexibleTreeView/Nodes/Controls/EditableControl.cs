@@ -104,8 +104,8 @@ namespace QuataVik.FlexibleTreeView.NodeControls
             {
                 if (_editable != value)
                 {
-                    if (value && HasFlag(EditFlag.RestrictedEditable))
-                        OnFlagsChanged(EditFlag.RestrictedEditable);
+                    if (value && HasFlag(EditFlag.SupportHtml))
+                        OnFlagsChanged(EditFlag.SupportHtml);
                     _editable = value;
                 }
             }
@@ -173,19 +173,19 @@ namespace QuataVik.FlexibleTreeView.NodeControls
         {
             if (!args.Node.Enabled || !args.Node.IsSelected)
                 return false;
-            if (Treeview.Values.Get<bool>(StateKey.SuppressNextMouseAction))
+            if (Treeview.Values.FindOrDefault<bool>(StateKey.SuppressNextMouseAction))
             {
                 Treeview.Values[StateKey.SuppressNextMouseAction] = false;
                 return false;
             }
-            if (Treeview.FocusedNode == null || Treeview.Values.Get<NodeControl>(StateKey.FocusedControl) != this)
+            if (Treeview.FocusedNode == null || Treeview.Values.FindOrDefault<NodeControl>(StateKey.FocusedControl) != this)
                 return false;
             switch (EditStartMode)
             {
                 case eEditStartMode.ShortcutKey:
                     return false;
                 case eEditStartMode.ClickOnSelected:
-                    if (!Treeview.Values.Get<bool>(StateKey.IsMouseOver))
+                    if (!Treeview.Values.FindOrDefault<bool>(StateKey.IsMouseOver))
                         return false;
                     break;
                 default:

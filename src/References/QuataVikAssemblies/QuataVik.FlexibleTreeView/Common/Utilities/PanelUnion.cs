@@ -47,7 +47,7 @@ internal sealed class ControlContainerTracker
 				for (int i = 0; i < containerSettings.Count; i++)
 				{
 					ControlContainer val = containerSettings[i];
-					if (!val.InUse) {
+					if (!val.rendered) {
 						if (attached && val.Control != null) {
 							if (val.Control.Focused || IsChildControlFocused(val.Control.Controls))
 								node.Treeview.Focus();
@@ -78,7 +78,7 @@ internal sealed class ControlContainerTracker
 		if (val != null) {
 			int i = 0;
 			while (i < val.Count) {
-				val[i].InUse = false;
+				val[i].rendered = false;
 				i++;
 			}
 		}

@@ -1,0 +1,9 @@
+namespace QuataVik.FlexibleTreeView.Themes.ControlRenderers.Base
+{
+    public enum ButtonState
+    {
+        Normal,
+        Hot,
+        Pressed
+    }
+}
