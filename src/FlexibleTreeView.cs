@@ -14,23 +14,17 @@ using QuataVik.FlexibleTreeView.Components.ScrollBars;
 using QuataVik.FlexibleTreeView.Components.Tooltips;
 using QuataVik.FlexibleTreeView.DataBinding;
 using QuataVik.FlexibleTreeView.Drawing;
-using QuataVik.FlexibleTreeView.Drawing.Colors;
 using QuataVik.FlexibleTreeView.DragDrop;
 using QuataVik.FlexibleTreeView.Enums;
 using QuataVik.FlexibleTreeView.Events;
 using QuataVik.FlexibleTreeView.Events.Columns;
-using QuataVik.FlexibleTreeView.Events.Drawing;
 using QuataVik.FlexibleTreeView.Events.Nodes;
 using QuataVik.FlexibleTreeView.Events.NodeControls;
 using QuataVik.FlexibleTreeView.Exceptions;
 using QuataVik.FlexibleTreeView.Nodes;
-using QuataVik.FlexibleTreeView.Nodes.Base;
 using QuataVik.FlexibleTreeView.Nodes.Styles;
 using QuataVik.FlexibleTreeView.NodeControls;
-using QuataVik.FlexibleTreeView.Parsing;
-using QuataVik.FlexibleTreeView.Serializations;
 using QuataVik.FlexibleTreeView.Text;
-using QuataVik.FlexibleTreeView.Text.Enums;
 using QuataVik.FlexibleTreeView.Themes;
 using QuataVik.FlexibleTreeView.Themes.ResourceCollections;
 
@@ -52,7 +46,7 @@ namespace QuataVik.FlexibleTreeView
 
 		private readonly Dictionary<Node, int> autoCollapseTimes = new Dictionary<Node, int>();
 
-		private readonly ColumnContext columnContext = new ColumnContext();
+		private readonly ColumnContext columnContext = new ColumnContext(eColumnVisualState.Normal, false);
 
 		private readonly IList<TreeColumn> pendingAutoSizeColumns = new List<TreeColumn>();
 

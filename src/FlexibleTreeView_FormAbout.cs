@@ -48,7 +48,60 @@ namespace QuataVik.FlexibleTreeView {
         }
 
         #endregion
+        #region Show
+
+        /// <summary>
+        /// Shows the about dialog with the state of the given licence.
+        /// </summary>
+        /// <param name="info">The licence shown by the dialog; null stands for an unlicensed copy.</param>
+        /// <param name="message">The message of the licence check, shown in a trial; null for none.</param>
+        internal static void ShowAbout( AboutInfo info, string message ) {
+            using ( FormAbout form = new FormAbout( info ) ) {
+                form.errorText = message;
+                form.ShowDialog();
+            }
+        }
+
+        #endregion
         #region ConfigureControls
+
+        /// <summary>
+        /// Fills the controls with the product and the state of the licence.
+        /// </summary>
+        /// <param name="info">The licence to show.</param>
+        private void ConfigureControls( AboutInfo info ) {
+            aboutInfo = info;
+            isTrial = info == null || ( info.IsTrial() && !info.IsActivated );
+
+            System.Reflection.Assembly assembly = typeof( FormAbout ).Assembly;
+            object[] products = assembly.GetCustomAttributes( typeof( System.Reflection.AssemblyProductAttribute ), false );
+            string product = products.Length > 0 ? ( (System.Reflection.AssemblyProductAttribute) products[0] ).Product : assembly.GetName().Name;
+            lblProduct.Text = product + " " + assembly.GetName().Version;
+
+            lblTrial.Text = isTrial ? Properties.Resources.AboutTrial : info.LicenseKey;
+            lblTrial.ForeColor = isTrial ? Color.Red : lblProduct.ForeColor;
+
+            mContinue.Visible = isTrial;
+            mPanelButtons.Visible = isTrial;
+        }
+
+        /// <summary>
+        /// Places the values beside their captions and shows the message of the licence check.
+        /// </summary>
+        private void ConfigureControlsPosition() {
+            int left = Math.Max( lblProductCaption.Right, lblLicenseCaption.Right ) + 6;
+            int right = mContinue.Visible ? mContinue.Left - 4 : mPanelInfo.ClientSize.Width - 4;
+
+            lblProduct.Left = left;
+            lblProduct.Width = Math.Max( right - left, 0 );
+            lblTrial.Left = left;
+            lblTrial.Width = Math.Max( right - left, 0 );
+
+            if ( isTrial ) {
+                lblDemonstration.Text = string.IsNullOrEmpty( errorText ) ? Properties.Resources.AboutDemonstration : errorText;
+                lblDemonstration.Width = Math.Max( mBuy.Left - lblDemonstration.Left - 9, 0 );
+            }
+        }
 
         /// <summary>
         /// Resizes the dialog to the total height of the visible panels.
@@ -128,6 +181,15 @@ namespace QuataVik.FlexibleTreeView {
         /// <param name="sender">Event object sender.</param>
         /// <param name="e">Event's arguments.</param>
         private void btnClose_Click( object sender, EventArgs e ) {
+            Close();
+        }
+
+        /// <summary>
+        /// Raises the Click event.
+        /// </summary>
+        /// <param name="sender">Event object sender.</param>
+        /// <param name="e">Event's arguments.</param>
+        private void mContinue_Click( object sender, EventArgs e ) {
             Close();
         }
 

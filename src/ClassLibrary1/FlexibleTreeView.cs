@@ -64,9 +64,9 @@ public partial class FlexibleTreeView : Control, IMessageFilter
             }
             else if (hoverStyle == eHoverStyle.SoftSelect)
             {
-                if (SoftSelectedNodeStyle.HotTracking)
+                if (SoftSelectedNodeStyle.IsSoftSelectReady)
                 {
-                    context.SelectionState = context.IsFocused ? eNodeSelectionState.HotSelected : eNodeSelectionState.HotSelectedInactive;
+                    context.SelectionState = context.IsFocused ? eNodeSelectionState.SoftSelect : eNodeSelectionState.SoftSelectInactive;
                 }
                 else
                 {
@@ -153,7 +153,7 @@ public partial class FlexibleTreeView : Control, IMessageFilter
             return;
         }
 
-        ObjectBounds columnBound = Columns.GetColumnPosition(column);
+        ObjectBounds columnBound = Columns.GetBounds(column);
 
         using (Pen pen = new Pen(Color.FromArgb(150, GetColor(eColor.ColumnNodeSeparatorLine))))
         {
@@ -173,20 +173,20 @@ public partial class FlexibleTreeView : Control, IMessageFilter
 
         if (GetNodeEditor() is ColumnDragController columnDragController)
         {
-            if (columnDragController.Column() == column)
+            if (columnDragController.Column == column)
             {
                 context.VisualState = eColumnVisualState.Pressed;
             }
         }
         else if (GetNodeEditor() is TreeColumnHeader columnHeader)
         {
-            if (columnHeader.ColumnControl() != null)
+            if (columnHeader.ColumnControl != null)
             {
-                context.HoverColumnControl = columnHeader.ColumnControl();
+                context.HoverColumnControl = columnHeader.ColumnControl;
             }
             else
             {
-                if (columnHeader.Column() == column && column.Hoverable)
+                if (columnHeader.Column == column && column.Hoverable)
                 {
                     context.VisualState = eColumnVisualState.Hot;
                 }
@@ -463,7 +463,7 @@ public partial class FlexibleTreeView : Control, IMessageFilter
 
         HideTooltip();
         StopEditTimer();
-        DragDropState.DragCanceled = false;
+        DragDropState.isLocked = false;
 
         DragOrigin = e.Location;
 
@@ -562,7 +562,7 @@ public partial class FlexibleTreeView : Control, IMessageFilter
         {
             if (e.Button == MouseButtons.Left)
             {
-                animator.StartingAt(columnTracking.Column, e.Location);
+                animator.BeginResize(columnTracking.Column, e.Location);
                 SetNodeEditor(animator);
             }
             return false;
@@ -572,7 +572,7 @@ public partial class FlexibleTreeView : Control, IMessageFilter
         {
             if (columnTracking.ColumnControl != null)
             {
-                hotkeys.StartingAt(columnTracking.Column, columnTracking.ColumnControl);
+                hotkeys.AttachColumns(columnTracking.Column, columnTracking.ColumnControl);
                 SetNodeEditor(hotkeys);
             }
             else
@@ -593,7 +593,7 @@ public partial class FlexibleTreeView : Control, IMessageFilter
         }
         else
         {
-            defaultMouseHandler.StartingAt(e);
+            defaultMouseHandler.TrySelectColumn(e);
             SetNodeEditor(defaultMouseHandler);
         }
 
@@ -737,7 +737,7 @@ public partial class FlexibleTreeView : Control, IMessageFilter
                 {
                     if (IsAnimationEnabled())
                     {
-                        if (SelectedNode != null && GraphicsHelper.GetDistance(e.Location, DragOrigin) > DragDropOptions.DragStartSensitivity)
+                        if (SelectedNode != null && GraphicsHelper.GetDist(e.Location, DragOrigin) > DragDropOptions.DragStartSensitivity)
                         {
                             List<Node> nodes = new List<Node>(SelectedNodes);
                             DragStartingEventArgsEx eventArgs = RaiseDragStarting(e.Button, nodes, DragDropEffects.Copy | DragDropEffects.Move);
@@ -750,11 +750,11 @@ public partial class FlexibleTreeView : Control, IMessageFilter
                     }
                     else if (DragDropState.IsDragging == false)
                     {
-                        if (HitTester == DisplayMode.SelectionPending && GraphicsHelper.GetDistance(e.Location, DragOrigin) > DragDropOptions.DragStartSensitivity && !IsEmpty)
+                        if (HitTester == DisplayMode.SelectionPending && GraphicsHelper.GetDist(e.Location, DragOrigin) > DragDropOptions.DragStartSensitivity && !IsEmpty)
                         {
                             Point mousePos = OffsetPointForScroll(DragOrigin, true);
-                            dropIndex = boundsCalculator.GetRowIndex(mousePos.Y);
-                            ObjectBounds selectionRectRelativeInPixels = boundsCalculator.GetRowRectBounds(null, dropIndex != -1 ? dropIndex : LastRow);
+                            dropIndex = boundsCalculator.GetNodeHeight(mousePos.Y);
+                            ObjectBounds selectionRectRelativeInPixels = boundsCalculator.GetObjectBounds(null, dropIndex != -1 ? dropIndex : LastRow);
                             focusedIndex = mousePos.Y - selectionRectRelativeInPixels.StartPos;
                             anchorNode = null;
                             HitTester = DisplayMode.Selecting;

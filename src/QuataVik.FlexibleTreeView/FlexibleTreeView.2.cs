@@ -216,7 +216,7 @@ namespace QuataVik.FlexibleTreeView
                 finally
                 {
                     this.RemoveStateFlags((UpdateFlags)1024);
-                    this.boundsCalculator.za();
+                    this.boundsCalculator.Clear();
                 }
             }
         }
@@ -260,7 +260,7 @@ namespace QuataVik.FlexibleTreeView
             {
                 node = n;
 
-                this.boundsCalculator.zc(node.Row);
+                this.boundsCalculator.ScrollToNode(node.Row);
                 int dX = 0;
                 int dY2 = 0;
 
@@ -400,7 +400,7 @@ namespace QuataVik.FlexibleTreeView
                 }
             }
 
-            ObjectBounds dimensions = this.boundsCalculator.za(node, row);
+            ObjectBounds dimensions = this.boundsCalculator.GetObjectBounds(node, row);
 
             float relP = 1f * (p.Y - NodeDisplayRectangle.Y - dimensions.StartPos) / dimensions.Size;
 
@@ -557,7 +557,7 @@ namespace QuataVik.FlexibleTreeView
                         int row = node.Row;
                         if (row != -1)
                         {
-                            this.boundsCalculator.zc(row);
+                            this.boundsCalculator.ScrollToNode(row);
                             ResetRowCache(-1);
 
                             if (node.IsFullyExpanded)
@@ -685,14 +685,14 @@ namespace QuataVik.FlexibleTreeView
 
                         if (Math.Abs(indexEventArgs.auf() - indexEventArgs.aud()) > 10)
                         {
-                            this.boundsCalculator.za();
+                            this.boundsCalculator.Clear();
                         }
                         else
                         {
                             int min = Math.Min(indexEventArgs.auf(), indexEventArgs.aud());
                             for (int i = min, maxrow = Math.Max(indexEventArgs.aud(), indexEventArgs.auf()); i <= maxrow; i++)
                             {
-                                this.boundsCalculator.zc(i);
+                                this.boundsCalculator.ScrollToNode(i);
                             }
                         }
 

@@ -2,20 +2,14 @@ namespace QuataVik.FlexibleTreeView
 {
 	using Columns;
 	using Columns.Base;
-	using Data;
 	using Drawing;
 	using Enums;
 	using Events;
 	using Events.Columns;
-	using Events.DragDrop;
 	using Events.Nodes;
 	using Events.NodeControls;
 	using Nodes;
 	using NodeControls;
-	using Properties;
-	using Selection;
-	using Styles;
-	using Style;
 	using Summaries;
 	using Themes;
 	using Themes.CustomThemes.System;
@@ -698,7 +692,7 @@ namespace QuataVik.FlexibleTreeView
 		private void RefreshNodeLayout(bool resetBounds)
 		{
 			if (resetBounds)
-				boundsCalculator.Invalidate();
+				boundsCalculator.Clear();
 			ResetRowCache(-1);
 		}
 
@@ -757,12 +751,12 @@ namespace QuataVik.FlexibleTreeView
 			if (stateFlags[262144ul])
 			{
 				int lastRow = GetVisibleRowCount();
-				int overflow = boundsCalculator.GetRowBounds(null, lastRow).RealEndPos - NodeDisplayRectangle.Height;
+				int overflow = boundsCalculator.GetObjectBounds(null, lastRow).RealEndPos - NodeDisplayRectangle.Height;
 				if (overflow > 0)
 				{
 					int row = DisplayRevision;
 					for (; overflow > 0 && row < lastRow; row++, lastRow--)
-						overflow -= boundsCalculator.GetRowBounds(null, row).RealSize;
+						overflow -= boundsCalculator.GetObjectBounds(null, row).RealSize;
 				}
 				else if (overflow != 0)
 				{
@@ -770,7 +764,7 @@ namespace QuataVik.FlexibleTreeView
 					int row = DisplayRevision;
 					for (; overflow > 0 && row > 0; row--)
 					{
-						ObjectBounds previous = boundsCalculator.GetRowBounds(null, row - 1);
+						ObjectBounds previous = boundsCalculator.GetObjectBounds(null, row - 1);
 						if (previous.RealSize > overflow)
 							break;
 						overflow -= previous.RealSize;
@@ -781,7 +775,7 @@ namespace QuataVik.FlexibleTreeView
 				int totalRows = Root.ExpandedChildrenCount;
 				visible = visibleRows < totalRows;
 				if (!visible && totalRows > 0)
-					visible = boundsCalculator.GetRowBounds(null, totalRows - 1).RealEndPos > NodeDisplayRectangle.Height;
+					visible = boundsCalculator.GetObjectBounds(null, totalRows - 1).RealEndPos > NodeDisplayRectangle.Height;
 				if (visible)
 				{
 					VertScrollBar.LargeChange = visibleRows;
@@ -886,8 +880,8 @@ namespace QuataVik.FlexibleTreeView
 			Rectangle area = NodeDisplayRectangle;
 			while (node != null)
 			{
-				boundsCalculator.CalculateRows(DisplayRevision, hoverColumnId);
-				if (boundsCalculator.GetRowBounds(node, hoverColumnId).EndPos >= area.Height)
+				boundsCalculator.SetNodeIndent(DisplayRevision, hoverColumnId);
+				if (boundsCalculator.GetObjectBounds(node, hoverColumnId).EndPos >= area.Height)
 					break;
 				node = node.NextExpandedNode;
 				if (node != null)

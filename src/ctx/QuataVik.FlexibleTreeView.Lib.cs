@@ -707,6 +707,93 @@ internal sealed class RangeSet
 
         return max;
     }
+
+    public void Suspend ()
+    {
+        BeginBatch();
+    }
+
+    public void Resume ()
+    {
+        EndBatch();
+    }
+
+    public void BeginSelectionChange ()
+    {
+        BeginBatch();
+    }
+
+    public void EndSelectionChange ()
+    {
+        EndBatch();
+    }
+
+    public IEnumerator<int> GetRowEnumerator ()
+    {
+        return EnumerateValues();
+    }
+
+    public void AddSelectedRow (int value)
+    {
+        AddValue(value);
+    }
+
+    public void ClearSelectedRows ()
+    {
+        Clear();
+    }
+}
+
+internal struct RowRange
+{
+    [DebuggerBrowsable(DebuggerBrowsableState.Never)]
+    public int att;
+
+    [DebuggerBrowsable(DebuggerBrowsableState.Never)]
+    public int atu;
+
+    public RowRange (int value)
+        : this(value, value)
+    {
+    }
+
+    public RowRange (int start, int end)
+    {
+        att = start;
+        atu = end;
+    }
+
+    public int atv ()
+    {
+        return atu - att + 1;
+    }
+
+    public bool atv (int value)
+    {
+        return value >= att && value <= atu;
+    }
+
+    public bool atv (RowRange other)
+    {
+        return other.att >= att && other.atu <= atu;
+    }
+
+    public void atv (int start, int end)
+    {
+        att = start;
+        atu = end;
+    }
+
+    public bool atw (RowRange other)
+    {
+        return other.att <= atu + 1 && other.atu >= att - 1;
+    }
+
+    public void atx (RowRange other)
+    {
+        att = Math.Min(att, other.att);
+        atu = Math.Max(atu, other.atu);
+    }
 }
 
 internal sealed class BitFlags : IBitFlags

@@ -5,7 +5,6 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Globalization;
 using System.Windows.Forms;
-using QuataVik.FlexibleTreeView.Actions.Sorting;
 using QuataVik.FlexibleTreeView.Columns;
 using QuataVik.FlexibleTreeView.Columns.Base;
 using QuataVik.FlexibleTreeView.Drawing;
@@ -567,7 +566,8 @@ namespace QuataVik.FlexibleTreeView
 
 		private void SelectRowsByDrag(Point clientMousePosition)
 		{
-			GraphicsHelper.LimitPointByRect(ref clientMousePosition, NodeDisplayRectangle);
+			Rectangle displayRect = NodeDisplayRectangle;
+			GraphicsHelper.NormalizePointInRectangle(ref clientMousePosition, ref displayRect);
 			Point point = OffsetPointForScroll(clientMousePosition, true);
 			int row = boundsCalculator.GetNodeHeight(point.Y);
 			if (row == -1)
@@ -672,7 +672,7 @@ namespace QuataVik.FlexibleTreeView
 			bool needSort = false;
 			if (Columns.Count > 0)
 			{
-				if (!Columns.CanSort())
+				if (!Columns.HasSortedColumn())
 				{
 					return;
 				}
@@ -725,6 +725,14 @@ namespace QuataVik.FlexibleTreeView
 			}
 			Root.FreezeSortResult();
 		}
+
+        /// <summary>
+        /// Yields the node controls of the specified column (-1 for all) that satisfy the filter; node controls of hidden columns are skipped.
+        /// </summary>
+        private IEnumerable<NodeControl> GetColumnNodeControls(int columnId, ColumnFilter filter)
+        {
+            return new VisibleNodeControlEnumerator(-2) { Owner = this, ColumnId = columnId, FilterFlags = filter };
+        }
 
         internal Dictionary<SortOrder, List<NodeControl>> BuildSortGroups()
         {

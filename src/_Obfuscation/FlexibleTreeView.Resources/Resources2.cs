@@ -12,7 +12,7 @@ internal sealed class Resources2 {
     [global::System.ComponentModel.EditorBrowsableAttribute(global::System.ComponentModel.EditorBrowsableState.Advanced)]
     internal static global::System.Resources.ResourceManager GetResourceManager() {
         if (object.ReferenceEquals(resourceManager, null)) {
-            global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager(ResourceStrings.GetString(-552949900), typeof(Resources2).Assembly);
+            global::System.Resources.ResourceManager temp = new PlaceholderResourceManager(ResourceStrings.GetString(-552949900), typeof(Resources2).Assembly);
             resourceManager = temp;
         }
         return resourceManager;
@@ -337,5 +337,262 @@ internal sealed class Resources2 {
     internal static global::System.Drawing.Bitmap Image36() {
         object obj = GetResourceManager().GetObject(ResourceStrings.GetString(-552944125), resourceCulture);
         return ((global::System.Drawing.Bitmap)(obj));
+    }
+    
+    internal static global::System.Drawing.Bitmap AddIcon() {
+        object obj = GetResourceManager().GetObject("AddIcon", resourceCulture);
+        return ((global::System.Drawing.Bitmap)(obj));
+    }
+    
+    internal static global::System.Drawing.Bitmap DeleteIcon() {
+        object obj = GetResourceManager().GetObject("DeleteIcon", resourceCulture);
+        return ((global::System.Drawing.Bitmap)(obj));
+    }
+    
+    internal static global::System.Drawing.Bitmap MoveUpIcon() {
+        object obj = GetResourceManager().GetObject("MoveUpIcon", resourceCulture);
+        return ((global::System.Drawing.Bitmap)(obj));
+    }
+    
+    internal static global::System.Drawing.Bitmap MoveDownIcon() {
+        object obj = GetResourceManager().GetObject("MoveDownIcon", resourceCulture);
+        return ((global::System.Drawing.Bitmap)(obj));
+    }
+    
+    internal static global::System.Drawing.Bitmap AlignLeftIcon() {
+        object obj = GetResourceManager().GetObject("AlignLeftIcon", resourceCulture);
+        return ((global::System.Drawing.Bitmap)(obj));
+    }
+    
+    internal static global::System.Drawing.Bitmap AlignCenterIcon() {
+        object obj = GetResourceManager().GetObject("AlignCenterIcon", resourceCulture);
+        return ((global::System.Drawing.Bitmap)(obj));
+    }
+    
+    internal static global::System.Drawing.Bitmap AlignRightIcon() {
+        object obj = GetResourceManager().GetObject("AlignRightIcon", resourceCulture);
+        return ((global::System.Drawing.Bitmap)(obj));
+    }
+    
+    internal static global::System.Drawing.Bitmap SumIcon() {
+        object obj = GetResourceManager().GetObject("SumIcon", resourceCulture);
+        return ((global::System.Drawing.Bitmap)(obj));
+    }
+    
+    internal static global::System.Drawing.Bitmap CountIcon() {
+        object obj = GetResourceManager().GetObject("CountIcon", resourceCulture);
+        return ((global::System.Drawing.Bitmap)(obj));
+    }
+    
+    internal static global::System.Drawing.Bitmap AverageIcon() {
+        object obj = GetResourceManager().GetObject("AverageIcon", resourceCulture);
+        return ((global::System.Drawing.Bitmap)(obj));
+    }
+    
+    internal static global::System.Drawing.Bitmap MinIcon() {
+        object obj = GetResourceManager().GetObject("MinIcon", resourceCulture);
+        return ((global::System.Drawing.Bitmap)(obj));
+    }
+    
+    internal static global::System.Drawing.Bitmap MaxIcon() {
+        object obj = GetResourceManager().GetObject("MaxIcon", resourceCulture);
+        return ((global::System.Drawing.Bitmap)(obj));
+    }
+    
+    internal static global::System.Drawing.Bitmap ShowColorPicker() {
+        object obj = GetResourceManager().GetObject("ShowColorPicker", resourceCulture);
+        return ((global::System.Drawing.Bitmap)(obj));
+    }
+    
+    internal static global::System.Drawing.Bitmap None() {
+        object obj = GetResourceManager().GetObject("None", resourceCulture);
+        return ((global::System.Drawing.Bitmap)(obj));
+    }
+    
+    internal static global::System.Drawing.Bitmap Image_PlusOutlineMinus() {
+        object obj = GetResourceManager().GetObject("Image_PlusOutlineMinus", resourceCulture);
+        return ((global::System.Drawing.Bitmap)(obj));
+    }
+    
+    internal static global::System.Drawing.Bitmap Image_PlusOutlinePlus() {
+        object obj = GetResourceManager().GetObject("Image_PlusOutlinePlus", resourceCulture);
+        return ((global::System.Drawing.Bitmap)(obj));
+    }
+    
+    internal static global::System.Drawing.Bitmap Image_ColumnSortUp() {
+        object obj = GetResourceManager().GetObject("Image_ColumnSortUp", resourceCulture);
+        return ((global::System.Drawing.Bitmap)(obj));
+    }
+    
+    internal static global::System.Drawing.Bitmap Image_ColumnSortDown() {
+        object obj = GetResourceManager().GetObject("Image_ColumnSortDown", resourceCulture);
+        return ((global::System.Drawing.Bitmap)(obj));
+    }
+    
+    internal static global::System.Drawing.Bitmap Image_ColumnMovedDown() {
+        object obj = GetResourceManager().GetObject("Image_ColumnMovedDown", resourceCulture);
+        return ((global::System.Drawing.Bitmap)(obj));
+    }
+    
+    internal static global::System.Drawing.Bitmap Image_ColumnMinimalMovedDown() {
+        object obj = GetResourceManager().GetObject("Image_ColumnMinimalMovedDown", resourceCulture);
+        return ((global::System.Drawing.Bitmap)(obj));
+    }
+    
+    internal static global::System.Drawing.Bitmap Image_ColumnScratch() {
+        object obj = GetResourceManager().GetObject("Image_ColumnScratch", resourceCulture);
+        return ((global::System.Drawing.Bitmap)(obj));
+    }
+    
+    internal static global::System.Drawing.Bitmap bzb() {
+        object obj = GetResourceManager().GetObject("bzb", resourceCulture);
+        return ((global::System.Drawing.Bitmap)(obj));
+    }
+    
+    internal static global::System.Drawing.Bitmap bzc() {
+        object obj = GetResourceManager().GetObject("bzc", resourceCulture);
+        return ((global::System.Drawing.Bitmap)(obj));
+    }
+    
+    internal static global::System.Drawing.Bitmap bzq() {
+        object obj = GetResourceManager().GetObject("bzq", resourceCulture);
+        return ((global::System.Drawing.Bitmap)(obj));
+    }
+    
+    internal static global::System.Drawing.Bitmap bzr() {
+        object obj = GetResourceManager().GetObject("bzr", resourceCulture);
+        return ((global::System.Drawing.Bitmap)(obj));
+    }
+    
+    internal static global::System.Drawing.Bitmap bzs() {
+        object obj = GetResourceManager().GetObject("bzs", resourceCulture);
+        return ((global::System.Drawing.Bitmap)(obj));
+    }
+    
+    internal static global::System.Drawing.Bitmap bzt() {
+        object obj = GetResourceManager().GetObject("bzt", resourceCulture);
+        return ((global::System.Drawing.Bitmap)(obj));
+    }
+    
+    internal static global::System.Drawing.Bitmap bzu() {
+        object obj = GetResourceManager().GetObject("bzu", resourceCulture);
+        return ((global::System.Drawing.Bitmap)(obj));
+    }
+    
+    internal static global::System.Drawing.Bitmap bzv() {
+        object obj = GetResourceManager().GetObject("bzv", resourceCulture);
+        return ((global::System.Drawing.Bitmap)(obj));
+    }
+    
+    internal static global::System.Drawing.Bitmap bzw() {
+        object obj = GetResourceManager().GetObject("bzw", resourceCulture);
+        return ((global::System.Drawing.Bitmap)(obj));
+    }
+    
+    internal static global::System.Drawing.Bitmap bzx() {
+        object obj = GetResourceManager().GetObject("bzx", resourceCulture);
+        return ((global::System.Drawing.Bitmap)(obj));
+    }
+    
+    internal static global::System.Drawing.Bitmap bzy() {
+        object obj = GetResourceManager().GetObject("bzy", resourceCulture);
+        return ((global::System.Drawing.Bitmap)(obj));
+    }
+    
+    internal static global::System.Drawing.Bitmap bzz() {
+        object obj = GetResourceManager().GetObject("bzz", resourceCulture);
+        return ((global::System.Drawing.Bitmap)(obj));
+    }
+    
+    internal static global::System.Drawing.Bitmap caa() {
+        object obj = GetResourceManager().GetObject("caa", resourceCulture);
+        return ((global::System.Drawing.Bitmap)(obj));
+    }
+    
+    internal static global::System.Drawing.Bitmap cab() {
+        object obj = GetResourceManager().GetObject("cab", resourceCulture);
+        return ((global::System.Drawing.Bitmap)(obj));
+    }
+    
+    internal static global::System.Drawing.Bitmap cac() {
+        object obj = GetResourceManager().GetObject("cac", resourceCulture);
+        return ((global::System.Drawing.Bitmap)(obj));
+    }
+    
+    internal static global::System.Drawing.Bitmap cad() {
+        object obj = GetResourceManager().GetObject("cad", resourceCulture);
+        return ((global::System.Drawing.Bitmap)(obj));
+    }
+    
+    internal static global::System.Drawing.Bitmap cae() {
+        object obj = GetResourceManager().GetObject("cae", resourceCulture);
+        return ((global::System.Drawing.Bitmap)(obj));
+    }
+    
+    /// <summary>
+    ///   The images of this class are not in the assembly: every image it does not find is a blank
+    ///   placeholder of the size its caller draws (16 x 16 unless listed).
+    /// </summary>
+    private sealed class PlaceholderResourceManager : global::System.Resources.ResourceManager {
+        
+        private static readonly global::System.Collections.Generic.Dictionary<string, global::System.Drawing.Size> sizes = new global::System.Collections.Generic.Dictionary<string, global::System.Drawing.Size> {
+            { "AddIcon", new global::System.Drawing.Size(16, 16) },
+            { "DeleteIcon", new global::System.Drawing.Size(16, 16) },
+            { "MoveUpIcon", new global::System.Drawing.Size(16, 16) },
+            { "MoveDownIcon", new global::System.Drawing.Size(16, 16) },
+            { "AlignLeftIcon", new global::System.Drawing.Size(16, 16) },
+            { "AlignCenterIcon", new global::System.Drawing.Size(16, 16) },
+            { "AlignRightIcon", new global::System.Drawing.Size(16, 16) },
+            { "SumIcon", new global::System.Drawing.Size(16, 16) },
+            { "CountIcon", new global::System.Drawing.Size(16, 16) },
+            { "AverageIcon", new global::System.Drawing.Size(16, 16) },
+            { "MinIcon", new global::System.Drawing.Size(16, 16) },
+            { "MaxIcon", new global::System.Drawing.Size(16, 16) },
+            { "ShowColorPicker", new global::System.Drawing.Size(16, 16) },
+            { "None", new global::System.Drawing.Size(16, 16) },
+            { "Image_PlusOutlineMinus", new global::System.Drawing.Size(9, 9) },
+            { "Image_PlusOutlinePlus", new global::System.Drawing.Size(9, 9) },
+            { "Image_ColumnSortUp", new global::System.Drawing.Size(9, 5) },
+            { "Image_ColumnSortDown", new global::System.Drawing.Size(9, 5) },
+            { "Image_ColumnMovedDown", new global::System.Drawing.Size(9, 9) },
+            { "Image_ColumnMinimalMovedDown", new global::System.Drawing.Size(9, 9) },
+            { "Image_ColumnScratch", new global::System.Drawing.Size(7, 4) },
+            { "bzb", new global::System.Drawing.Size(9, 9) },
+            { "bzc", new global::System.Drawing.Size(9, 9) },
+            { "bzq", new global::System.Drawing.Size(13, 13) },
+            { "bzr", new global::System.Drawing.Size(13, 13) },
+            { "bzs", new global::System.Drawing.Size(13, 13) },
+            { "bzt", new global::System.Drawing.Size(13, 13) },
+            { "bzu", new global::System.Drawing.Size(13, 13) },
+            { "bzv", new global::System.Drawing.Size(13, 13) },
+            { "bzw", new global::System.Drawing.Size(9, 9) },
+            { "bzx", new global::System.Drawing.Size(9, 9) },
+            { "bzy", new global::System.Drawing.Size(13, 13) },
+            { "bzz", new global::System.Drawing.Size(13, 13) },
+            { "caa", new global::System.Drawing.Size(13, 13) },
+            { "cab", new global::System.Drawing.Size(13, 13) },
+            { "cac", new global::System.Drawing.Size(9, 5) },
+            { "cad", new global::System.Drawing.Size(9, 5) },
+            { "cae", new global::System.Drawing.Size(7, 4) },
+        };
+        
+        internal PlaceholderResourceManager(string baseName, global::System.Reflection.Assembly assembly) : base(baseName, assembly) {
+        }
+        
+        public override object GetObject(string name, global::System.Globalization.CultureInfo culture) {
+            try {
+                object obj = base.GetObject(name, culture);
+                if (obj != null) {
+                    return obj;
+                }
+            }
+            catch (global::System.Resources.MissingManifestResourceException) {
+            }
+            global::System.Drawing.Size size;
+            if (!sizes.TryGetValue(name, out size)) {
+                size = new global::System.Drawing.Size(16, 16);
+            }
+            return new global::System.Drawing.Bitmap(size.Width, size.Height, global::System.Drawing.Imaging.PixelFormat.Format32bppArgb);
+        }
     }
 }

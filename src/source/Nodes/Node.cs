@@ -1422,7 +1422,7 @@ namespace QuataVik.FlexibleTreeView.Nodes {
 
 			switch(changeType) {
 				case eNodeChangeType.Attach:
-					if(ControlContainers != null) foreach(ControlContainer node_ctl in ControlContainers) node_ctl.ControlContainer_EvPlaceInTree();
+					if(ControlContainers != null) foreach(ControlContainer node_ctl in ControlContainers) node_ctl.AttachVisibilityManager();
 					if(IsFilteredOut() || !IsAttached) break;
 					Node_RefreshVisibility(true);
 					break;
@@ -1430,7 +1430,7 @@ namespace QuataVik.FlexibleTreeView.Nodes {
 					OnSelectionChanged(false);
 					break;
 				case eNodeChangeType.Detach:
-					if(isBefore && ControlContainers != null) foreach(ControlContainer node_ctl in ControlContainers) node_ctl.ControlContainer_EvRemoveFromTree();
+					if(isBefore && ControlContainers != null) foreach(ControlContainer node_ctl in ControlContainers) node_ctl.DetachVisibilityManager();
 					break;
 				case eNodeChangeType.Selected:
 					OnSelectionChanged(true);
@@ -1606,12 +1606,12 @@ namespace QuataVik.FlexibleTreeView.Nodes {
 				treeview.BeginUpdate();
 
 				if(treeview.HasSelection) {
-					treeview.PaintState.BeginSelectionChange();
+					treeview.PaintState.BeginBatch();
 					var list = treeview.SelectedNodesList;
-					treeview.PaintState.ClearSelectedRows();
+					treeview.PaintState.Clear();
 
 					Node_UndoSort(this, list);
-					treeview.PaintState.EndSelectionChange();
+					treeview.PaintState.EndBatch();
 				}
 				else Node_UndoSort(this, null);
 				treeview.ClearRowCache();
@@ -1631,7 +1631,7 @@ namespace QuataVik.FlexibleTreeView.Nodes {
 					var child = tmp[i];
 					node.Nodes.Add(child);
 					child.Treeview.UpdateNodeOffsets(child, false, false);
-					if(selectedNodes != null && selectedNodes.Contains(child)) Treeview.PaintState.AddSelectedRow(child.Row);
+					if(selectedNodes != null && selectedNodes.Contains(child)) Treeview.PaintState.AddValue(child.Row);
 					Node_UndoSort(child, selectedNodes);
 				}
 				node.Nodes.suspendCount--;
@@ -1639,7 +1639,7 @@ namespace QuataVik.FlexibleTreeView.Nodes {
 			else {
 				foreach(Node child in node.Nodes) Node_UndoSort(child, selectedNodes);
 			}
-			if(selectedNodes != null && selectedNodes.Contains(node)) Treeview.PaintState.AddSelectedRow(node.Row);
+			if(selectedNodes != null && selectedNodes.Contains(node)) Treeview.PaintState.AddValue(node.Row);
 		}
 
 		/// <summary>
@@ -1838,7 +1838,7 @@ namespace QuataVik.FlexibleTreeView.Nodes {
 		/// <param name="treeView">The <see cref="FlexibleTreeView"/> instance to check.</param>
 		/// <returns>Whether the current node is visible.</returns>
 		protected internal virtual bool IsNodeVisible(FlexibleTreeView treeView) {
-			if(treeView.FilterMode == eNodeFilteringType.None) return true;
+			if(treeView.FilterMode == eNodeFilterMode.Disabled) return true;
 
 			if(Visible != null) return Visible.Value;
 
@@ -2099,14 +2099,14 @@ namespace QuataVik.FlexibleTreeView.Nodes {
 						return;
 					}
 
-					treeView.PaintState.BeginSelectionChange();
+					treeView.PaintState.BeginBatch();
 					int firstRow, lastRow;
 					List<int> rows = treeView.CollectExpandedRows(node, out firstRow, out lastRow);
 					treeView.AddStateFlags(UpdateFlags.ClearSelectionBeforeOperation);
 					base.Insert(index, node);
 					treeView.RemoveStateFlags(UpdateFlags.ClearSelectionBeforeOperation);
 					treeView.RestoreRowSelection(rows, node, firstRow, lastRow);
-					treeView.PaintState.EndSelectionChange();
+					treeView.PaintState.EndBatch();
 					treeView.FullRepaint();
 				}
 				finally {

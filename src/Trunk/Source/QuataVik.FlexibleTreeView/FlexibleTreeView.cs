@@ -133,7 +133,7 @@ namespace QuataVik.FlexibleTreeView
             }
             Rectangle nodeRect = new Rectangle(displayRect.X, displayRect.Y + bounds.StartPos, width, bounds.Size);
 
-            if (GetHighlightMode() != eNodeHighlightMode.None || includeIndent)
+            if (GetHighlightMode() != eNodeHighlightMode.FullRow || includeIndent)
             {
                 if (NodeControls.GetFirstVisibleControl() == null)
                 {
@@ -168,7 +168,7 @@ namespace QuataVik.FlexibleTreeView
                             int previousX = nodeRect.X;
                             if (Columns.Count > 0)
                             {
-                                bounds = Columns.GetColumnBoundsByColumnId(data.Control.ColumnId);
+                                bounds = Columns.GetBoundsById(data.Control.ColumnId);
                                 nodeRect.X = (controlRect.X < bounds.EndPos ? controlRect.X : bounds.EndPos);
                             }
                             else
@@ -211,7 +211,7 @@ namespace QuataVik.FlexibleTreeView
                             if (lastColumnId != data.Control.ColumnId)
                             {
                                 lastColumnId = data.Control.ColumnId;
-                                bounds = Columns.GetColumnBoundsByColumnId(lastColumnId);
+                                bounds = Columns.GetBoundsById(lastColumnId);
                             }
                             if (bounds.IsEmpty || controlRect.X >= bounds.EndPos)
                             {
@@ -224,7 +224,7 @@ namespace QuataVik.FlexibleTreeView
                     }
                 }
                 // If no node control has been found, we need to set a 0 width.
-                if ((GetHighlightMode() != eNodeHighlightMode.None || includeIndent) && !hasContent)
+                if ((GetHighlightMode() != eNodeHighlightMode.FullRow || includeIndent) && !hasContent)
                 {
                     nodeRect.Width = 0;
                 }
@@ -346,7 +346,7 @@ namespace QuataVik.FlexibleTreeView
         {
             Node topParent = node.TopLevelParent;
 
-            PaintState.Suspend();
+            PaintState.BeginBatch();
             foreach (Node branch in Root.Nodes)
             {
                 if (branch == node)
@@ -362,7 +362,7 @@ namespace QuataVik.FlexibleTreeView
                     branch.CollapseChildren(true);
                 }
             }
-            PaintState.Resume();
+            PaintState.EndBatch();
         }
 
         /// <summary>
@@ -836,7 +836,7 @@ namespace QuataVik.FlexibleTreeView
                 case eNodeControlChangeType.ColumnSpan:
                     if (changeType == eNodeControlChangeType.WrapMode)
                     {
-                        forceIndentRefresh = source.HasFlag(EditFlag.AutoWrapMode);
+                        forceIndentRefresh = source.HasFlag(EditFlag.WordWrap);
                     }
                     RefreshControlFlags();
                     break;
@@ -923,7 +923,7 @@ namespace QuataVik.FlexibleTreeView
                         {
                             useDynColSpan = true;
                         }
-                        if (nc.HasFlag(EditFlag.AutoWrapMode))
+                        if (nc.HasFlag(EditFlag.WordWrap))
                         {
                             hasAutoSizeCtrl = true;
                         }

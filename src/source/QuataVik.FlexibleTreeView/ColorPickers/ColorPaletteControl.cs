@@ -5,6 +5,7 @@ using System.Text;
 using System.Windows.Forms;
 
 using QuataVik.FlexibleTreeView.Controls;
+using QuataVik.FlexibleTreeView.Controls.Popup;
 using QuataVik.FlexibleTreeView.Enums;
 using QuataVik.FlexibleTreeView.Nodes;
 using QuataVik.FlexibleTreeView.Resources;
@@ -501,7 +502,7 @@ internal sealed class ColorPaletteControl : UserControl
       _flatButtonCustom.ForeColorDisabled = System.Drawing.Color.Gray;
       _flatButtonCustom.Image = Resources2.ShowColorPicker();
       _flatButtonCustom.ImageAlign = System.Drawing.ContentAlignment.MiddleLeft;
-      _flatButtonCustom.ImageHorizontalShift = 3;
+      _flatButtonCustom.ImageHorzShift = 3;
       _flatButtonCustom.Location = new System.Drawing.Point(0, 260);
       _flatButtonCustom.Margin = new System.Windows.Forms.Padding(4);
       _flatButtonCustom.Name = "_flatButtonCustom";
@@ -522,7 +523,7 @@ internal sealed class ColorPaletteControl : UserControl
       _flatButtonPaste.ForeColorDisabled = System.Drawing.Color.Gray;
       _flatButtonPaste.Image = Resources2.None();
       _flatButtonPaste.ImageAlign = System.Drawing.ContentAlignment.MiddleLeft;
-      _flatButtonPaste.ImageHorizontalShift = 3;
+      _flatButtonPaste.ImageHorzShift = 3;
       _flatButtonPaste.Location = new System.Drawing.Point(0, 237);
       _flatButtonPaste.Margin = new System.Windows.Forms.Padding(4);
       _flatButtonPaste.Name = "_flatButtonPaste";

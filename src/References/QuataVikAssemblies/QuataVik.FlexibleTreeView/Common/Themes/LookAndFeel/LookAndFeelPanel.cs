@@ -5,6 +5,7 @@ using System.Drawing;
 using System.Windows.Forms;
 
 using QuataVik.FlexibleTreeView.Controls;
+using QuataVik.FlexibleTreeView.Controls.Popup;
 using QuataVik.FlexibleTreeView.Themes;
 
 /// <summary>
@@ -71,8 +72,8 @@ internal sealed class GradientAngleEditor : UserControl
 		popupHost.SetAutoClose(true);
 		_popupHost = popupHost;
 		_colorPalette = new ColorPaletteControl();
-		_colorPalette.AddColorSelectedHandler(new ColorPaletteControl.ColorSelectedHandler(this.colorPalette_ColorSelected));
-		_colorPalette.AddColorChangedHandler(new ColorPaletteControl.ColorChangedHandler(this.colorPalette_ColorChanged));
+		_colorPalette.AddColorSelectedHandler(new ColorPaletteControl.ColorSelectedHandler(this.colorPalette_ColorChanged));
+		_colorPalette.AddColorChangedHandler(new ColorPaletteControl.ColorChangedHandler(this.colorPalette_ColorSelected));
 		UpdateControls();
 	}
 
