@@ -229,7 +229,7 @@ namespace QuataVik.FlexibleTreeView
 				if (e.IsChanging)
 				{
 					BeginUpdate();
-					foreach (NodeControl nodeControl in GetColumnNodeControls(e.Column.Id, NodeControlFilter2.None))
+					foreach (NodeControl nodeControl in GetColumnNodeControls(e.Column.Id, ColumnFilter.None))
 					{
 						nodeControl.ColumnId = (int)e.NewValue;
 					}
@@ -427,7 +427,7 @@ namespace QuataVik.FlexibleTreeView
 			List<NodeControl> result = new List<NodeControl>();
 			if (controlFilterMode != 0)
 			{
-				foreach (NodeControl nodeControl in GetColumnNodeControls(columnId, NodeControlFilter2.Visible))
+				foreach (NodeControl nodeControl in GetColumnNodeControls(columnId, ColumnFilter.Visible))
 				{
 					if (IsNodeControlVisible(node, nodeControl))
 					{
@@ -437,7 +437,7 @@ namespace QuataVik.FlexibleTreeView
 			}
 			else
 			{
-				result.AddRange(GetColumnNodeControls(columnId, NodeControlFilter2.Visible));
+				result.AddRange(GetColumnNodeControls(columnId, ColumnFilter.Visible));
 			}
 			return result;
 		}
@@ -574,7 +574,7 @@ namespace QuataVik.FlexibleTreeView
 
 		private int MeasureColumnWidth(TreeColumn column, ICollection<Node> nodes)
 		{
-			List<NodeControl> list = new List<NodeControl>(GetColumnNodeControls(column.Id, NodeControlFilter2.Visible));
+			List<NodeControl> list = new List<NodeControl>(GetColumnNodeControls(column.Id, ColumnFilter.Visible));
 			int count = list.Count;
 			int num = ((nodes == null) ? 0 : column.Width);
 			Rectangle bounds = new Rectangle(0, 0, int.MaxValue, int.MaxValue);
@@ -650,6 +650,14 @@ namespace QuataVik.FlexibleTreeView
 				}
 			}
 			return num;
+		}
+
+		/// <summary>
+		/// Gets whether the HTML tags under the mouse are highlighted: only while the default selection behaviour is active and nothing is dragged.
+		/// </summary>
+		internal bool IsTagHighlightingEnabled()
+		{
+			return CanStartDragDrop();
 		}
 
 		public void AutoSizeVisibleColumns()

@@ -461,5 +461,544 @@ namespace QuataVik.FlexibleTreeView
       }
     }
     #endregion
+
+    #region Nested type members
+
+    private sealed partial class NodeLayoutHelper
+    {
+      internal sealed partial class NodeControlDataEnumerator
+      {
+        bool IEnumerator.MoveNext()
+        {
+          bool succeeded = false;
+          try
+          {
+            NodeLayoutHelper helper = Owner;
+            FlexibleTreeView treeView = helper.owner;
+
+            if (state == 0)
+            {
+              state = -1;
+
+              int row = node.Row;
+              helper.drawContext.PrepareForNode(node, row);
+              bounds = treeView.NodeDisplayRectangle;
+              bounds.Width += treeView.ScrollXShift;
+
+              bool parentPath = (layoutContext & ControlPartFilter.FillFreeSpace) != 0;
+              if (!parentPath)
+                controlBounds = treeView.boundsCalculator.GetObjectBounds(node, row).ToRectangle(true);
+              else
+                controlBounds = new Rectangle(0, 0, 0, 9999999);
+              controlBounds.Y += bounds.Y;
+
+              cursor = bounds.X;
+              if (treeView.NodeControls.GetPlusMinus() == null)
+              {
+                depth = node.Level;
+                cursor += treeView.CalculateNodeIndent(depth, false);
+                hasExpander = treeView.GetNodeIndentFlag(node);
+                if (hasExpander && helper.ShouldDrawControl(node, FlexibleTreeView.plusMinusControl))
+                {
+                  Rectangle buttonArea = new Rectangle(cursor, controlBounds.Y, Math.Max(bounds.Right - cursor, 0), controlBounds.Height);
+                  Columns.TreeColumn firstColumn = treeView.Columns.FirstVisible;
+                  if (firstColumn != null)
+                    buttonArea.Width = Math.Max(firstColumn.Width - cursor, 0);
+
+                  Size buttonSize;
+                  Rectangle buttonBounds;
+                  helper.CalculateBounds(node, buttonArea, out buttonSize, out buttonBounds);
+                  if (parentPath)
+                    buttonBounds.Y = controlBounds.Y;
+
+                  current = new NodeControls.NodeControlData(FlexibleTreeView.plusMinusControl, buttonSize, buttonBounds);
+                  state = 1;
+                  succeeded = true;
+                  return true;
+                }
+                if (hasExpander || depth > 0)
+                  cursor += treeView.NodeIndent;
+              }
+            }
+            else if (state == 1)
+            {
+              state = -1;
+              cursor += treeView.NodeIndent;
+            }
+            else if (state == 2)
+            {
+              state = -3;
+            }
+            else
+            {
+              succeeded = true;
+              return false;
+            }
+
+            if (state == -1)
+            {
+              if (!treeView.IsSuspended() || (treeView.Columns.Count != 0 && treeView.Columns.VisibleColumnsCount == 0))
+              {
+                succeeded = true;
+                return false;
+              }
+
+              controlBounds.X = cursor;
+              IEnumerable<NodeControls.NodeControlData> layout;
+              if (!treeView.IsRecalculating())
+              {
+                if (treeView.Columns.Count == 0)
+                  layout = helper.CreateLayoutData(node, controlBounds, bounds, layoutContext);
+                else
+                  layout = helper.CreateBoundData(node, controlBounds, bounds, layoutContext);
+              }
+              else if (treeView.Columns.Count == 0)
+                layout = helper.CreateSpacingData(node, controlBounds, bounds, layoutContext);
+              else
+                layout = helper.CreateHeaderData(node, controlBounds, layoutContext);
+
+              innerEnumerator = layout.GetEnumerator();
+              state = -3;
+            }
+
+            if (innerEnumerator.MoveNext())
+            {
+              current = innerEnumerator.Current;
+              state = 2;
+              succeeded = true;
+              return true;
+            }
+
+            state = -1;
+            innerEnumerator.Dispose();
+            innerEnumerator = null;
+            succeeded = true;
+            return false;
+          }
+          finally
+          {
+            if (!succeeded)
+              ((IDisposable)this).Dispose();
+          }
+        }
+      }
+
+        internal sealed partial class NodeControlDataEnumerator
+        {
+          NodeControls.NodeControlData IEnumerator<NodeControls.NodeControlData>.Current
+          {
+            get { return current; }
+          }
+
+          object IEnumerator.Current
+          {
+            get { return current; }
+          }
+
+          void IEnumerator.Reset()
+          {
+            throw new NotSupportedException();
+          }
+
+          void IDisposable.Dispose()
+          {
+            if (state == -3 || state == 1)
+            {
+              state = -1;
+              if (innerEnumerator != null)
+                innerEnumerator.Dispose();
+            }
+          }
+
+          IEnumerator<NodeControls.NodeControlData> IEnumerable<NodeControls.NodeControlData>.GetEnumerator()
+          {
+            NodeControlDataEnumerator result;
+            if (state == -2 && initialThreadId == Environment.CurrentManagedThreadId)
+            {
+              state = 0;
+              result = this;
+            }
+            else
+            {
+              result = new NodeControlDataEnumerator(0);
+              result.Owner = Owner;
+            }
+            result.node = Node;
+            result.layoutContext = LayoutContext;
+            return result;
+          }
+
+          IEnumerator IEnumerable.GetEnumerator()
+          {
+            return ((IEnumerable<NodeControls.NodeControlData>)this).GetEnumerator();
+          }
+        }
+
+      /// <summary>
+      /// Base of the layout iterators that yield the node control data of one part of a row.
+      /// </summary>
+      private abstract class LayoutIterator : IEnumerable<NodeControls.NodeControlData>, IEnumerable, IEnumerator<NodeControls.NodeControlData>, IDisposable, IEnumerator
+      {
+        private int state;
+        private NodeControls.NodeControlData current;
+        private readonly int initialThreadId;
+        private IEnumerator<NodeControls.NodeControlData> innerEnumerator;
+
+        protected LayoutIterator(int state)
+        {
+          this.state = state;
+          this.initialThreadId = Environment.CurrentManagedThreadId;
+        }
+
+        protected abstract IEnumerable<NodeControls.NodeControlData> CreateLayout();
+
+        protected abstract LayoutIterator CreateCopy();
+
+        bool IEnumerator.MoveNext()
+        {
+          if (state == 0)
+          {
+            innerEnumerator = CreateLayout().GetEnumerator();
+            state = 1;
+          }
+          else if (state != 1)
+            return false;
+
+          if (innerEnumerator.MoveNext())
+          {
+            current = innerEnumerator.Current;
+            return true;
+          }
+          ((IDisposable)this).Dispose();
+          return false;
+        }
+
+        NodeControls.NodeControlData IEnumerator<NodeControls.NodeControlData>.Current
+        {
+          get { return current; }
+        }
+
+        object IEnumerator.Current
+        {
+          get { return current; }
+        }
+
+        void IEnumerator.Reset()
+        {
+          throw new NotSupportedException();
+        }
+
+        void IDisposable.Dispose()
+        {
+          state = -1;
+          if (innerEnumerator != null)
+          {
+            innerEnumerator.Dispose();
+            innerEnumerator = null;
+          }
+        }
+
+        IEnumerator<NodeControls.NodeControlData> IEnumerable<NodeControls.NodeControlData>.GetEnumerator()
+        {
+          if (state == -2 && initialThreadId == Environment.CurrentManagedThreadId)
+          {
+            state = 0;
+            return this;
+          }
+          LayoutIterator result = CreateCopy();
+          result.state = 0;
+          return result;
+        }
+
+        IEnumerator IEnumerable.GetEnumerator()
+        {
+          return ((IEnumerable<NodeControls.NodeControlData>)this).GetEnumerator();
+        }
+      }
+
+      /// <summary>
+      /// Yields the node control data of a row without columns.
+      /// </summary>
+      private sealed class ColumnlessControlIterator : LayoutIterator
+      {
+        public NodeLayoutHelper Owner;
+        public Nodes.Node Node;
+        public Rectangle ColumnRect;
+        public Rectangle RowRect;
+        public ControlPartFilter Flags;
+
+        public ColumnlessControlIterator(int state)
+          : base(state)
+        {
+        }
+
+        protected override LayoutIterator CreateCopy()
+        {
+          return new ColumnlessControlIterator(0) { Owner = Owner, Node = Node, ColumnRect = ColumnRect, RowRect = RowRect, Flags = Flags };
+        }
+
+        protected override IEnumerable<NodeControls.NodeControlData> CreateLayout()
+        {
+          Rectangle cellBounds = ColumnRect;
+          cellBounds.Width = Math.Max(RowRect.Right - cellBounds.X, 0);
+          List<NodeControls.NodeControl> nodeControls = Owner.owner.GetNodeControlsForNode(Node, -1);
+          if (nodeControls.Count == 0)
+            yield break;
+
+          foreach (NodeControls.NodeControlData data in Owner.CreateControlListData(Node, nodeControls, cellBounds, Flags))
+            yield return data;
+        }
+      }
+
+      /// <summary>
+      /// Yields the node control data of a row column by column.
+      /// </summary>
+      private sealed class ColumnControlIterator : LayoutIterator
+      {
+        public NodeLayoutHelper Owner;
+        public Nodes.Node Node;
+        public Rectangle ColumnRect;
+        public Rectangle ClipRect;
+        public ControlPartFilter Flags;
+
+        public ColumnControlIterator(int state)
+          : base(state)
+        {
+        }
+
+        protected override LayoutIterator CreateCopy()
+        {
+          return new ColumnControlIterator(0) { Owner = Owner, Node = Node, ColumnRect = ColumnRect, ClipRect = ClipRect, Flags = Flags };
+        }
+
+        protected override IEnumerable<NodeControls.NodeControlData> CreateLayout()
+        {
+          Rectangle cellBounds = ColumnRect;
+          int columnLeft = cellBounds.X;
+          int columnsWidth = 0;
+          List<Columns.TreeColumn> columns = new List<Columns.TreeColumn>(Owner.owner.Columns.VisibleColumns);
+          for (int i = 0; i < columns.Count; i++)
+          {
+            if (columnLeft >= ClipRect.Right)
+              yield break;
+
+            Columns.TreeColumn column = columns[i];
+            columnsWidth += column.Width;
+            if (columnsWidth >= ClipRect.X)
+            {
+              List<NodeControls.NodeControl> nodeControls = Owner.owner.GetNodeControlsForNode(Node, column.Id);
+              if (nodeControls.Count > 0)
+              {
+                cellBounds.X = columnLeft;
+                cellBounds.Width = Math.Max(columnsWidth - columnLeft, 0);
+                foreach (NodeControls.NodeControlData data in Owner.CreateColumnData(Node, nodeControls, cellBounds, Flags, columns, i))
+                  yield return data;
+              }
+            }
+            columnLeft = columnsWidth;
+          }
+        }
+      }
+
+      /// <summary>
+      /// Yields the node control data of a row column by column, wrapping the controls onto new lines.
+      /// </summary>
+      private sealed class ColumnLayoutIterator : LayoutIterator
+      {
+        public NodeLayoutHelper Owner;
+        public Nodes.Node Node;
+        public Rectangle ClipRect;
+        public ControlPartFilter Flags;
+
+        public ColumnLayoutIterator(int state)
+          : base(state)
+        {
+        }
+
+        protected override LayoutIterator CreateCopy()
+        {
+          return new ColumnLayoutIterator(0) { Owner = Owner, Node = Node, ClipRect = ClipRect, Flags = Flags };
+        }
+
+        protected override IEnumerable<NodeControls.NodeControlData> CreateLayout()
+        {
+          FlexibleTreeView treeView = Owner.owner;
+          Rectangle cellBounds = ClipRect;
+          ControlPartFilter flags = Flags | ControlPartFilter.ClipRight;
+          List<Columns.TreeColumn> columns = new List<Columns.TreeColumn>(treeView.Columns.VisibleColumns);
+          Dictionary<Columns.TreeColumn, ColumnLayout> layouts = ComputeColumnOffsets(columns, cellBounds.X);
+          bool hasMore = true;
+          int lineHeight = 0;
+          List<NodeControls.NodeControl> lineControls = new List<NodeControls.NodeControl>();
+          int pass = 0;
+          int level = Node.Level;
+          while (hasMore)
+          {
+            cellBounds.Y += lineHeight;
+            cellBounds.Height -= lineHeight;
+            if (cellBounds.Height <= 0 && (flags & ControlPartFilter.ForceDisplay) == 0 && (flags & ControlPartFilter.FillFreeSpace) == 0)
+              yield break;
+
+            hasMore = false;
+            lineHeight = 0;
+            foreach (KeyValuePair<Columns.TreeColumn, ColumnLayout> pair in layouts)
+            {
+              ColumnLayout layout = pair.Value;
+              if (layout.Controls == null)
+                layout.Controls = treeView.GetNodeControlsForNode(Node, pair.Key.Id);
+
+              List<NodeControls.NodeControl> nodeControls = layout.Controls;
+              if (nodeControls.Count == 0)
+                continue;
+
+              hasMore = true;
+              cellBounds.X = layout.Start2;
+              if (layout.IsFullRow)
+                cellBounds.X += treeView.CalculateNodeIndent(level, false) + treeView.NodeIndent;
+              cellBounds.Width = Math.Max(pair.Key.Width - layout.End, 0);
+
+              int wrapIndex = -1;
+              for (int i = (pass != 0 ? 1 : 0); i < nodeControls.Count; i++)
+              {
+                if (!layout.IsFullRow && nodeControls[i] is NodeControls.NodePlusMinus)
+                  layout.IsFullRow = true;
+                if (nodeControls[i].Wrap)
+                {
+                  wrapIndex = i;
+                  break;
+                }
+              }
+              if (!layout.Expanded.HasValue)
+                layout.Expanded = wrapIndex != -1;
+
+              lineControls.Clear();
+              lineControls.AddRange(nodeControls);
+              if (wrapIndex == -1)
+                nodeControls.Clear();
+              else
+              {
+                lineControls.RemoveRange(wrapIndex, lineControls.Count - wrapIndex);
+                nodeControls.RemoveRange(0, wrapIndex);
+              }
+
+              flags &= ~ControlPartFilter.Wrap;
+              if (layout.Expanded == true)
+                flags |= ControlPartFilter.Wrap;
+
+              int columnIndex = columns.IndexOf(pair.Key);
+              foreach (NodeControls.NodeControlData data in Owner.CreateColumnData(Node, lineControls, cellBounds, flags, columns, columnIndex))
+              {
+                if (data.GetOuterHeight() > lineHeight)
+                  lineHeight = data.GetOuterHeight();
+                yield return data;
+              }
+            }
+            pass++;
+          }
+        }
+      }
+    }
+
+      private sealed partial class VisibleNodeControlEnumerator
+      {
+        NodeControls.NodeControl IEnumerator<NodeControls.NodeControl>.Current
+        {
+          get { return current; }
+        }
+
+        object IEnumerator.Current
+        {
+          get { return current; }
+        }
+
+        void IEnumerator.Reset()
+        {
+          throw new NotSupportedException();
+        }
+
+        void IDisposable.Dispose()
+        {
+        }
+
+        IEnumerator<NodeControls.NodeControl> IEnumerable<NodeControls.NodeControl>.GetEnumerator()
+        {
+          VisibleNodeControlEnumerator result;
+          if (state == -2 && initialThreadId == Environment.CurrentManagedThreadId)
+          {
+            state = 0;
+            result = this;
+          }
+          else
+          {
+            result = new VisibleNodeControlEnumerator(0);
+            result.Owner = Owner;
+          }
+          result.filterFlags = FilterFlags;
+          result.columnId = ColumnId;
+          return result;
+        }
+
+        IEnumerator IEnumerable.GetEnumerator()
+        {
+          return ((IEnumerable<NodeControls.NodeControl>)this).GetEnumerator();
+        }
+      }
+
+      private sealed partial class SummaryCellEnumerator
+      {
+        SummaryEntry IEnumerator<SummaryEntry>.Current
+        {
+          get { return current; }
+        }
+
+        object IEnumerator.Current
+        {
+          get { return current; }
+        }
+
+        void IEnumerator.Reset()
+        {
+          throw new NotSupportedException();
+        }
+
+        void IDisposable.Dispose()
+        {
+          if (state == -3 || state == 1)
+            ReleaseGroupEnumerator();
+        }
+
+        IEnumerator<SummaryEntry> IEnumerable<SummaryEntry>.GetEnumerator()
+        {
+          SummaryCellEnumerator result;
+          if (state == -2 && initialThreadId == Environment.CurrentManagedThreadId)
+          {
+            state = 0;
+            result = this;
+          }
+          else
+          {
+            result = new SummaryCellEnumerator(0);
+            result.Owner = Owner;
+          }
+          result.sourceRows = Rows;
+          result.column = Column;
+          result.cellInfo = Cell;
+          return result;
+        }
+
+        IEnumerator IEnumerable.GetEnumerator()
+        {
+          return ((IEnumerable<SummaryEntry>)this).GetEnumerator();
+        }
+
+        private void ReleaseGroupEnumerator()
+        {
+          state = -1;
+          if (groupEnumerator != null)
+            groupEnumerator.Dispose();
+        }
+      }
+
+    #endregion
   }
 }

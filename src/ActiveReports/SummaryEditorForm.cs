@@ -181,7 +181,7 @@ internal sealed partial class SummaryEditorForm : Form
 		}
 		if (!itemsTreeView.IsEmpty)
 		{
-			itemsTreeView.Nodes[0].Focus(status: false);
+			itemsTreeView.Nodes[0].Focus(keepSelection: false);
 		}
 		itemsTreeView.EndUpdate();
 		itemsTreeView.Focus();
@@ -310,7 +310,7 @@ internal sealed partial class SummaryEditorForm : Form
 		node.SetSummaryItem(summaryItem);
 		node.AttachTo(itemsTreeView);
 		itemsTreeView.Focus();
-		node.Focus(status: false);
+		node.Focus(keepSelection: false);
 	}
 
 	private static IndexableNode FindOperationNode(eSummaryOperation operation, List<IndexableNode> nodes)
@@ -354,7 +354,7 @@ internal sealed partial class SummaryEditorForm : Form
 		itemsTreeView.Focus();
 		if (itemsTreeView.FocusedNode == null && !itemsTreeView.IsEmpty)
 		{
-			itemsTreeView.Nodes[0].Focus(status: false);
+			itemsTreeView.Nodes[0].Focus(keepSelection: false);
 		}
 	}
 
@@ -454,7 +454,7 @@ internal sealed partial class SummaryEditorForm : Form
 
 	private void OnItemsDragOver(object sender, DragEventArgs e)
 	{
-		if (((FlexibleTreeView)sender).DragDropState.Position == eDragDropPosition.NowHere)
+		if (((FlexibleTreeView)sender).DragDropState.Position == eDropPosition.Inside)
 		{
 			e.Effect = DragDropEffects.None;
 		}

@@ -14,7 +14,7 @@ using QuataVik.FlexibleTreeView.Drawing;
 using QuataVik.FlexibleTreeView.NodeControls;
 using QuataVik.FlexibleTreeView.DragDrop;
 using QuataVik.FlexibleTreeView.Events;
-using QuataVik.FlexibleTreeView.Events.Node;
+using QuataVik.FlexibleTreeView.Events.Nodes;
 using QuataVik.FlexibleTreeView.Events.NodeControls;
 
 
@@ -40,7 +40,7 @@ namespace QuataVik.FlexibleTreeView
             {
                 location = OffsetPointForScroll(location, false);
 
-                foreach (NodeControlData data in Selector(node, LayoutContext.None))
+                foreach (NodeControlData data in Selector(node, ControlPartFilter.ActualBounds))
                 {
                     if (data.BodyBounds.Contains(location) == true)
                     {
@@ -94,7 +94,7 @@ namespace QuataVik.FlexibleTreeView
 
             if (visibility == eNodeControlVisibility.Unknown)
             {
-                visible = hotDrawContext.ResolveVisibility(node, ctrl.Visibility, true);
+                visible = hotDrawContext.IsNodeVisible(node, ctrl.Visibility, true);
 
                 if (visible != null)
                     return visible == true;
@@ -202,7 +202,7 @@ namespace QuataVik.FlexibleTreeView
         {
             if (value == -1)
             {
-                boundsCalculator.GetBounds(visibleCount, visibleCount);
+                boundsCalculator.SetNodeIndent(visibleCount, visibleCount);
             }
 
             hoverColumnId = value;
@@ -264,7 +264,7 @@ namespace QuataVik.FlexibleTreeView
                 if (prev != null)
                     prev.Dispose();
 
-                changes?.Edit_UtilPropagateFont();
+                changes?.BeginCapture();
 
                 ViewUpdate();
             }
@@ -311,7 +311,7 @@ namespace QuataVik.FlexibleTreeView
                 if (DisplayRevision > 0 || GetVisibleRowCount() < Root.ExpandedChildrenCount - 1)
                     return true;
 
-                return boundsCalculator.GetBounds((Node)null, GetVisibleRowCount()).EndPos >= NodeDisplayRectangle.Height;
+                return boundsCalculator.GetObjectBounds((Node)null, GetVisibleRowCount()).EndPos >= NodeDisplayRectangle.Height;
             }
 
             return false;

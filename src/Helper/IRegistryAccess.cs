@@ -1,15 +1,15 @@
-using QuataVik.FlexibleTreeView.Interface;
+using Microsoft.Win32;
 using System.Security.Cryptography;
 
 internal interface IRegistryAccess
 {
 	string ReadValue(RegistryHive hive, string keyPath, string valueName);
 
-	IRegistryKey ReadValueOrDefault(RegistryHive hive, string keyPath, object defaultValue, string valueName);
+	RegistryKey ReadValueOrDefault(RegistryHive hive, string keyPath, object defaultValue, string valueName);
 
-	IRegistryKey ReadValue(RegistryHive hive, string keyPath);
+	RegistryKey ReadValue(RegistryHive hive, string keyPath);
 
-	IRegistryKey OpenSubKey(RegistryHive hive, string keyPath, string valueName);
+	RegistryKey OpenSubKey(RegistryHive hive, string keyPath, string valueName);
 
-	IRegistryKey OpenSubKey(RegistryHive hive, string keyPath);
+	RegistryKey OpenSubKey(RegistryHive hive, string keyPath);
 }

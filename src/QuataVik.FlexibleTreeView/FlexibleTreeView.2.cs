@@ -140,7 +140,7 @@ namespace QuataVik.FlexibleTreeView
                 }
             }
 
-            if (DragDropOptions.DropAction == eDropAction.None)
+            if (DragDropOptions.DropAction == eDropAction.Notify)
             {
                 return e.AllowedEffect;
             }
@@ -157,7 +157,7 @@ namespace QuataVik.FlexibleTreeView
             }
 
             Bitmap dragBitmap = null;
-            TreeEventHandler<ResolveImageEventArgs> evt = this.eventRegistry.bcs<TreeEventHandler<ResolveImageEventArgs>>((EventKey)20);
+            TreeEventHandler<ResolveImageEventArgs> evt = this.eventRegistry.ResolveHandler<TreeEventHandler<ResolveImageEventArgs>>(EventKey.DragGetImage);
             if (evt != null)
             {
                 ResolveImageEventArgs e = new ResolveImageEventArgs();
@@ -308,12 +308,12 @@ namespace QuataVik.FlexibleTreeView
                 return false;
             }
 
-            FilterDragNodeControlEventHandler filterEvent = this.eventRegistry.bcs<FilterDragNodeControlEventHandler>((EventKey)21);
+            FilterDragNodeControlEventHandler filterEvent = this.eventRegistry.ResolveHandler<FilterDragNodeControlEventHandler>(EventKey.FilterDragNodeControl);
             if (filterEvent != null)
             {
                 NodeControlEventArgs e = new NodeControlEventArgs(null, null);
-                e.dbr(node);
-                e.dal(nodeControl);
+                e.PrivateSetNode(node);
+                e.PrivateSetNodeControl(nodeControl);
                 if (filterEvent(this, e) == false)
                 {
                     return false;
@@ -334,7 +334,7 @@ namespace QuataVik.FlexibleTreeView
 
             if (isVisible && DragDropOptions.ShowDragContent)
             {
-                Size cursorValidSize = GraphicsHelper.GetCurrentCursorRealSize();
+                Size cursorValidSize = GraphicsHelper.GetCursorSize();
 
                 int defaultWidth = cursorValidSize.Width;
                 int defaultWidthOffset = 3;
@@ -354,7 +354,7 @@ namespace QuataVik.FlexibleTreeView
                 if (dragDropState.GetContentForm().Visible == false)
                 {
                     dragDropState.GetContentForm().Visible = true;
-                    MessageHelper.NativeMethods.qh(dragDropState.GetContentForm().Handle, MessageHelper.t.rd, 0, 0, 0, 0, 563u);
+                    MessageHelper.NativeMethods.SetWindowPos(dragDropState.GetContentForm().Handle, new IntPtr(-1), 0, 0, 0, 0, 563u); // HWND_TOPMOST
                 }
 
             }
@@ -441,7 +441,7 @@ namespace QuataVik.FlexibleTreeView
 
                         BeginUpdate();
 
-                        if (Root.ejc())
+                        if (Root.IsAlwaysExpanded())
                         {
                             this.AddStateFlags((UpdateFlags)256);
                             node.ExpandChildren(true);
@@ -453,10 +453,10 @@ namespace QuataVik.FlexibleTreeView
 
                         if (node.IsFullyExpanded)
                         {
-                            if (!Root.ejc())
+                            if (!Root.IsAlwaysExpanded())
                             {
                                 int startRow = node.Row;
-                                PaintState.abc(new RowRange(startRow, startRow + node.ExpandedChildrenCount), false);
+                                PaintState.ExcludeRange(new RowRange(startRow, startRow + node.ExpandedChildrenCount), false);
                             }
                             this.AutoSizeVisibleColumns2();
                         }
@@ -525,7 +525,7 @@ namespace QuataVik.FlexibleTreeView
                                 if (node.IsFullyExpanded)
                                 {
                                     int startRow = node.Row;
-                                    PaintState.abl(new RowRange(startRow + 1, startRow + node.ExpandedChildrenCount));
+                                    PaintState.RemoveRange(new RowRange(startRow + 1, startRow + node.ExpandedChildrenCount));
                                 }
 
                                 this.ShiftSiblingOffsets(node, -node.ExpandedChildrenCount);
@@ -592,7 +592,7 @@ namespace QuataVik.FlexibleTreeView
                             if (node.IsFullyExpanded)
                             {
                                 int startIndex = node.Row;
-                                PaintState.abl(new RowRange(startIndex, startIndex + node.ExpandedChildrenCount));
+                                PaintState.RemoveRange(new RowRange(startIndex, startIndex + node.ExpandedChildrenCount));
 
                                 if (this.HasStateFlag((UpdateFlags)16384) == false && this.FocusedNode != null)
                                 {
@@ -957,7 +957,7 @@ namespace QuataVik.FlexibleTreeView
                         }
                         else
                         {
-                            PaintState.abj();
+                            PaintState.BeginBatch();
 
                             int firstVisibleRow;
                             int firstVisibleScroll;
@@ -986,7 +986,7 @@ namespace QuataVik.FlexibleTreeView
                                 this.RefreshNodeLayout(true);
                             }
 
-                            PaintState.abl();
+                            PaintState.EndBatch();
                         }
                     }
                     else
@@ -1033,7 +1033,7 @@ namespace QuataVik.FlexibleTreeView
             int firstVisibleIndex;
             var selectedRows = new List<int>();
             firstVisibleRow = node.Row;
-            if (PaintState.abj(firstVisibleRow))
+            if (PaintState.ContainsValue(firstVisibleRow))
             {
                 selectedRows.Add(firstVisibleRow);
             }
@@ -1043,7 +1043,7 @@ namespace QuataVik.FlexibleTreeView
             {
                 int childNodeRow = childNode.Row;
                 firstVisibleIndex = childNodeRow;
-                if (PaintState.abj(firstVisibleIndex))
+                if (PaintState.ContainsValue(firstVisibleIndex))
                 {
                     selectedRows.Add(firstVisibleIndex);
                 }
@@ -1065,7 +1065,7 @@ namespace QuataVik.FlexibleTreeView
 
                     foreach (int fromRow in selectedRows)
                     {
-                        PaintState.abk(fromRow + dRows);
+                        PaintState.AddValue(fromRow + dRows);
                     }
 
                     return true;

@@ -200,7 +200,7 @@ namespace QuataVik.FlexibleTreeView
 					}
 				}
 			}
-			var handler = eventRegistry.GetHandler<TreeEventHandler<ColumnSortOrderChangedEventArgs>>(EventKey.ColumnSortOrderChanged);
+			var handler = eventRegistry.ResolveHandler<TreeEventHandler<ColumnSortOrderChangedEventArgs>>(EventKey.ColumnSortOrderChanged);
 			if (handler != null)
 			{
 				var args = new ColumnSortOrderChangedEventArgs(column, BuildSortGroups());
@@ -210,7 +210,7 @@ namespace QuataVik.FlexibleTreeView
 		}
 		private bool HasNodesInColumn(TreeColumn column)
 		{
-			return GetColumnNodeControls(column.Id, NodeControlFilter2.Visible | NodeControlFilter2.InColumn).GetEnumerator().MoveNext();
+			return GetColumnNodeControls(column.Id, ColumnFilter.Visible | ColumnFilter.HasColumn).GetEnumerator().MoveNext();
 		}
 		private void ApplyFillFreeSpaceColumn()
 		{
@@ -516,7 +516,7 @@ namespace QuataVik.FlexibleTreeView
 			EndUpdate();
 			if (HorzScrollBar.Visible)
 			{
-				if (Options.Behavior.SmartVerticalScroll != eSmartVerticalScrollMode.None)
+				if (Options.Behavior.SmartVerticalScroll != eSmartVerticalScrollMode.Disabled)
 				{
 					if (Options.Behavior.SmartVerticalScroll == eSmartVerticalScrollMode.OnScroll
 						|| Options.Behavior.SmartVerticalScroll == eSmartVerticalScrollMode.OnMouseHold && VertScrollBar.IsScrolling)
@@ -622,7 +622,7 @@ namespace QuataVik.FlexibleTreeView
 			}
 			if (hasFocusChange)
 				RaiseSelectionChanged();
-			if (pendingScrollReset)
+			if (isInitializing)
 				ResetScrollToVisibleRow();
 			if (isCheckingDrag)
 			{
@@ -700,7 +700,7 @@ namespace QuataVik.FlexibleTreeView
 		{
 			if (paintSuspendCount > 0)
 			{
-				pendingScrollReset = true;
+				isInitializing = true;
 				return;
 			}
 			if (GetNodeByRow(DisplayRevision) == null)

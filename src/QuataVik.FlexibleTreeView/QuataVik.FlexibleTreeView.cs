@@ -357,7 +357,7 @@ namespace QuataVik.FlexibleTreeView
 					if (hoverStyle == eHoverStyle.SoftSelect || ShouldPaintNodes())
 					{
 						if (o != null) RefreshNodeRow(o, -1);
-						if (!SoftSelectedNodeStyle.eju()) ClearHotNode();
+						if (!SoftSelectedNodeStyle.TrySoftSelect()) ClearHotNode();
 						ReapplyEditor();
 					}
 					ViewUpdate();
@@ -369,7 +369,7 @@ namespace QuataVik.FlexibleTreeView
 		{
 			get
 			{
-				return HasSelection ? GetNodeByRow(PaintState.abd()) : null;
+				return HasSelection ? GetNodeByRow(PaintState.GetMinStart()) : null;
 			}
 		}
 		[Browsable(false), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
@@ -377,7 +377,7 @@ namespace QuataVik.FlexibleTreeView
 		{
 			get
 			{
-				return HasSelection ? GetNodeByRow(PaintState.abe()) : null;
+				return HasSelection ? GetNodeByRow(PaintState.GetMaxEnd()) : null;
 			}
 		}
 		[Browsable(false), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
@@ -385,8 +385,8 @@ namespace QuataVik.FlexibleTreeView
 		{
 			get
 			{
-				foreach (Node i in PaintState.abc())
-					yield return i;
+				foreach (int i in PaintState.EnumerateValues())
+					yield return GetNodeByRow(i);
 			}
 		}
 		[Browsable(false), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
@@ -403,12 +403,12 @@ namespace QuataVik.FlexibleTreeView
 		{
 			get
 			{
-				return PaintState.abg();
+				return PaintState.GetTotalLength();
 			}
 		}
 		[Browsable(false), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-		public bool HasSelection { get { return !PaintState.abh(); } }
+		public bool HasSelection { get { return !PaintState.IsEmpty(); } }
 		[Browsable(false)]
-		public bool HasSimpleSelection { get { return HasSelection && PaintState.abd() == PaintState.abe(); } }
+		public bool HasSimpleSelection { get { return HasSelection && PaintState.GetMinStart() == PaintState.GetMaxEnd(); } }
 	}
 }

@@ -104,13 +104,13 @@ internal static class MenuItemFactory
 {
     public static IndexedMenuItem CreateMenuItemFromResource (FlexibleTreeView treeView, eLocalizableResource resource, EventHandler clickHandler, Image image)
     {
-        string text = ResourceText.ats(treeView, resource);
+        string text = ResourceText.GetText(treeView, resource);
         return CreateMenuItemFromText(treeView, text, clickHandler, image);
     }
 
     public static IndexedMenuItem CreateFormattedMenuItem (FlexibleTreeView treeView, eLocalizableResource resource, string argument, EventHandler clickHandler, Image image)
     {
-        string text = ResourceText.ats(treeView, resource, argument);
+        string text = ResourceText.GetText(treeView, resource, argument);
         return CreateMenuItemFromText(treeView, text, clickHandler, image);
     }
 
@@ -277,7 +277,7 @@ internal sealed class RangeSet
         return ranges.Count == 0;
     }
 
-    public IEnumerator<int> EnumerateValues ()
+    public IEnumerable<int> EnumerateValues ()
     {
         if (ranges.Count <= 0)
         {
@@ -730,7 +730,7 @@ internal sealed class RangeSet
 
     public IEnumerator<int> GetRowEnumerator ()
     {
-        return EnumerateValues();
+        return EnumerateValues().GetEnumerator();
     }
 
     public void AddSelectedRow (int value)
@@ -763,9 +763,26 @@ internal struct RowRange
         atu = end;
     }
 
+    public int Start
+    {
+        get { return att; }
+        set { att = value; }
+    }
+
+    public int End
+    {
+        get { return atu; }
+        set { atu = value; }
+    }
+
     public int atv ()
     {
         return atu - att + 1;
+    }
+
+    public int GetLength ()
+    {
+        return atv();
     }
 
     public bool atv (int value)

@@ -95,10 +95,10 @@ internal sealed class BorderedHostPanel : UserControl
 			NcCalcSizeParams parameters = (NcCalcSizeParams)message.GetLParam(typeof(NcCalcSizeParams));
 			if (GetDrawBorder())
 			{
-				parameters.qi.X++;
-				parameters.qi.Width--;
-				parameters.qi.Y++;
-				parameters.qi.Height--;
+				parameters.client.X++;
+				parameters.client.Width--;
+				parameters.client.Y++;
+				parameters.client.Height--;
 			}
 			Marshal.StructureToPtr(parameters, message.LParam, fDeleteOld: true);
 			message.Result = IntPtr.Zero;
@@ -119,7 +119,7 @@ internal sealed class BorderedHostPanel : UserControl
 
 	private void DrawBorder(ref Message message)
 	{
-		IntPtr ptr = NativeMethods.qh(message.HWnd);
+		IntPtr ptr = NativeMethods.GetWindowDC(message.HWnd);
 		if (ptr.ToInt32() == 0)
 		{
 			return;
@@ -127,14 +127,14 @@ internal sealed class BorderedHostPanel : UserControl
 		try
 		{
 			using Graphics graphics = Graphics.FromHdc(ptr);
-			NativeMethods.qh(Handle, out p.q rect);
+			NativeMethods.GetWindowRect(Handle, out var rect);
 			using Pen pen = new Pen(GetBorderColor());
 			pen.DashStyle = DashStyle.Solid;
-			graphics.DrawRectangle(pen, new Rectangle(0, 0, rect.qq() - 1, rect.qr() - 1));
+			graphics.DrawRectangle(pen, new Rectangle(0, 0, rect.GetWidth() - 1, rect.GetHeight() - 1));
 		}
 		finally
 		{
-			NativeMethods.qh(message.HWnd, ptr);
+			NativeMethods.ReleaseDC(message.HWnd, ptr);
 		}
 	}
 

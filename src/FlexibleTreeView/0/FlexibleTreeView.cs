@@ -638,6 +638,221 @@ namespace QuataVik.FlexibleTreeView
 
             }
 
+                internal sealed partial class WrapLayoutEnumerator
+                {
+                    NodeControlData IEnumerator<NodeControlData>.Current
+                    {
+                        get { return current; }
+                    }
+
+                    object IEnumerator.Current
+                    {
+                        get { return current; }
+                    }
+
+                    void IEnumerator.Reset()
+                    {
+                        throw new NotSupportedException();
+                    }
+
+                    void IDisposable.Dispose()
+                    {
+                        switch (state)
+                        {
+                            case -3:
+                            case 1:
+                                DisposeWrappedEnumerator();
+                                break;
+                            case -4:
+                            case 2:
+                                DisposeRemainingEnumerator();
+                                break;
+                        }
+                    }
+
+                    IEnumerator<NodeControlData> IEnumerable<NodeControlData>.GetEnumerator()
+                    {
+                        WrapLayoutEnumerator result;
+                        if (state == -2 && initialThreadId == Environment.CurrentManagedThreadId)
+                        {
+                            state = 0;
+                            result = this;
+                        }
+                        else
+                        {
+                            result = new WrapLayoutEnumerator(0);
+                            result.treeView = treeView;
+                        }
+                        result.parentNode = startNode;
+                        result.freeSpace = bounds;
+                        result.containerBounds = initialBounds;
+                        result.layoutFlags = flags;
+                        return result;
+                    }
+
+                    IEnumerator IEnumerable.GetEnumerator()
+                    {
+                        return ((IEnumerable<NodeControlData>)this).GetEnumerator();
+                    }
+
+                    private void DisposeWrappedEnumerator()
+                    {
+                        state = -1;
+                        if (childEnumerator != null)
+                            childEnumerator.Dispose();
+                    }
+
+                    private void DisposeRemainingEnumerator()
+                    {
+                        state = -1;
+                        if (childEnumerator != null)
+                            childEnumerator.Dispose();
+                    }
+                }
+
+                internal sealed partial class ControlLayoutEnumerator
+                {
+                    NodeControlData IEnumerator<NodeControlData>.Current
+                    {
+                        get { return current; }
+                    }
+
+                    object IEnumerator.Current
+                    {
+                        get { return current; }
+                    }
+
+                    void IEnumerator.Reset()
+                    {
+                        throw new NotSupportedException();
+                    }
+
+                    void IDisposable.Dispose()
+                    {
+                    }
+
+                    IEnumerator<NodeControlData> IEnumerable<NodeControlData>.GetEnumerator()
+                    {
+                        ControlLayoutEnumerator result;
+                        if (state == -2 && initialThreadId == Environment.CurrentManagedThreadId)
+                        {
+                            state = 0;
+                            result = this;
+                        }
+                        else
+                        {
+                            result = new ControlLayoutEnumerator(0);
+                            result.treeView = treeView;
+                        }
+                        result.parentNode = startNode;
+                        result.controls = allControls;
+                        result.freeSpace = initialBounds;
+                        result.layoutFlags = flags;
+                        return result;
+                    }
+
+                    IEnumerator IEnumerable.GetEnumerator()
+                    {
+                        return ((IEnumerable<NodeControlData>)this).GetEnumerator();
+                    }
+                }
+
+                internal sealed partial class ColumnLayoutEnumerator
+                {
+                    NodeControlData IEnumerator<NodeControlData>.Current
+                    {
+                        get { return current; }
+                    }
+
+                    object IEnumerator.Current
+                    {
+                        get { return current; }
+                    }
+
+                    void IEnumerator.Reset()
+                    {
+                        throw new NotSupportedException();
+                    }
+
+                    void IDisposable.Dispose()
+                    {
+                        switch (state)
+                        {
+                            case -3:
+                            case 1:
+                                dus();
+                                break;
+                            case -4:
+                            case 2:
+                                dut();
+                                break;
+                            case -5:
+                            case 3:
+                                duu();
+                                break;
+                            case -6:
+                            case 4:
+                                duv();
+                                break;
+                        }
+                    }
+
+                    IEnumerator<NodeControlData> IEnumerable<NodeControlData>.GetEnumerator()
+                    {
+                        ColumnLayoutEnumerator result;
+                        if (state == -2 && initialThreadId == Environment.CurrentManagedThreadId)
+                        {
+                            state = 0;
+                            result = this;
+                        }
+                        else
+                        {
+                            result = new ColumnLayoutEnumerator(0);
+                            result.Owner = Owner;
+                        }
+                        result.node = startNode;
+                        result.controls = allControls;
+                        result.clipBounds = initialBounds;
+                        result.drawOptions = flags;
+                        result.columns = allColumns;
+                        result.columnIndex = columnCount;
+                        return result;
+                    }
+
+                    IEnumerator IEnumerable.GetEnumerator()
+                    {
+                        return ((IEnumerable<NodeControlData>)this).GetEnumerator();
+                    }
+
+                    private void dus()
+                    {
+                        state = -1;
+                        if (columnEnumerator != null)
+                            columnEnumerator.Dispose();
+                    }
+
+                    private void dut()
+                    {
+                        state = -1;
+                        if (columnEnumerator != null)
+                            columnEnumerator.Dispose();
+                    }
+
+                    private void duu()
+                    {
+                        state = -1;
+                        if (columnEnumerator != null)
+                            columnEnumerator.Dispose();
+                    }
+
+                    private void duv()
+                    {
+                        state = -1;
+                        if (columnEnumerator != null)
+                            columnEnumerator.Dispose();
+                    }
+                }
+
             #endregion
         }
 

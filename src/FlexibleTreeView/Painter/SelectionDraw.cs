@@ -7,6 +7,11 @@ internal sealed class VirtualizedLayout : RowBoundsCache
     private int firstVisibleNode;
     private int lastVisibleNode;
 
+    public VirtualizedLayout(QuataVik.FlexibleTreeView.FlexibleTreeView treeView)
+        : base(treeView)
+    {
+    }
+
     private bool UseDefaultLayout()
     {
         if (GetTreeView().Summaries.IsVisible())

@@ -1,5 +1,6 @@
 using System;
 
+#if OBFUSCATOR_RUNTIME // the obfuscator's runtime: nothing of the control calls it (see README)
 internal static class IteratorStates
 {
 	internal sealed class IntIteratorOne : ITypedEnumerable<int>, IUntypedEnumerable, ITypedEnumerator<int>, IDisposableLike, IUntypedEnumerator
@@ -72,6 +73,7 @@ internal static class IteratorStates
 		}
 	}
 }
+#endif
 
 internal static class ArgumentChecks
 {

@@ -151,14 +151,14 @@ namespace QuataVik.FlexibleTreeView
             {
                switch (Tooltips.Position)
                {
-                  case Tooltips.eTooltipPosition.Standard:
+                  case Components.Tooltips.eTooltipPosition.Standard:
                      point.Offset(16, 16);
                      break;
 
-                  case Tooltips.eTooltipPosition.UnderObject:
+                  case Components.Tooltips.eTooltipPosition.UnderObject:
                      if (treeColumn != null)
                      {
-                        point.X = Math.Max(Columns.GetColumnBounds(treeColumn).StartPos - ScrollXShift, dirtyRect.X);
+                        point.X = Math.Max(Columns.GetBounds(treeColumn).StartPos - ScrollXShift, dirtyRect.X);
                         point.Y = dirtyRect.Y + GetColumnHeaderSpace();
                      }
                      else
@@ -228,6 +228,28 @@ namespace QuataVik.FlexibleTreeView
 
 
 
+      private string GetTooltipText(Node node, NodeControl nodeControl, TreeColumn column)
+      {
+         if (node == null)
+         {
+            return column != null ? column.GetTooltipText(GetColumnContext(column), drawContext) : null;
+         }
+         string text = null;
+         if (nodeControl != null && Tooltips.SourceOrder == Components.Tooltips.eTooltipSourceOrder.NodeControlThenNode)
+         {
+            drawContext.Node = node;
+            drawContext.PrepareForNode(node, -1);
+            text = nodeControl.GetTooltipText(node, drawContext);
+         }
+         if (string.IsNullOrEmpty(text) && !string.IsNullOrEmpty(Tooltips.NodeFieldName))
+         {
+            text = ReflectionAccessor.GetMemberValue(node, Tooltips.NodeFieldName, ReflectionAccessor.AllReadFlags)?.ToString();
+         }
+         return text;
+      }
+
+
+
       public void HideTooltip()
       {
          idleTimer.Enabled = false;
@@ -245,16 +267,16 @@ namespace QuataVik.FlexibleTreeView
       {
          if (subscribe)
          {
-            Columns.AddColumnChangedHandler(OnColumnEvent);
-            Root.ChangeCallback = HandleNodeChange;
+            Columns.AddChangedHandler(OnColumnEvent);
+            Root.evOnNodeUpdate = HandleNodeChange;
             ThemeManager.ManagerChanging += RaiseTreeEvent;
             ThemeManager.ManagerChanged += OnThemeManagerChanged;
             ThemeManager.AddInvalidated(RefreshLayout);
          }
          else
          {
-            Columns.RemoveColumnChangedHandler(OnColumnEvent);
-            Root.ChangeCallback = null;
+            Columns.RemoveChangedHandler(OnColumnEvent);
+            Root.evOnNodeUpdate = null;
             ThemeManager.ManagerChanging -= RaiseTreeEvent;
             ThemeManager.ManagerChanged -= OnThemeManagerChanged;
             ThemeManager.RemoveInvalidated(RefreshLayout);
@@ -288,7 +310,7 @@ namespace QuataVik.FlexibleTreeView
             if (paintSuspendCount != 0)
             {
                isRefreshing = true;
-               int num2 = !deep ? 1 : includeNode ? 2 : 4;
+               int num2 = !deep ? 1 : includeNode ? 6 : 4;
                if (!nodeLevels.ContainsKey(node))
                {
                   nodeLevels.Add(node, num2);
@@ -744,6 +766,42 @@ namespace QuataVik.FlexibleTreeView
          PropertyDescriptorCollection columnProperties = CopyPropertyDescriptors(typedList.GetItemProperties((PropertyDescriptor[])null));
          ProcessBoundProperties(columnProperties);
          return columnProperties;
+      }
+
+
+
+      private void ProcessBoundProperties(PropertyDescriptorCollection columnProperties)
+      {
+         foreach (PropertyDescriptor property in CopyPropertyDescriptors(columnProperties))
+         {
+            DataBindingElementAttribute attribute = GetAttribute<DataBindingElementAttribute>(property);
+            bool shown = false;
+            if (attribute == null || attribute.Visible)
+            {
+               NodeControl nodeControl = CreateNodeControlFor(property, attribute);
+               if (nodeControl != null)
+               {
+                  TreeColumn column = CreateBoundColumn(property.Name);
+                  column.Text = GetColumnCaption(property, attribute);
+                  column.Tag = property.Name;
+                  if (attribute != null)
+                  {
+                     column.Width = attribute.ColumnWidth;
+                     column.AutoSize = attribute.AutoSizeColumn;
+                  }
+                  if (RaiseNodeControlPopulating(property.Name, column, nodeControl))
+                  {
+                     Columns.Add(column);
+                     NodeControls.Add(nodeControl.AttachToColumn(column));
+                     shown = true;
+                  }
+               }
+            }
+            if (!shown && !GetAttribute(property))
+            {
+               columnProperties.Remove(property);
+            }
+         }
       }
 
 

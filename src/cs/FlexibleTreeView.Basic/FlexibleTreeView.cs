@@ -8,26 +8,20 @@ using System.ComponentModel;
 using System.Security.Permissions;
 using System.Runtime.Versioning;
 using QuataVik.FlexibleTreeView.Columns;
-using QuataVik.FlexibleTreeView.Components.Input;
 using QuataVik.FlexibleTreeView.Components;
 using QuataVik.FlexibleTreeView.Drawing;
 using QuataVik.FlexibleTreeView.Nodes;
-using QuataVik.FlexibleTreeView.Editors;
 using QuataVik.FlexibleTreeView.Enums;
 using QuataVik.FlexibleTreeView.Events.Columns;
-using QuataVik.FlexibleTreeView.Events.Drawing;
 using QuataVik.FlexibleTreeView.Events.Treeviews;
 using QuataVik.FlexibleTreeView.Exceptions;
 using QuataVik.FlexibleTreeView.NodeControls;
 using QuataVik.FlexibleTreeView.Components.ScrollBars;
-using QuataVik.FlexibleTreeView.Theming.New;
-using QuataVik.FlexibleTreeView.Drawing.Rows;
 using System.Reflection.Emit;
 using System.Text.RegularExpressions;
 using Microsoft.Win32;
 using QuataVik.FlexibleTreeView.Collections;
 using QuataVik.FlexibleTreeView.Helpers;
-using QuataVik.FlexibleTreeView.Input;
 using QuataVik.FlexibleTreeView.Resources;
 using QuataVik.FlexibleTreeView.DragDrop;
 
@@ -135,7 +129,7 @@ namespace QuataVik.FlexibleTreeView
 			NodeControlData data = GetNodeControlAt(a.Node, a.Location);
 			a.SetNodeControl(data.Control);
 			a.SetNodeControlBounds(data.ContentBounds);
-			if (GetHighlightMode() == eNodeHighlightMode.FullNodeWidth)
+			if (GetHighlightMode() == eNodeHighlightMode.FullRow)
 			{
 				//full width rows are always expanding the actual updated node as they need to be realigned across the visible area
 				a.SetIsMouseOverNodeHighlight(true);
@@ -508,7 +502,7 @@ namespace QuataVik.FlexibleTreeView
 				{
 					if (DragDropState.TargetNode != null)
 					{
-						if (!DragDropState.TargetNode.Expanded && DragDropOptions.AutoExpandMode != eDragAutoExpandMode.None && ShouldAutoExpand())
+						if (!DragDropState.TargetNode.Expanded && DragDropOptions.AutoExpandMode != eDragAutoExpandMode.Disabled && ShouldAutoExpand())
 						{
 							if (DragDropOptions.AutoExpandDelay == 0)
 							{
@@ -592,7 +586,7 @@ namespace QuataVik.FlexibleTreeView
 			UpdateAutoExpandState(true);
 			autoCollapseTimer.Enabled = false;
 			ViewUpdate();
-			if (DragDropOptions.AllowDrop && DragDropOptions.DropAction != eDropAction.None)
+			if (DragDropOptions.AllowDrop && DragDropOptions.DropAction != eDropAction.Notify)
 			{
 				ApplyDropAction(e);
 			}
@@ -657,7 +651,7 @@ namespace QuataVik.FlexibleTreeView
 			var validDropNodes = NodeFlattener.FlattenNodes(dropNodes);
 			if (validDropNodes.Count == 0) return;
 			IList<Node> selectNodes = null;
-			if (!copyOperation && (SelectedNodesCount != dropNodes.Count) && mainParentNode.Treeview.Options.Selection.SelectionMode != eSelectionMode.None)
+			if (!copyOperation && (SelectedNodesCount != dropNodes.Count) && mainParentNode.Treeview.Options.Selection.SelectionMode != eNodeSelectionMode.Single)
 			{
 				selectNodes = new List<Node>();
 				foreach (var node in dropNodes)
@@ -736,7 +730,7 @@ namespace QuataVik.FlexibleTreeView
 				}
 				if (!copyOperation && mainParentNode.Treeview != this)
 				{
-					if (mainParentNode.Treeview.Options.Selection.SelectionMode == eSelectionMode.None)
+					if (mainParentNode.Treeview.Options.Selection.SelectionMode == eNodeSelectionMode.Single)
 					{
 						validDropNodes[0].Select(false);
 					}

@@ -569,12 +569,12 @@ namespace QuataVik.FlexibleTreeView
 
         public ColorGradient GetColorGradient(eColorGradient colorGradient)
         {
-            ColorGradient customColorGradient = Colors.Gradients.GetGradient(colorGradient, false, true);
+            ColorGradient customColorGradient = Colors.Gradients.Lookup(colorGradient, false, true);
             if (customColorGradient != null)
             {
                 return customColorGradient;
             }
-            return ThemeManager.Colors.Gradients.GetGradient(colorGradient, true, false);
+            return ThemeManager.Colors.Gradients.Lookup(colorGradient, true, false);
         }
 
         public Bitmap GetImage(eVisualElement element)
@@ -621,7 +621,7 @@ namespace QuataVik.FlexibleTreeView
                     {
                         case 0:
                             state = -1;
-                            enumerator = treeview.PaintState.GetRowEnumerator();
+                            enumerator = treeview.PaintState.EnumerateValues().GetEnumerator();
                             state = -3;
                             break;
                         case 1:
@@ -654,6 +654,60 @@ namespace QuataVik.FlexibleTreeView
                     }
                 }
                 return result;
+            }
+
+            Node IEnumerator<Node>.Current
+            {
+                get { return current; }
+            }
+
+            object IEnumerator.Current
+            {
+                get { return current; }
+            }
+
+            void IEnumerator.Reset()
+            {
+                throw new NotSupportedException();
+            }
+
+            void IDisposable.Dispose()
+            {
+                if (state == -3 || state == 1)
+                {
+                    state = -1;
+                    ReleaseEnumerator();
+                }
+            }
+
+            IEnumerator<Node> IEnumerable<Node>.GetEnumerator()
+            {
+                NodeEnumerator result;
+                if (state == -2 && threadId == Environment.CurrentManagedThreadId)
+                {
+                    state = 0;
+                    result = this;
+                }
+                else
+                {
+                    result = new NodeEnumerator(0);
+                    result.owner = owner;
+                }
+                return result;
+            }
+
+            IEnumerator IEnumerable.GetEnumerator()
+            {
+                return ((IEnumerable<Node>)this).GetEnumerator();
+            }
+
+            private void ReleaseEnumerator()
+            {
+                state = -1;
+                if (enumerator != null)
+                {
+                    enumerator.Dispose();
+                }
             }
         }
         #endregion

@@ -14,6 +14,7 @@ namespace QuataVik.FlexibleTreeView
 	using QuataVik.FlexibleTreeView.DataBinding;
 	using QuataVik.FlexibleTreeView.DragDrop;
 	using QuataVik.FlexibleTreeView.Drawing;
+	using QuataVik.FlexibleTreeView.Enums;
 	using QuataVik.FlexibleTreeView.Nodes;
 	using QuataVik.FlexibleTreeView.NodeControls;
 	using QuataVik.FlexibleTreeView.Text;
@@ -218,7 +219,7 @@ namespace QuataVik.FlexibleTreeView
 
 					object parentId = dsManager.GetFieldValue(listObject, DataBinding.ParentFieldName);
 					Node parentNode;
-					if (NullableValues.ConvertOrDefault(parentId)) {
+					if (NullableValues.IsNullOrDBNull(parentId)) {
 						parentNode = Root;
 					}
 					else if (!mapIdNode.TryGetValue(parentId, out parentNode)) {
@@ -231,7 +232,7 @@ namespace QuataVik.FlexibleTreeView
 					list[i] = null;
 
 					object id = dsManager.GetFieldValue(listObject, DataBinding.KeyFieldName);
-					if (!NullableValues.ConvertOrDefault(id)) {
+					if (!NullableValues.IsNullOrDBNull(id)) {
 						mapIdNode.Add(id, boundNode);
 					}
 					useMap = true;
@@ -404,7 +405,7 @@ namespace QuataVik.FlexibleTreeView
 
 			try {
 				Node parentNode;
-				if (NullableValues.ConvertOrDefault(parentId)) {
+				if (NullableValues.IsNullOrDBNull(parentId)) {
 					parentNode = Root;
 				}
 				else {
@@ -445,7 +446,7 @@ namespace QuataVik.FlexibleTreeView
 				object parentId = null;
 
 				if (IsTreeDataBound()) {
-					if (NullableValues.ConvertOrDefault(boundNode.Id)) {
+					if (NullableValues.IsNullOrDBNull(boundNode.Id)) {
 						// prevent adding a node with null id
 						return;
 					}
@@ -456,7 +457,7 @@ namespace QuataVik.FlexibleTreeView
 						}
 
 						parentId = boundNodeParent.GetBoundFieldValue(DataBinding.KeyFieldName);
-						if (NullableValues.ConvertOrDefault(parentId)) {
+						if (NullableValues.IsNullOrDBNull(parentId)) {
 							// prevent adding a node with null parent id
 							return;
 						}
@@ -602,7 +603,7 @@ namespace QuataVik.FlexibleTreeView
 			else {
 				var resizeBehavior = GetNodeEditor() as ColumnResizeBehavior;
 				if (resizeBehavior != null) {
-					DrawColumnSeparator(drawContext2, resizeBehavior.Column());
+					DrawColumnSeparator(drawContext2, resizeBehavior.Column);
 				}
 			}
 

@@ -70,7 +70,7 @@ namespace QuataVik.FlexibleTreeView
 				if (lastColumn.Style.NodesBackgroundColor.IsEmpty)
 					continue;
 
-				ObjectBounds OB = Columns.GetColumnBounds(lastColumn);
+				ObjectBounds OB = Columns.GetBounds(lastColumn);
 				if (OB.StartPos < targetBounds.Right && OB.EndPos > targetBounds.X)
 				{
 					if (OB.StartPos < targetBounds.X)
@@ -101,13 +101,13 @@ namespace QuataVik.FlexibleTreeView
 				y = NodeDisplayRectangle.Bottom + 1;
 			else
 			{
-				y = NodeDisplayRectangle.Y + boundsCalculator.GetRowBounds(null, lastRow).StartPos + focusedIndex;
+				y = NodeDisplayRectangle.Y + boundsCalculator.GetObjectBounds(null, lastRow).StartPos + focusedIndex;
 			}
 
 			Point p1 = new Point(DragOrigin.X + ScrollXShift, y);
 			var p2 = OffsetPointForScroll(PointToClient(MousePosition), false);
-			GraphicsHelper.LimitPointByRect(ref p2, bounds);
-			GraphicsHelper.CreateNormalizedRectangle(out Rectangle r, ref p1, ref p2);
+			GraphicsHelper.NormalizePointInRectangle(ref p2, ref bounds);
+			GraphicsHelper.GetRectangle(out Rectangle r, ref p1, ref p2);
 
 			if (r.Width != 0 && r.Height != 0)
 			{
@@ -121,7 +121,7 @@ namespace QuataVik.FlexibleTreeView
 
 				if (r.Width != 0 && r.Height != 0)
 				{
-					drawContext2.Graphics.FillRectangle(ThemeManager.GetResourceTracker().GetBrush(GetColor(eColor.NodeSelectionRectBkgnd)), r);
+					drawContext2.Graphics.FillRectangle(ThemeManager.GetResourceTracker().GetSolidBrush(GetColor(eColor.NodeSelectionRectBkgnd)), r);
 				}
 			}
 		}
@@ -161,7 +161,7 @@ namespace QuataVik.FlexibleTreeView
 			int imageHeight = ih.Image.Height;
 			Rectangle bounds = context.Bounds;
 
-			if (ih.Layout == eImageLayout.None)
+			if (ih.Layout == eImageLayout.Normal)
 			{
 				GraphicsHelper.SplitContentAlignment(ih.Align, out var halign, out var valign);
 
@@ -267,7 +267,7 @@ namespace QuataVik.FlexibleTreeView
 			if (stateFlags[(ulong)OptionFlags.HotInternalColumnSplitter])
 				DrawTreeLines(node, context, bounds);
 
-			if ((context.SelectionState & eNodeSelectionState.IsFocused) != 0 && stateFlags[(ulong)OptionFlags.SelectedNodeBorder] && NodeControls.GetFocusTarget() == null)
+			if ((context.SelectionState & eNodeSelectionState.IsFocused) != 0 && stateFlags[(ulong)OptionFlags.SelectedNodeBorder] && NodeControls.GetPlusMinus() == null)
 			{
 				realBounds = Rectangle.Intersect(context.GetCurrentClip(), clipBounds);
 				DrawNode(node, context, realBounds);
@@ -342,7 +342,7 @@ namespace QuataVik.FlexibleTreeView
 				{
 					if (ndata.Control.ExcludeFromSelection)
 						context.useDefaultColors = true;
-					else if (NodeControls.GetFocusTarget() != null)
+					else if (NodeControls.GetPlusMinus() != null)
 						context.useDefaultColors = IsDrawnBeforeEditor(ndata.Control);
 				}
 
@@ -359,17 +359,17 @@ namespace QuataVik.FlexibleTreeView
 		/// </summary>
 		private bool IsDrawnBeforeEditor(NodeControl nodeControl)
 		{
-			bool result = NodeControls.IndexOf(nodeControl) < NodeControls.IndexOf(NodeControls.GetFocusTarget());
+			bool result = NodeControls.IndexOf(nodeControl) < NodeControls.IndexOf(NodeControls.GetPlusMinus());
 			if (Columns.Count == 0)
 				return result;
 
-			int focColumnId = NodeControls.GetFocusTarget().ColumnId;
+			int focColumnId = NodeControls.GetPlusMinus().ColumnId;
 			int columnId = nodeControl.ColumnId;
 
 			if (columnId == focColumnId)
 				return result;
 
-			TreeColumn fc = NodeControls.GetFocusTarget().Column;
+			TreeColumn fc = NodeControls.GetPlusMinus().Column;
 			if (fc == null || !fc.Visible)			// column of the editor is not visible
 				return false;
 
@@ -382,7 +382,7 @@ namespace QuataVik.FlexibleTreeView
 		/// </summary>
 		private void DrawRowBackground(int row, DrawContext context)
 		{
-			ColorGradient cg = GetColorGradient(row % 2 == 0 ? eColorGradient.EvenSelectionStripe : eColorGradient.OddSelectionStripe);
+			ColorGradient cg = GetColorGradient(row % 2 == 0 ? eColorGradient.EvenRowBkgnd : eColorGradient.OddRowBkgnd);
 			GraphicsHelper.DrawRectangleGradient(context, cg);
 		}
 
@@ -422,7 +422,7 @@ namespace QuataVik.FlexibleTreeView
 					index = r.Height;
 					r.Height = index - 1;
 
-					p = GraphicsHelper.RoundRect(r, cornerRadius);
+					p = GraphicsHelper.CreatePath(r, cornerRadius);
 					GraphicsHelper.DrawPathGradient(context.Graphics, ref r, p, cg);
 				}
 				else
@@ -654,7 +654,7 @@ namespace QuataVik.FlexibleTreeView
 
 			if (Columns.Count > 0)
 			{
-				c = NodeControls.GetFocusTarget() == null ? Columns.FirstVisible : Columns.Find(NodeControls.GetFocusTarget().ColumnId);
+				c = NodeControls.GetPlusMinus() == null ? Columns.FirstVisible : Columns.Find(NodeControls.GetPlusMinus().ColumnId);
 				if (c == null || !c.Visible)
 					return;
 				ObjectBounds columnBounds = c.Bounds;
@@ -684,7 +684,7 @@ namespace QuataVik.FlexibleTreeView
 			h = context.Bounds.Height / 2;
 
 			parent = node;
-			w = (NodeControls.GetFocusTarget() ?? plusMinusControl).MeasurePaddedSize(node, context).Width;
+			w = (NodeControls.GetPlusMinus() ?? plusMinusControl).MeasurePaddedSize(node, context).Width;
 			column = (x2 + RootIndent) + (node.Level * (NodeIndent + 5)) + w / 2;
 
 			visible = stateFlags[(ulong)OptionFlags.RootLines];

@@ -6,6 +6,7 @@ using QuataVik.FlexibleTreeView.Columns;
 using QuataVik.FlexibleTreeView.NodeControls;
 using QuataVik.FlexibleTreeView.Summaries.DataProviders;
 using QuataVik.FlexibleTreeView.Summaries.Items;
+using QuataVik.Utils;
 using ExpandableObjectConverter = System.ComponentModel.ExpandableObjectConverter;
 
 namespace QuataVik.FlexibleTreeView.Summaries.Collections

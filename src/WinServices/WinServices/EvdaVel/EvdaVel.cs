@@ -16,6 +16,7 @@ using QuataVik.FlexibleTreeView.Drawing;
 using QuataVik.FlexibleTreeView.Events.Treeviews;
 using QuataVik.FlexibleTreeView.Themes.ControlRenderers.Base;
 
+#if OBFUSCATOR_RUNTIME // the obfuscator's runtime: nothing of the control calls it (see README)
 internal sealed partial class CascadeSymmetricAlgorithm : SymmetricAlgorithm
 {
     [DebuggerBrowsable(DebuggerBrowsableState.Never)]
@@ -183,6 +184,7 @@ internal sealed partial class CascadeSymmetricAlgorithm : SymmetricAlgorithm
         }
     }
 }
+#endif
 
 internal sealed class RegistryAccessor : IRegistryAccess
 {
@@ -192,10 +194,10 @@ internal sealed class RegistryAccessor : IRegistryAccess
         return (string)EmbeddedResources2.GetRenderer().Invoke(EmbeddedResources2.GetResourceStream(), "3GiYPBPD41", args);
     }
 
-    public RegistryEntry ReadValueOrDefault(RegistryHive hive, string keyPath, object defaultValue, string valueName = null)
+    public Microsoft.Win32.RegistryKey ReadValueOrDefault(RegistryHive hive, string keyPath, object defaultValue, string valueName = null)
     {
         object[] args = new object[] { this, hive, keyPath, defaultValue, valueName };
-        return (RegistryEntry)EmbeddedResources2.GetRenderer().Invoke(EmbeddedResources2.GetResourceStream(), "Uht!fBPD3R", args);
+        return (Microsoft.Win32.RegistryKey)EmbeddedResources2.GetRenderer().Invoke(EmbeddedResources2.GetResourceStream(), "Uht!fBPD3R", args);
     }
 
     private static Microsoft.Win32.RegistryKey GetBaseKey(RegistryHive hive)
@@ -215,22 +217,22 @@ internal sealed class RegistryAccessor : IRegistryAccess
         return Microsoft.Win32.RegistryValueKind.Unknown;
     }
 
-    public RegistryEntry ReadValue(RegistryHive hive, string keyPath)
+    public Microsoft.Win32.RegistryKey ReadValue(RegistryHive hive, string keyPath)
     {
         object[] args = new object[] { this, hive, keyPath };
-        return (RegistryEntry)EmbeddedResources2.GetRenderer().Invoke(EmbeddedResources2.GetResourceStream(), "_/4(.BPD3Z", args);
+        return (Microsoft.Win32.RegistryKey)EmbeddedResources2.GetRenderer().Invoke(EmbeddedResources2.GetResourceStream(), "_/4(.BPD3Z", args);
     }
 
-    public RegistryEntry OpenSubKey(RegistryHive hive, string keyPath, string subKeyName)
+    public Microsoft.Win32.RegistryKey OpenSubKey(RegistryHive hive, string keyPath, string subKeyName)
     {
         object[] args = new object[] { this, hive, keyPath, subKeyName };
-        return (RegistryEntry)EmbeddedResources2.GetRenderer().Invoke(EmbeddedResources2.GetResourceStream(), "1Mq#JBPD3:", args);
+        return (Microsoft.Win32.RegistryKey)EmbeddedResources2.GetRenderer().Invoke(EmbeddedResources2.GetResourceStream(), "1Mq#JBPD3:", args);
     }
 
-    public RegistryEntry OpenSubKey(RegistryHive hive, string keyPath)
+    public Microsoft.Win32.RegistryKey OpenSubKey(RegistryHive hive, string keyPath)
     {
         object[] args = new object[] { this, hive, keyPath };
-        return (RegistryEntry)EmbeddedResources2.GetRenderer().Invoke(EmbeddedResources2.GetResourceStream(), "FDYo6BPD3,", args);
+        return (Microsoft.Win32.RegistryKey)EmbeddedResources2.GetRenderer().Invoke(EmbeddedResources2.GetResourceStream(), "FDYo6BPD3,", args);
     }
 }
 
@@ -284,6 +286,7 @@ internal sealed class OwnerRendererArgs : ControlRendererArgs
     }
 }
 
+#if OBFUSCATOR_RUNTIME // the obfuscator's runtime: nothing of the control calls it (see README)
 internal static partial class AssemblyResolver
 {
     [DllImport("kernel32.dll", EntryPoint = "MoveFileEx")]
@@ -758,3 +761,4 @@ internal sealed class CounterValue : UnsupportedValueBase
         return copy;
     }
 }
+#endif

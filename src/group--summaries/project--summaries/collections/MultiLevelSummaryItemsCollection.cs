@@ -14,6 +14,10 @@ namespace QuataVik.FlexibleTreeView.Summaries.Collections
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         private int levelsCount;
 
+        protected MultiLevelSummaryItemsCollection(FlexibleTreeView treeview) : base(treeview)
+        {
+        }
+
         [DefaultValue(0), Description("Gets or sets the summaries levels count.")]
         public int LevelsCount
         {

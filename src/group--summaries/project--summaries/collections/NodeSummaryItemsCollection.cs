@@ -9,6 +9,9 @@ namespace QuataVik.FlexibleTreeView.Summaries.Collections
     [DesignerSerializer("QuataVik.FlexibleTreeView.Design.Serializers.NodeSummaryItemsSerializer, QuataVik.FlexibleTreeView.Design, Version=6.1.0.0, Culture=neutral, PublicKeyToken=a0f39221011ef811", typeof(CodeDomSerializer))]
     public sealed class NodeSummaryItemsCollection : SummaryItemsCollectionBase<NodeSummaryItem>
     {
+        internal NodeSummaryItemsCollection(FlexibleTreeView treeview) : base(treeview)
+        {
+        }
 
         public void Add(Node node, NodeSummaryItem summary)
         {

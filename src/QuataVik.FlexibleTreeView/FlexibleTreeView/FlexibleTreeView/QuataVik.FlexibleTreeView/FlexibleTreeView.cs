@@ -517,6 +517,146 @@ namespace QuataVik.FlexibleTreeView
 			}
 		}
 
+		private sealed partial class ColumnCellIterator
+		{
+			SummaryEntry IEnumerator<SummaryEntry>.Current
+			{
+				get { return current; }
+			}
+
+			object IEnumerator.Current
+			{
+				get { return current; }
+			}
+
+			void IEnumerator.Reset()
+			{
+				throw new NotSupportedException();
+			}
+
+			void IDisposable.Dispose()
+			{
+				switch (state)
+				{
+				case -3:
+				case 1:
+					dvn();
+					break;
+				case -4:
+					dvo();
+					break;
+				case -5:
+				case 2:
+					try
+					{
+						dvp();
+					}
+					finally
+					{
+						dvo();
+					}
+					break;
+				}
+			}
+
+			IEnumerator<SummaryEntry> IEnumerable<SummaryEntry>.GetEnumerator()
+			{
+				ColumnCellIterator result;
+				if (state == -2 && threadId == Environment.CurrentManagedThreadId)
+				{
+					state = 0;
+					result = this;
+				}
+				else
+				{
+					result = new ColumnCellIterator(0);
+					result.Owner = Owner;
+				}
+				result.source = Items;
+				result.cellInfo = Cell;
+				result.filterColumn = Column;
+				return result;
+			}
+
+			IEnumerator IEnumerable.GetEnumerator()
+			{
+				return ((IEnumerable<SummaryEntry>)this).GetEnumerator();
+			}
+
+			private void dvn()
+			{
+				state = -1;
+				if (cellEnumerator != null)
+					cellEnumerator.Dispose();
+			}
+
+			private void dvo()
+			{
+				state = -1;
+				if (columnEnumerator != null)
+					columnEnumerator.Dispose();
+			}
+
+			private void dvp()
+			{
+				state = -4;
+				if (cellEnumerator != null)
+					cellEnumerator.Dispose();
+			}
+		}
+
+		private sealed partial class ExtraAreaIterator
+		{
+			NodeLayoutInfo IEnumerator<NodeLayoutInfo>.Current
+			{
+				get { return current; }
+			}
+
+			object IEnumerator.Current
+			{
+				get { return current; }
+			}
+
+			void IEnumerator.Reset()
+			{
+				throw new NotSupportedException();
+			}
+
+			void IDisposable.Dispose()
+			{
+				if (state == -3 || state == 1)
+					dwe();
+			}
+
+			IEnumerator<NodeLayoutInfo> IEnumerable<NodeLayoutInfo>.GetEnumerator()
+			{
+				ExtraAreaIterator result;
+				if (state == -2 && threadId == Environment.CurrentManagedThreadId)
+				{
+					state = 0;
+					result = this;
+				}
+				else
+				{
+					result = new ExtraAreaIterator(0);
+					result.Owner = Owner;
+				}
+				result.areaBounds = Bounds;
+				return result;
+			}
+
+			IEnumerator IEnumerable.GetEnumerator()
+			{
+				return ((IEnumerable<NodeLayoutInfo>)this).GetEnumerator();
+			}
+
+			private void dwe()
+			{
+				state = -1;
+				areaEnumerator.Dispose();
+			}
+		}
+
 		private sealed class IndexHolder
 		{
 			public int Index;

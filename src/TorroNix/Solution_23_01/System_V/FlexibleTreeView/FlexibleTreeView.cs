@@ -45,7 +45,7 @@ namespace QuataVik.FlexibleTreeView
 			var handler = eventRegistry.ResolveHandler<TreeEventHandler<NodeControlDrawEventArgs>>(EventKey.PaintNodeControl);
 			if (handler != null)
 			{
-				nodeControlDrawArgs.SetDrawParameters(node, control, context);
+				nodeControlDrawArgs.Initialize(node, control, context);
 				handler(this, nodeControlDrawArgs);
 			}
 		}

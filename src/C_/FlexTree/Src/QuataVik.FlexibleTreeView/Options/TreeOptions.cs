@@ -286,7 +286,7 @@ namespace QuataVik.FlexibleTreeView
                 get { return (NodeControls.eNodeControlFilterMode)PS.RaiseBitMapped(0x4000000UL); }
                 set { PS.RaiseBitsCombined(0x4000000UL, (ulong)value); }
             }
-            private bool ShouldSerializeNodeControlFilterMode() { return NodeControlFilterMode != NodeControls.eNodeControlFilterMode.All; }
+            private bool ShouldSerializeNodeControlFilterMode() { return NodeControlFilterMode != NodeControls.eNodeControlFilterMode.Disabled; }
 
             [Description("Gets or sets a value indicating whether to raise the NodeControlColumnSpan treeview event every time the node control need to span columns or use the ColumnSpan node control property value instead.")]
             [DefaultValue(false)]
@@ -314,7 +314,7 @@ namespace QuataVik.FlexibleTreeView
                 get { return (Nodes.eNodeFilterMode)PS.RaiseBitMapped(0x40000000000UL); }
                 set { PS.RaiseBitsCombined(0x40000000000UL, (ulong)value); }
             }
-            private bool ShouldSerializeFilterMode() { return FilterMode != Nodes.eNodeFilterMode.All; }
+            private bool ShouldSerializeFilterMode() { return FilterMode != Nodes.eNodeFilterMode.Disabled; }
 
             [Description("Gets or sets a value indicating whether each node height is auto-adjusted to completely display the node content.")]
             [DefaultValue(false)]
@@ -430,7 +430,7 @@ namespace QuataVik.FlexibleTreeView
                 get { return (Nodes.eNodeSelectionMode)PS.RaiseBitMapped(0x1000000UL); }
                 set { if (SelectionMode != value) PS.RaiseBitsCombined(0x1000000UL, (ulong)value); }
             }
-            private bool ShouldSerializeSelectionMode() { return SelectionMode != Nodes.eNodeSelectionMode.FreeSelection; }
+            private bool ShouldSerializeSelectionMode() { return SelectionMode != Nodes.eNodeSelectionMode.Single; }
 
             [Description("Gets or sets a value indicating whether to show the selected highlighted nodes as not highlighted when treeview is not focused.")]
             [DefaultValue(true)]

@@ -41,5 +41,10 @@ internal static partial class ColorNames
     {
         public static Func<Array> ArrayFactory;
         public static readonly ColorCacheHolder Instance = new ColorCacheHolder();
+
+        internal Array CreateKnownColorArray()
+        {
+            return Enum.GetValues(typeof(KnownColor));
+        }
     }
 }
