@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.ComponentModel.Design;
 using System.Drawing;
 using System.Drawing.Drawing2D;
@@ -195,6 +196,12 @@ namespace QuataVik.FlexibleTreeView
 			SetThemeSubscription(true);
 			Size = new Size(200, 200);
 			Application.AddMessageFilter(this);
+		}
+
+		// The licence the control's LicenseProvider (ServiceLicenseProvider) hands out; OnPaint draws the trial text from it.
+		private void InitializeLicensing()
+		{
+			debugOverlay = (AboutInfo)LicenseManager.Validate(typeof(FlexibleTreeView), this);
 		}
 
 		private void OnColumnEvent(object sender, ColumnChangeArgs e)

@@ -112,6 +112,7 @@ internal interface IBitFlags
 	bool this[ulong flag] { get; set; }
 }
 
+#if OBFUSCATOR_RUNTIME // the obfuscator's runtime: nothing of the control calls it (see README)
 internal interface IBufferProcessor
 {
 	string GetName();
@@ -161,6 +162,7 @@ internal interface IBlockCipher
 
 	void Reset();
 }
+#endif
 
 internal interface IStreamWriter
 {

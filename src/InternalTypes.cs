@@ -1,6 +1,8 @@
+using System;
 using System.Diagnostics;
 using System.ComponentModel;
 using System.Drawing;
+using System.Runtime.InteropServices;
 
 using QuataVik.FlexibleTreeView.Columns;
 using QuataVik.FlexibleTreeView.Nodes;
@@ -85,5 +87,102 @@ internal sealed class IndexChangeArgs : NodeChangeEventArgs2
 	public int auf()
 	{
 		return NewRow;
+	}
+}
+
+internal static class MessageHelper
+{
+	public static int LOWORD(IntPtr value)
+	{
+		return (short)((long)value & 0xFFFF);
+	}
+
+	public static int HIWORD(IntPtr value)
+	{
+		return (short)(((long)value >> 16) & 0xFFFF);
+	}
+
+	public static int HiWord(IntPtr value)
+	{
+		return HIWORD(value);
+	}
+
+	[StructLayout(LayoutKind.Sequential)]
+	public struct NativeRect
+	{
+		public int Left;
+
+		public int Top;
+
+		public int Right;
+
+		public int Bottom;
+
+		public int X
+		{
+			get { return Left; }
+			set { Left = value; }
+		}
+
+		public int Y
+		{
+			get { return Top; }
+			set { Top = value; }
+		}
+
+		public int Width
+		{
+			get { return Right - Left; }
+			set { Right = Left + value; }
+		}
+
+		public int Height
+		{
+			get { return Bottom - Top; }
+			set { Bottom = Top + value; }
+		}
+
+		public int GetWidth()
+		{
+			return Width;
+		}
+
+		public int GetHeight()
+		{
+			return Height;
+		}
+	}
+
+	[StructLayout(LayoutKind.Sequential)]
+	public struct NcCalcSizeParams
+	{
+		public NativeRect client;
+
+		public NativeRect before;
+
+		public NativeRect clientBefore;
+
+		public IntPtr windowPos;
+	}
+
+	public static class NativeMethods
+	{
+		[DllImport("user32.dll")]
+		public static extern IntPtr GetFocus();
+
+		[DllImport("user32.dll")]
+		public static extern IntPtr WindowFromPoint(Point point);
+
+		[DllImport("user32.dll")]
+		public static extern bool SetWindowPos(IntPtr hWnd, IntPtr hWndInsertAfter, int x, int y, int width, int height, uint flags);
+
+		[DllImport("user32.dll")]
+		public static extern IntPtr GetWindowDC(IntPtr hWnd);
+
+		[DllImport("user32.dll")]
+		public static extern int ReleaseDC(IntPtr hWnd, IntPtr hDC);
+
+		[DllImport("user32.dll")]
+		public static extern bool GetWindowRect(IntPtr hWnd, out NativeRect rect);
 	}
 }

@@ -583,56 +583,56 @@ namespace QuataVik.FlexibleTreeView
         }
       }
 
-        internal sealed partial class NodeControlDataEnumerator
+      internal sealed partial class NodeControlDataEnumerator
+      {
+        NodeControls.NodeControlData IEnumerator<NodeControls.NodeControlData>.Current
         {
-          NodeControls.NodeControlData IEnumerator<NodeControls.NodeControlData>.Current
-          {
-            get { return current; }
-          }
+          get { return current; }
+        }
 
-          object IEnumerator.Current
-          {
-            get { return current; }
-          }
+        object IEnumerator.Current
+        {
+          get { return current; }
+        }
 
-          void IEnumerator.Reset()
-          {
-            throw new NotSupportedException();
-          }
+        void IEnumerator.Reset()
+        {
+          throw new NotSupportedException();
+        }
 
-          void IDisposable.Dispose()
+        void IDisposable.Dispose()
+        {
+          if (state == -3 || state == 2)
           {
-            if (state == -3 || state == 1)
-            {
-              state = -1;
-              if (innerEnumerator != null)
-                innerEnumerator.Dispose();
-            }
-          }
-
-          IEnumerator<NodeControls.NodeControlData> IEnumerable<NodeControls.NodeControlData>.GetEnumerator()
-          {
-            NodeControlDataEnumerator result;
-            if (state == -2 && initialThreadId == Environment.CurrentManagedThreadId)
-            {
-              state = 0;
-              result = this;
-            }
-            else
-            {
-              result = new NodeControlDataEnumerator(0);
-              result.Owner = Owner;
-            }
-            result.node = Node;
-            result.layoutContext = LayoutContext;
-            return result;
-          }
-
-          IEnumerator IEnumerable.GetEnumerator()
-          {
-            return ((IEnumerable<NodeControls.NodeControlData>)this).GetEnumerator();
+            state = -1;
+            if (innerEnumerator != null)
+              innerEnumerator.Dispose();
           }
         }
+
+        IEnumerator<NodeControls.NodeControlData> IEnumerable<NodeControls.NodeControlData>.GetEnumerator()
+        {
+          NodeControlDataEnumerator result;
+          if (state == -2 && initialThreadId == Environment.CurrentManagedThreadId)
+          {
+            state = 0;
+            result = this;
+          }
+          else
+          {
+            result = new NodeControlDataEnumerator(0);
+            result.Owner = Owner;
+          }
+          result.node = Node;
+          result.layoutContext = LayoutContext;
+          return result;
+        }
+
+        IEnumerator IEnumerable.GetEnumerator()
+        {
+          return ((IEnumerable<NodeControls.NodeControlData>)this).GetEnumerator();
+        }
+      }
 
       /// <summary>
       /// Base of the layout iterators that yield the node control data of one part of a row.

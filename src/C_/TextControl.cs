@@ -100,7 +100,7 @@ namespace QuataVik.FlexibleTreeView.NodeControls
 				return;
 
 			Font font = GetFont(node, context, true);
-			TextLayoutHelper.DrawText(this.GetValueAsString(node), context, font, GetTextColor(node, context), TextFormat, eTextOptions.VerticalDisplayMnemonic);
+			TextLayoutHelper.DrawText(this.GetValueAsString(node), context, font, GetTextColor(node, context), TextFormat, eTextOptions.None);
 		}
 
 		/// <exclude/>

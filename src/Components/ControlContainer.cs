@@ -176,7 +176,7 @@ namespace QuataVik.FlexibleTreeView.Controls.ControlContainer
         {
             if (!KeepControl(pNode, context))
                 return;
-            Rectangle size = context.GetPixelSize();
+            Rectangle size = Rectangle.Intersect(context.Bounds, context.GetCurrentClip());
             Control.Location = new Point(context.Bounds.X - size.X, context.Bounds.Y - size.Y);
             if (Parent != context.Treeview)
                 Parent = context.Treeview;

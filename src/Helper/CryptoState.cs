@@ -1,4 +1,3 @@
-using QuataVik.FlexibleTreeView.Interface;
 using System.Runtime.CompilerServices;
 using System.Security.Cryptography;
 

@@ -1,4 +1,3 @@
-using QuataVik.FlexibleTreeView.Interface;
 using System;
 
 internal sealed class DataBlock

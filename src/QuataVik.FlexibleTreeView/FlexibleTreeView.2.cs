@@ -115,11 +115,11 @@ namespace QuataVik.FlexibleTreeView
             Point targetPoint = this.PointToClient(new Point(e.X, e.Y));
 
             HitTestResult hitResult = HitTest(targetPoint);
-            if (hitResult.ahu())
+            if (hitResult.Tag is Rectangle)
             {
                 targetPoint = this.OffsetPointForScroll(targetPoint, true);
 
-                if (hitResult.ahs.Contains(targetPoint))
+                if (((Rectangle)hitResult.Tag).Contains(targetPoint))
                 {
                     return DragDropEffects.None;
                 }
@@ -187,7 +187,7 @@ namespace QuataVik.FlexibleTreeView
                 int height = 0;
                 try
                 {
-                    this.AddStateFlags((UpdateFlags)1024);
+                    this.AddStateFlags(UpdateFlags.SelectionSuppressed);
                     Dictionary<Node, int> rowHeights = new Dictionary<Node, int>();
                     MeasureDragNodes(drawContext, nodes, rowHeights, ref height, ref width);
 
@@ -198,7 +198,7 @@ namespace QuataVik.FlexibleTreeView
                         drawContext.Graphics = Graphics.FromImage(dragImage);
                         drawContext.Graphics.Clear(this.GetColor(eColor.DragContentBkgnd));
                         drawContext.SelectionState = eNodeSelectionState.None;
-                        drawContext.drawState |= (DrawFlags)4;
+                        drawContext.drawState |= DrawFlags.Unfocused;
                         DrawDragNodes(nodes, rowHeights, drawContext);
 
                         using (Pen borderPen = new Pen(this.GetColor(eColor.DragContentBorder)))
@@ -215,7 +215,7 @@ namespace QuataVik.FlexibleTreeView
                 }
                 finally
                 {
-                    this.RemoveStateFlags((UpdateFlags)1024);
+                    this.RemoveStateFlags(UpdateFlags.SelectionSuppressed);
                     this.boundsCalculator.Clear();
                 }
             }
@@ -443,10 +443,10 @@ namespace QuataVik.FlexibleTreeView
 
                         if (Root.IsAlwaysExpanded())
                         {
-                            this.AddStateFlags((UpdateFlags)256);
+                            this.AddStateFlags(UpdateFlags.IsFullExpanding);
                             node.ExpandChildren(true);
                             node.RealParent.Expanded = true;
-                            this.RemoveStateFlags((UpdateFlags)256);
+                            this.RemoveStateFlags(UpdateFlags.IsFullExpanding);
                         }
 
                         this.UpdateNodeOffsets(node, true, true);
@@ -594,7 +594,7 @@ namespace QuataVik.FlexibleTreeView
                                 int startIndex = node.Row;
                                 PaintState.RemoveRange(new RowRange(startIndex, startIndex + node.ExpandedChildrenCount));
 
-                                if (this.HasStateFlag((UpdateFlags)16384) == false && this.FocusedNode != null)
+                                if (this.HasStateFlag(UpdateFlags.UnFocusedNodeChange) == false && this.FocusedNode != null)
                                 {
                                     if (this.FocusedNode == node || this.FocusedNode.IsParentNode(node))
                                     {
@@ -615,7 +615,7 @@ namespace QuataVik.FlexibleTreeView
                         {
                             BeginUpdate();
 
-                            NodeDeletionHandler.avu(node);
+                            node.rowIndex = -1; // the removed node is back in its unattached state (NodeDeletionHandler.avu)
 
                             if (node.IsFullyExpanded)
                             {
@@ -683,14 +683,14 @@ namespace QuataVik.FlexibleTreeView
                     {
                         IndexChangeArgs indexEventArgs = (IndexChangeArgs)(object)e;
 
-                        if (Math.Abs(indexEventArgs.auf() - indexEventArgs.aud()) > 10)
+                        if (Math.Abs(indexEventArgs.NewRow - indexEventArgs.OldRow) > 10)
                         {
                             this.boundsCalculator.Clear();
                         }
                         else
                         {
-                            int min = Math.Min(indexEventArgs.auf(), indexEventArgs.aud());
-                            for (int i = min, maxrow = Math.Max(indexEventArgs.aud(), indexEventArgs.auf()); i <= maxrow; i++)
+                            int min = Math.Min(indexEventArgs.NewRow, indexEventArgs.OldRow);
+                            for (int i = min, maxrow = Math.Max(indexEventArgs.OldRow, indexEventArgs.NewRow); i <= maxrow; i++)
                             {
                                 this.boundsCalculator.ScrollToNode(i);
                             }
@@ -705,7 +705,7 @@ namespace QuataVik.FlexibleTreeView
                         InvalidateHotNode();
                         ViewUpdate();
 
-                        this.OnNodeIndexChanged(e.GetNode(), indexEventArgs.aue(), indexEventArgs.aug());
+                        this.OnNodeIndexChanged(e.GetNode(), indexEventArgs.OldIndex, indexEventArgs.NewIndex);
                     }
                     break;
                 case eNodeChangeType.InteractiveCheckMode:
@@ -802,7 +802,7 @@ namespace QuataVik.FlexibleTreeView
 
             if (index < 0)
             {
-                throw new ArgumentException(ResourceStrings.afh(-552955187));
+                throw new ArgumentException(ResourceStrings.GetString(-552955187));
             }
 
             if (index == 0)
@@ -853,7 +853,7 @@ namespace QuataVik.FlexibleTreeView
 
         private void ShiftSiblingOffsets(Node node, int rowCountOffset)
         {
-            if (this.HasStateFlag((UpdateFlags)256) == false)
+            if (this.HasStateFlag(UpdateFlags.IsFullExpanding) == false)
             {
                 do
                 {
@@ -918,7 +918,7 @@ namespace QuataVik.FlexibleTreeView
                         this.ScheduleViewUpdate();
                     }
 
-                    if (this.stateFlags[0x40ul] && expanded && node.Selectable && FocusedNode != node && this.HasStateFlag((UpdateFlags)2048) == false && DragDropState.IsDragging == false)
+                    if (this.stateFlags[0x40ul] && expanded && node.Selectable && FocusedNode != node && this.HasStateFlag(UpdateFlags.AutoCollapseSuppressed) == false && DragDropState.IsDragging == false)
                     {
                         SelectedNode = node;
                     }
@@ -963,11 +963,11 @@ namespace QuataVik.FlexibleTreeView
                             int firstVisibleScroll;
                             List<int> selectedRows = CollectExpandedRows(node, out firstVisibleRow, out firstVisibleScroll);
 
-                            this.AddStateFlags((UpdateFlags)16384);
+                            this.AddStateFlags(UpdateFlags.UnFocusedNodeChange);
 
                             node.AddTo(parent);
 
-                            this.RemoveStateFlags((UpdateFlags)16384);
+                            this.RemoveStateFlags(UpdateFlags.UnFocusedNodeChange);
 
                             if (fullExpand)
                             {

@@ -53,8 +53,8 @@ internal sealed class NodeThemeRenderer : IControlRenderer
             alpha = normalFillColor.A;
 
             ArgbColor color = new ArgbColor(normalFillColor);
-            color.axu(color.axl() < 50 ? 60 : 30);
-            SetNormalBorderColor(Color.FromArgb(normalFillColor.A > 0 ? 100 : 0, color.axq()));
+            color.SetLuminance(color.GetLuminance() < 50 ? 60 : 30);
+            SetNormalBorderColor(Color.FromArgb(normalFillColor.A > 0 ? 100 : 0, color.ToRgbColor()));
         }
     }
 
@@ -82,9 +82,9 @@ internal sealed class NodeThemeRenderer : IControlRenderer
             pressedFillColor = a;
 
             ArgbColor color = new ArgbColor(pressedFillColor);
-            color.axu(color.axl() < 50 ? 60 : 30);
+            color.SetLuminance(color.GetLuminance() < 50 ? 60 : 30);
 
-            SetPressedColor(Color.FromArgb(GetNormalBorderColor().A > 0 ? 100 : 0, color.axq()));
+            SetPressedColor(Color.FromArgb(GetNormalBorderColor().A > 0 ? 100 : 0, color.ToRgbColor()));
         }
     }
 
@@ -98,9 +98,9 @@ internal sealed class NodeThemeRenderer : IControlRenderer
             hoverColor = a;
 
             ArgbColor color = new ArgbColor(hoverColor);
-            color.axu(color.axl() < 50 ? 60 : 30);
+            color.SetLuminance(color.GetLuminance() < 50 ? 60 : 30);
 
-            SetSelectedColor(Color.FromArgb(GetNormalBorderColor().A > 0 ? 100 : 0, color.axq()));
+            SetSelectedColor(Color.FromArgb(GetNormalBorderColor().A > 0 ? 100 : 0, color.ToRgbColor()));
         }
     }
 
@@ -184,11 +184,11 @@ internal sealed class NodeThemeRenderer : IControlRenderer
                 ArgbColor color;
 
                 color = new ArgbColor(OffsetColor(0, 0, 50, 100));
-                colors[0] = colors[3] = color.axp();
+                colors[0] = colors[3] = color.ToColor();
                 color = new ArgbColor(OffsetColor(0, 0, 0, 30));
-                colors[1] = color.axp();
+                colors[1] = color.ToColor();
                 color = new ArgbColor(Color.FromArgb(alpha, red, green, blue));
-                colors[2] = color.axp();
+                colors[2] = color.ToColor();
             }
 
             float[] positions = new float[] { 0f, .3f, .35f, 1f };

@@ -77,7 +77,7 @@ namespace QuataVik.FlexibleTreeView
 				}
 			}
 		}
-		public override Cursor Cursor { get { return base.Cursor; } set { base.Cursor = value; if (!IsKeyNavigationEnabled()) del = value; } }
+		public override Cursor Cursor { get { return base.Cursor; } set { base.Cursor = value; if (!IsKeyNavigationEnabled()) currentCursor = value; } }
 		private bool ShouldSerializeBorder()
 		{
 			return Border != eBorder.All;
@@ -361,6 +361,7 @@ namespace QuataVik.FlexibleTreeView
 						ReapplyEditor();
 					}
 					ViewUpdate();
+					RaiseHotNodeChanged(o, value);
 				}
 			}
 		}

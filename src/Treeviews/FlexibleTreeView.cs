@@ -7,6 +7,7 @@ using QuataVik.FlexibleTreeView.Nodes;
 using QuataVik.FlexibleTreeView.NodeControls;
 using QuataVik.FlexibleTreeView.Summaries.Items;
 using QuataVik.FlexibleTreeView.Themes;
+using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 namespace QuataVik.FlexibleTreeView

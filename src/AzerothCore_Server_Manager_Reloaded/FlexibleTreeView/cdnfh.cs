@@ -117,7 +117,7 @@ internal class TreeNodeSelectionHandler : ChangeTracker
 			{
 				if (node.Expanded)
 				{
-					if (!TreeViewHost.Root.ejc())
+					if (!TreeViewHost.Root.IsAlwaysExpanded())
 					{
 						node.Expanded = false;
 					}
@@ -363,7 +363,7 @@ internal class TreeNodeSelectionHandler : ChangeTracker
 
 	internal override void HandleMouseUp(MouseActionArgs args, DrawContext context)
 	{
-		if (TreeViewHost.IsPointInDisplayArea(args.Location) && args.IsMouseOverNodeHighlight && TreeViewHost.HitTester != DisplayMode.Drag && !TreeViewHost.DragDropState.cxu && TreeViewHost.Values.FindOrDefault<Node>(StateKey.MouseDownNode) == args.Node)
+		if (TreeViewHost.IsPointInDisplayArea(args.Location) && args.IsMouseOverNodeHighlight && TreeViewHost.HitTester != DisplayMode.Drag && !TreeViewHost.DragDropState.IsDragging && TreeViewHost.Values.FindOrDefault<Node>(StateKey.MouseDownNode) == args.Node)
 		{
 			HandleMouseSelect(args);
 		}

@@ -222,7 +222,7 @@ namespace QuataVik.FlexibleTreeView.NodeControls
             }
             
             if (raiseError)
-                throw new InvalidOperationException(Resources._BindableControlBindingFailedError);
+                throw new InvalidOperationException(Properties.Resources._BindableControlBindingFailedError);
             return null;
         }
 
@@ -322,7 +322,7 @@ namespace QuataVik.FlexibleTreeView.NodeControls
                 throw new ArgumentException(ex.Message);
             }
 
-            throw new Exception(string.Format(Resources._BindableControlBindFieldError, fieldName, GetType()));
+            throw new Exception(string.Format(Properties.Resources._BindableControlBindFieldError, fieldName, GetType()));
         }
 
         internal bool TrySetBoundValue(Node node, string fieldName, object value)

@@ -114,7 +114,7 @@ namespace QuataVik.FlexibleTreeView
         /// </summary>
         [Browsable(false)]
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-        public DragDropState DragDropState => dir;
+        public DragDropState DragDropState => dragDropState;
 
         /// <summary>
         /// Gets or sets the default node comparer. If null, the built-in node comparison is used.

@@ -77,7 +77,7 @@ namespace QuataVik.FlexibleTreeView
 		[TreeviewPersonalEvent]
 		[Category("Summary")]
 		[Description("Occurs when the treeview need to format the summary value for displaying.")]
-		public event TreeEventHandler<FormatSummaryValueEventArgs> FormatSummaryValue
+		public event TreeEventHandler<QuataVik.FlexibleTreeView.Events.Summaries.FormatSummaryValueEventArgs> FormatSummaryValue
 		{
 			add
 			{
@@ -91,10 +91,10 @@ namespace QuataVik.FlexibleTreeView
 
 		internal void RaiseFormatSummaryValue(ISummaryItem summary, Node e, ref string FormatPattern, ref string operation, ref string delimiter, object value, out string formattedvalue)
 		{
-			TreeEventHandler<FormatSummaryValueEventArgs> treeEventHandler = eventRegistry.ResolveHandler<TreeEventHandler<FormatSummaryValueEventArgs>>(EventKey.cFormatSummaryValue);
+			TreeEventHandler<QuataVik.FlexibleTreeView.Events.Summaries.FormatSummaryValueEventArgs> treeEventHandler = eventRegistry.ResolveHandler<TreeEventHandler<QuataVik.FlexibleTreeView.Events.Summaries.FormatSummaryValueEventArgs>>(EventKey.cFormatSummaryValue);
 			if (treeEventHandler != null)
 			{
-				FormatSummaryValueEventArgs args = new FormatSummaryValueEventArgs(summary, e, FormatPattern, operation, delimiter, value);
+				QuataVik.FlexibleTreeView.Events.Summaries.FormatSummaryValueEventArgs args = new QuataVik.FlexibleTreeView.Events.Summaries.FormatSummaryValueEventArgs(summary, e, FormatPattern, operation, delimiter, value);
 				treeEventHandler.Invoke(this, args);
 				FormatPattern = args.FormatPattern;
 				formattedvalue = args.FormattedValue;

@@ -2,6 +2,7 @@ using QuataVik.FlexibleTreeView.Themes.ControlRenderers.Base;
 using System.Diagnostics;
 using System.Drawing;
 using System.Drawing.Drawing2D;
+using QuataVik.FlexibleTreeView;
 using QuataVik.FlexibleTreeView.Helpers;
 using QuataVik.FlexibleTreeView.Themes;
 

@@ -215,7 +215,7 @@ namespace QuataVik.FlexibleTreeView
 		}
 		internal void ResetCursor()
 		{
-			Cursor c = nodeCursor ?? Cursors.Default;
+			Cursor c = currentCursor ?? Cursors.Default;
 			SetKeyNavigationEnabled(true);
 			if (Cursor != c)
 			{

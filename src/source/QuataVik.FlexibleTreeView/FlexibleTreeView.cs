@@ -616,7 +616,7 @@ namespace QuataVik.FlexibleTreeView
 				drawContext2.Graphics.TranslateTransform(-ScrollXShift, 0);
 			}
 			if (DragDropState.IsDragging) {
-				if (DragDropState.TargetNode != null && DragDropState.Position != eDropPosition.None) {
+				if (DragDropState.TargetNode != null && DragDropState.Position != eDropPosition.Inside) {
 					DrawDropMark(drawContext2.Graphics, ref displayRect);
 				}
 			}
@@ -670,13 +670,13 @@ namespace QuataVik.FlexibleTreeView
 			int row = DisplayRevision;
 			Node node = GetNodeByRow(row);
 			drawContext2.SaveCurrentClip();
-			div.ClearAttachedFlags();
+			controlTracker.ClearAttachedFlags();
 			for (; node != null && row <= GetVisibleRowCount(); row++, node = node.NextExpandedNode) {
 				ObjectBounds rowBounds = boundsCalculator.GetObjectBounds(node, row);
 				if (rowBounds.Size > 0) {
 					bool hasCustomControlsForInplaceEditing = node.ControlContainers != null && node.ControlContainers.Count != 0;
 					if (hasCustomControlsForInplaceEditing) {
-						div.ResetContainerState(node);
+						controlTracker.ResetContainerState(node);
 					}
 
 					drawContext2.Bounds = new Rectangle(p_DisplayRect.X, p_DisplayRect.Y + rowBounds.StartPos, p_DisplayRect.Width, rowBounds.Size);
@@ -689,7 +689,7 @@ namespace QuataVik.FlexibleTreeView
 
 					PaintNodeRow(node, row, drawContext2, rowBounds);
 					if (hasCustomControlsForInplaceEditing) {
-						div.TrackNode(node);
+						controlTracker.TrackNode(node);
 					}
 
 					if (rowBounds.HasExtraAreas) {
@@ -698,7 +698,7 @@ namespace QuataVik.FlexibleTreeView
 					}
 				}
 			}
-			div.HideUnattachedContainers();
+			controlTracker.HideUnattachedContainers();
 			drawContext2.RestoreClip();
 		}
 

@@ -269,7 +269,7 @@ internal sealed class ColumnDragController : BaseRenderer
 			else
 				PosX = TreeViewHost.Columns[toIndex].Bounds.StartPos;
 
-			var Image = TreeViewHost.GetImage(moveCancelled ? eVisualElement.ColumnCanSort : eVisualElement.ColumnDragPositionMark);
+			var Image = TreeViewHost.GetImage(moveCancelled ? eVisualElement.ColumnDragPositionMarkDenied : eVisualElement.ColumnDragPositionMark);
 			if (Image == null)
 				throw new ImageNotDefinedException(eVisualElement.ColumnDragPositionMark);
 

@@ -1017,7 +1017,7 @@ namespace QuataVik.FlexibleTreeView.Columns
           break;
       }
       // Align the image vertically
-      VerticalAlignment contentVertAlignment = GraphicsHelper.GetVerticalAlignment(TextAlign);
+      VerticalAlignment contentVertAlignment = GraphicsHelper.ContentAlignmentToVerticalAlignment(TextAlign);
       switch (contentVertAlignment)
       {
         case VerticalAlignment.Bottom:

@@ -114,6 +114,16 @@ namespace QuataVik.FlexibleTreeView.Summaries.Collections
       treeviewCore = treeview;
     }
 
+    internal bool IsVisible()
+    {
+      return (treeviewItemsCore != null && treeviewItemsCore.Visible) || (nodesItemsCore != null && nodesItemsCore.Visible) || (nodeItemCore != null && nodeItemCore.Visible);
+    }
+
+    internal bool IsEnabled()
+    {
+      return HasTreeviewSummaries() || HasNodesSummaries() || HasNodeSummary();
+    }
+
     public void Clear()
     {
       if (HasTreeviewSummaries()) Treeview.Clear();

@@ -173,6 +173,7 @@ sealed class BrushCache : IDisposable
 
 #endregion
 
+#if OBFUSCATOR_RUNTIME // the obfuscator's runtime: nothing of the control calls it (see README)
 static class ProviderFactory
 {
     public static IByteBuffer GetDefaultProvider()
@@ -456,3 +457,4 @@ sealed class ObjectVariant : ValueBase
         return o;
     }
 }
+#endif

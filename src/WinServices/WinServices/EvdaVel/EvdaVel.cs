@@ -264,7 +264,7 @@ internal sealed class TreeColumnHandler : TreeColumnHeader
     {
         ObjectBounds columnBounds = Column.Bounds;
         ObjectBounds controlBounds = Column.GetControlBounds(ColumnControl);
-        Rectangle rowBounds = TreeViewHost.GetRowBounds();
+        Rectangle rowBounds = TreeViewHost.GetHeaderBounds();
         context.Bounds = new Rectangle(columnBounds.StartPos + controlBounds.StartPos - TreeViewHost.ScrollXShift, rowBounds.Y, controlBounds.Size, rowBounds.Height);
         ColumnControl.MouseDown(args, context);
     }

@@ -12,8 +12,6 @@ using QuataVik.FlexibleTreeView.Nodes;
 using QuataVik.FlexibleTreeView.Drawing;
 using QuataVik.FlexibleTreeView.NodeControls;
 using QuataVik.FlexibleTreeView.Events;
-using QuataVik.FlexibleTreeView.Utilities.EventsOptimization;
-using QuataVik.FlexibleTreeView.Events.Base;
 
 namespace QuataVik.FlexibleTreeView
 {
@@ -32,8 +30,8 @@ namespace QuataVik.FlexibleTreeView
         [TreeviewPersonalEvent]
         public event ColumnActionEventHandler ColumnRemoved
         {
-            add { eventRegistry.AddHandler(EventKey.ColumnInserted, value); }
-            remove { eventRegistry.RemoveHandler(EventKey.ColumnInserted, value); }
+            add { eventRegistry.AddHandler(EventKey.ColumnRemoved, value); }
+            remove { eventRegistry.RemoveHandler(EventKey.ColumnRemoved, value); }
         }
         
         [Description("Occurs when the column's TreeColumn.SortOrder property is changing."), Category("Column")]

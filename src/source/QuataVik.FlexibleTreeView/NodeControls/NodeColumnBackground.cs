@@ -1,0 +1,74 @@
+using System.Drawing;
+using System.ComponentModel;
+using System.Diagnostics;
+using System.Windows.Forms;
+using QuataVik.FlexibleTreeView.Nodes;
+using QuataVik.FlexibleTreeView.Drawing;
+
+namespace QuataVik.FlexibleTreeView.NodeControls
+{
+    /// <summary>
+    /// Paints the background of the node's whole column cell with a bound or a set color.
+    /// </summary>
+    public class NodeColumnBackground : BindableControl, IDrawPrioritizedControl
+    {
+        public NodeColumnBackground()
+            : base()
+        {
+            Padding = new Padding(0);
+            SetFlag(EditFlag.DrawPriority, true);
+        }
+
+        [Category("Data"), Description("Gets or sets the cell background default color."), DefaultValue(null)]
+        public Color? StaticColor
+        {
+            get { return _staticColor; }
+            set
+            {
+                if (_staticColor != value)
+                {
+                    _staticColor = value;
+                    OnContentChanged();
+                }
+            }
+        }
+
+        protected override Size MeasureSize(Node node, DrawContext context)
+        {
+            return new Size(0, 0);
+        }
+
+        protected internal override void Draw(Node node, DrawContext context)
+        {
+            var color = StaticColor ?? (GetValueCore(context.Node, this.DataFieldName) as Color?);
+
+            if (!color.HasValue || !(color.Value.A > 0))
+            {
+                return;
+            }
+
+            Rectangle rect = context.Bounds;
+            var column = Column;
+
+            if (column != null)
+            {
+                ObjectBounds cell = Treeview.Columns.GetBounds(column);
+                rect.X = cell.StartPos;
+                rect.Width = cell.Size;
+            }
+
+            if (rect.Width <= 0 || rect.Height <= 0)
+            {
+                return;
+            }
+
+            using (var brush = new SolidBrush(color.Value))
+            {
+                context.Graphics.FillRectangle(brush, rect);
+            }
+        }
+
+        [DebuggerBrowsable(DebuggerBrowsableState.Never)]
+        private Color? _staticColor = null;
+    }
+}
