@@ -42,7 +42,7 @@ internal sealed class ProgressBarRenderer3 : IControlRenderer {
     }
 
     private void PaintBackground(Graphics graphics, Rectangle bounds) {
-        PaintHelper.FillBackground(graphics, bounds, backgroundColor);
+        PaintHelper.DrawSolidRectangle(graphics, bounds, backgroundColor);
     }
 
     private static void PaintSideShadows(Graphics graphics, Rectangle bounds) {
@@ -70,7 +70,7 @@ internal sealed class ProgressBarRenderer3 : IControlRenderer {
             Color color2 = args.GetOutlineColor() ?? args.Context.GetColor(eColor.ProgressBarBarEnd);
             color = color2;
             proc = args.GetPercentage();
-            blendColor = GraphicsHelper.GetIntermediateColor(color0, color, proc);
+            blendColor = GraphicsHelper.GetMixedColor(color0, color, (int)(proc * 255));
             barRect.Width = (int)(proc * bounds.Width);
             args.Context.Graphics.FillRectangle(new SolidBrush(blendColor), barRect);
         }
@@ -105,7 +105,7 @@ internal sealed class ProgressBarRenderer3 : IControlRenderer {
         if (topRect.Width <= 0 || topRect.Height <= 0) {
             return;
         }
-        GraphicsPath path = GraphicsHelper.RoundRect(topRect, 2f, 2f, 0, 0);
+        GraphicsPath path = GraphicsHelper.CreateRoundRectPath(topRect, 2f, 2f, 0, 0);
         if (path != null) {
             graphics.SetClip(path);
             LinearGradientBrush shadowBrush = new LinearGradientBrush(topRect, Color.White, Color.FromArgb(128, Color.White), LinearGradientMode.Vertical)
@@ -114,7 +114,7 @@ internal sealed class ProgressBarRenderer3 : IControlRenderer {
             graphics.ResetClip();
         }
         topRect.Y = bounds.Bottom - height - 2;
-        path = GraphicsHelper.RoundRect(topRect, 0, 0, 2f, 2f);
+        path = GraphicsHelper.CreateRoundRectPath(topRect, 0, 0, 2f, 2f);
         if (path != null) {
             graphics.SetClip(path);
             topRect.Height += 2;
@@ -130,7 +130,7 @@ internal sealed class ProgressBarRenderer3 : IControlRenderer {
     }
 
     private void PaintOuterBorder(Graphics graphics, Rectangle bounds) {
-        PaintHelper.DrawOuterBorder(graphics, bounds, outerBorderColor);
+        PaintHelper.DrawRectangle(graphics, bounds, outerBorderColor);
     }
     #endregion
 }

@@ -107,6 +107,13 @@ static class PaintHelper
         using (Pen pen = new Pen(color))
             graphics.DrawRectangle(pen, rect.X, rect.Y, rect.Width - 1, rect.Height - 1);
     }
+
+    public static void DrawInnerBorder(Graphics graphics, Rectangle rect, Color color)
+    {
+        // the border one pixel inside the outer border
+        using (Pen pen = new Pen(color))
+            graphics.DrawRectangle(pen, rect.X + 1, rect.Y + 1, rect.Width - 3, rect.Height - 3);
+    }
 }
 
 #region Brushes
