@@ -34,7 +34,7 @@ namespace QuataVik.FlexibleTreeView.Example
 			tree.NodeControls.Add(new NodeCheckBox { ColumnId = 0 });
 			tree.NodeControls.Add(new NodeTextBox { ColumnId = 0, DataFieldName = "Text" });
 			tree.NodeControls.Add(new NodeNumeric { ColumnId = 1, DataFieldName = "Quantity" });
-			tree.NodeControls.Add(new NodeProgressBar { ColumnId = 2, DataFieldName = "Progress" });
+			tree.NodeControls.Add(new NodeProgressBar { ColumnId = 2, ValueDataFieldName = "Progress" });
 
 			var project = new TaskNode("Project", 3, 40);
 			var design = new TaskNode("Design", 1, 100);
@@ -47,8 +47,8 @@ namespace QuataVik.FlexibleTreeView.Example
 			project.Nodes.Add(build);
 			tree.Nodes.Add(project);
 			tree.Nodes.Add(new TaskNode("Holidays", 2, 0));
-			project.Expand();
-			design.Collapse();
+			project.Expanded = true;
+			design.Expanded = false;
 			return tree;
 		}
 

@@ -3,6 +3,7 @@ using System.Diagnostics;
 using System.ComponentModel;
 using System.Drawing;
 using System.Runtime.InteropServices;
+using System.Windows.Forms;
 
 using QuataVik.FlexibleTreeView.Columns;
 using QuataVik.FlexibleTreeView.Nodes;
@@ -165,24 +166,84 @@ internal static class MessageHelper
 		public IntPtr windowPos;
 	}
 
+	// user32 on Windows; under Mono, which has no user32, the same answers from the Windows Forms controls.
 	public static class NativeMethods
 	{
-		[DllImport("user32.dll")]
-		public static extern IntPtr GetFocus();
+		private static readonly bool hasUser32 = Type.GetType("Mono.Runtime") == null;
 
-		[DllImport("user32.dll")]
-		public static extern IntPtr WindowFromPoint(Point point);
+		public static IntPtr GetFocus()
+		{
+			if (hasUser32) return User32.GetFocus();
+			foreach (Form form in Application.OpenForms)
+			{
+				Control control = form;
+				while (control is ContainerControl container && container.ActiveControl != null) control = container.ActiveControl;
+				if (control.Focused) return control.Handle;
+			}
+			return IntPtr.Zero;
+		}
 
-		[DllImport("user32.dll")]
-		public static extern bool SetWindowPos(IntPtr hWnd, IntPtr hWndInsertAfter, int x, int y, int width, int height, uint flags);
+		public static IntPtr WindowFromPoint(Point point)
+		{
+			if (hasUser32) return User32.WindowFromPoint(point);
+			for (int i = Application.OpenForms.Count - 1; i >= 0; i--)
+			{
+				Control control = Application.OpenForms[i];
+				if (!control.Visible || !control.Bounds.Contains(point)) continue;
+				for (Control child = control; child != null; child = child.GetChildAtPoint(child.PointToClient(point))) control = child;
+				return control.Handle;
+			}
+			return IntPtr.Zero;
+		}
 
-		[DllImport("user32.dll")]
-		public static extern IntPtr GetWindowDC(IntPtr hWnd);
+		public static bool SetWindowPos(IntPtr hWnd, IntPtr hWndInsertAfter, int x, int y, int width, int height, uint flags)
+		{
+			if (hasUser32) return User32.SetWindowPos(hWnd, hWndInsertAfter, x, y, width, height, flags);
+			Control control = Control.FromHandle(hWnd);
+			if (control is Form form && hWndInsertAfter == new IntPtr(-1)) form.TopMost = true;
+			control?.Invalidate(true);
+			return control != null;
+		}
 
-		[DllImport("user32.dll")]
-		public static extern int ReleaseDC(IntPtr hWnd, IntPtr hDC);
+		// The window's device context includes its non-client frame, which Mono draws itself: there is none to hand out.
+		public static IntPtr GetWindowDC(IntPtr hWnd)
+		{
+			return hasUser32 ? User32.GetWindowDC(hWnd) : IntPtr.Zero;
+		}
 
-		[DllImport("user32.dll")]
-		public static extern bool GetWindowRect(IntPtr hWnd, out NativeRect rect);
+		public static int ReleaseDC(IntPtr hWnd, IntPtr hDC)
+		{
+			return hasUser32 ? User32.ReleaseDC(hWnd, hDC) : 0;
+		}
+
+		public static bool GetWindowRect(IntPtr hWnd, out NativeRect rect)
+		{
+			if (hasUser32) return User32.GetWindowRect(hWnd, out rect);
+			Control control = Control.FromHandle(hWnd);
+			Rectangle bounds = control == null ? Rectangle.Empty : control.Parent == null ? control.Bounds : control.Parent.RectangleToScreen(control.Bounds);
+			rect = new NativeRect { Left = bounds.Left, Top = bounds.Top, Right = bounds.Right, Bottom = bounds.Bottom };
+			return control != null;
+		}
+
+		private static class User32
+		{
+			[DllImport("user32.dll")]
+			public static extern IntPtr GetFocus();
+
+			[DllImport("user32.dll")]
+			public static extern IntPtr WindowFromPoint(Point point);
+
+			[DllImport("user32.dll")]
+			public static extern bool SetWindowPos(IntPtr hWnd, IntPtr hWndInsertAfter, int x, int y, int width, int height, uint flags);
+
+			[DllImport("user32.dll")]
+			public static extern IntPtr GetWindowDC(IntPtr hWnd);
+
+			[DllImport("user32.dll")]
+			public static extern int ReleaseDC(IntPtr hWnd, IntPtr hDC);
+
+			[DllImport("user32.dll")]
+			public static extern bool GetWindowRect(IntPtr hWnd, out NativeRect rect);
+		}
 	}
 }

@@ -181,19 +181,8 @@ namespace QuataVik.FlexibleTreeView.Drawing
 		{
 		}
 
-		internal DrawContext(FlexibleTreeView tv)
+		internal DrawContext(FlexibleTreeView tv) : this(tv, new Bitmap(1, 1))
 		{
-			IsEnabled = false;
-			treeview = tv;
-			Bounds = Rectangle.Empty;
-			SelectionState = QuataVik.FlexibleTreeView.Nodes.eNodeSelectionState.None;
-			contentSize = Size.Empty;
-			if (tv != null)
-			{
-				GetColor = tv.GetColor;
-				GetColorGradient = tv.GetColorGradient;
-				textStyle = tv.TextStyle;
-			}
 		}
 
 		internal DrawContext(FlexibleTreeView tv, Image image)
