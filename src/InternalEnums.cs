@@ -51,7 +51,7 @@ internal enum OptionFlags : ulong
 	ShowGridLines = 0x80UL,
 	Lines = ShowGridLines,
 	HighlightSelection = 0x100UL,
-	RangeSelection = 0x400UL,
+	RangeSelection = 0x200UL,
 	HideSelection = 0x800UL,
 	ShowLines = 0x1000UL,
 	HotInternalColumnSplitter = ShowLines,
@@ -97,10 +97,10 @@ internal enum UpdateFlags
 	FittingColumns = 4096,
 	EndingUpdate = 8192,
 	UnFocusedNodeChange = 16384,
-	Filtering = 32768,
+	Filtering = 16, // the NodeAttachDetachEvent bit (2.8.6 eSuspendedAction): the node-change handler reads (UpdateFlags)16 to skip NodeInserted/NodeRemoved
 	ClearSelectionBeforeOperation = 65536,
-	Summaries = 131072,
-	UnSortableColumn = 262144,
+	Summaries = SortingColumns,
+	UnSortableColumn = SortingColumns, // UndoSort restores the columns' sort orders without re-sorting (RaiseColumnSortOrderChanged reads SortingColumns)
 }
 
 [Flags]
@@ -226,7 +226,7 @@ internal enum ColumnAction
 	FillFreeSpace = FillFreeSpaceChanged,
 	SortOrderChanged = 9,
 	SortOrder = SortOrderChanged,
-	SortOrderChanging = 10,
+	SortOrderChanging = SortOrderChanged,
 }
 
 internal enum InvalidateKind
@@ -253,14 +253,15 @@ internal enum StateKey
 	AnchorNode = 0,
 	AutoCheckChildNodes = 1,
 	ClearSelection = 2,
-	FocusedControl = 3,
-	IsMouseOver = 4,
 	MouseDownNode = 5,
 	MouseDownNodeControl = 6,
+	// EditableControl.CanStartEdit reads under these names what the mouse handlers store under the others.
+	FocusedControl = MouseDownNodeControl,
 	MouseDownNodeWasSelected = 7,
+	IsMouseOver = MouseDownNodeWasSelected,
 	SkippedSelectionNode = 8,
-	SuppressNextMouseAction = 9,
 	SuppressNextMouseUpSelection = 10,
+	SuppressNextMouseAction = SuppressNextMouseUpSelection,
 }
 
 internal enum ColumnAutoSizeCommand
@@ -273,7 +274,7 @@ internal enum ColumnAutoSizeCommand
 internal enum NodeInitFlags
 {
 	None = 0,
-	Expanded = 1,
+	Expanded = 4,
 }
 
 internal enum EventKey

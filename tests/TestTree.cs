@@ -1,5 +1,9 @@
 using System.Drawing;
 using System.Windows.Forms;
+using Xunit;
+
+// Windows Forms under Mono runs one test at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace QuataVik.FlexibleTreeView.Tests
 {

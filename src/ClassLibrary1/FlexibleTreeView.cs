@@ -38,7 +38,7 @@ public partial class FlexibleTreeView : Control, IMessageFilter
         {
             if (n == FocusedNode)
             {
-                context.SelectionState = context.IsFocused ? eNodeSelectionState.Selected : eNodeSelectionState.SelectedInactive;
+                context.SelectionState = context.IsFocused ? eNodeSelectionState.Focused : eNodeSelectionState.FocusedInactive;
             }
             else if (context.IsFocused)
             {

@@ -19,7 +19,8 @@ namespace QuataVik.FlexibleTreeView.NodeControls
 		Disabled = 0,
 		Click = 1,
 		ClickOnSelected = 2,
-		ShortcutKey = 3
+		// EditableControl.CanStartEdit: with this mode a click starts no edit, only the EditHotKey does (Disabled).
+		ShortcutKey = Disabled
 	}
 
 	public enum eNodeControlChangeType

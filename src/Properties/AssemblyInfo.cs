@@ -22,6 +22,9 @@ using System.Resources;
 // COM, задайте атрибуту ComVisible значение TRUE для этого типа.
 [assembly: ComVisible(false)]
 
+// The tests reach the internal dialogs and satellites (FormAbout, ColorPaletteControl, GradientAngleEditor) as their callers do.
+[assembly: InternalsVisibleTo("QuataVik.FlexibleTreeView.Tests")]
+
 // Следующий GUID служит для идентификации idtypelib, если этот проект будет видимым для COM
 [assembly: GuidAttribute("93124DB0-B2CA-409c-8024-A47CFEE74AE4")]
 

@@ -90,7 +90,7 @@ internal static class ResourceStrings
         { -552950234, "}" },
         { -552951324, "Text" },
         { -552951317, "Link" },
-        { -552951298, "{1} ({0})" },
+        { -552951298, "<a href=\"{0}\">{1}</a>" }, // NodeLink: link address, link text (an HTML anchor: the control draws HTML and raises LinkClicked on its link)
         // shell launcher
         { -552948945, "The link could not be opened." },
         { -552948970, "Path: '" },

@@ -21,9 +21,9 @@ namespace QuataVik.FlexibleTreeView.Properties
 
         internal static string AboutClick { get { return "Copyright © 2021 QuataVik"; } }
 
-        internal static string AboutWebsite { get { return "Visit our website for more information:"; } }
+        internal static string AboutWebsite { get { return "www.vendor.example"; } }
 
-        internal static string AboutWebsiteCaption { get { return "www.quatavik.com"; } }
+        internal static string AboutWebsiteCaption { get { return "Visit our website for more information:"; } }
 
         internal static string AboutTrial { get { return "Trial version"; } }
 

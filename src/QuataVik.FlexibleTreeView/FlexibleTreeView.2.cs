@@ -869,7 +869,7 @@ namespace QuataVik.FlexibleTreeView
                     }
 
                     node = node.Parent;
-                } while (node != null && node.Expanded);
+                } while (node != null && node.Expanded && node.IsVisible); // a parent hidden by the filter has no rows among its siblings
             }
         }
 

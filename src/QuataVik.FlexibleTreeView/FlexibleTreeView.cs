@@ -370,6 +370,12 @@ namespace QuataVik.FlexibleTreeView
 
 		protected override void OnLostFocus(EventArgs e)
 		{
+			// Mono sends WM_KILLFOCUS while Dispose destroys the handle, after the tree has marked itself disposed.
+			if (IsDisposed)
+			{
+				base.OnLostFocus(e);
+				return;
+			}
 			BeginUpdate();
 			ResetDragState(true);
 			SetAnimationEnabled(false);

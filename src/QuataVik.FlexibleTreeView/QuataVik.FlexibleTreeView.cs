@@ -361,7 +361,6 @@ namespace QuataVik.FlexibleTreeView
 						ReapplyEditor();
 					}
 					ViewUpdate();
-					RaiseHotNodeChanged(o, value);
 				}
 			}
 		}

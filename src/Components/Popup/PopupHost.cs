@@ -106,6 +106,8 @@ namespace QuataVik.FlexibleTreeView.Controls.Popup
 			ArgumentChecks.RequireNotNull(owner, "owner");
 			ArgumentChecks.RequireNotNull(content, "content");
 			SetContent(content);
+			// a caller may keep the control hidden until it drops down (TreeComboBox hides its Treeview)
+			content.Visible = true;
 			int border = showBorder ? 1 : 0;
 			Padding = new Padding(border);
 			host.Size = size;

@@ -23,7 +23,7 @@ namespace QuataVik.FlexibleTreeView.Events.Columns
         public readonly int OldIndex;
         public readonly int NewIndex;
 
-        public readonly bool Cancel;
+        public bool Cancel;
 		
         #endregion
     }

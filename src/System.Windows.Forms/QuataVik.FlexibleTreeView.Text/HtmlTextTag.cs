@@ -69,8 +69,9 @@ namespace QuataVik.FlexibleTreeView.Text.Html
                 GraphicsHelper.DrawRectangleGradient(context, gradient);
                 context.RestoreClip();
             }
+            // Windows' TextRenderer keeps the device context's text colour (black) for Color.Empty; Mono's paints it transparent.
             TextRenderer.DrawText(context.Graphics, this.Text, font,
-                this.Bounds, this.ForeColor,
+                this.Bounds, this.ForeColor.IsEmpty ? Color.Black : this.ForeColor,
                 textFormat);
         }
 

@@ -626,7 +626,7 @@ namespace QuataVik.FlexibleTreeView.Text.Html
                 for (int i = 0; i < xmlNode.Attributes.Count; i++)
                 {
                     XmlAttribute xmlAttribute = xmlNode.Attributes[i];
-                    if (string.Compare(xmlAttribute.Name, "imageList", StringComparison.InvariantCultureIgnoreCase) == 0)
+                    if (string.Compare(xmlAttribute.Name, "src", StringComparison.InvariantCultureIgnoreCase) == 0)
                         imageTag.SetSource(xmlAttribute.Value);
                 }
             }

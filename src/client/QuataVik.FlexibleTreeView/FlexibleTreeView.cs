@@ -789,7 +789,7 @@ namespace QuataVik.FlexibleTreeView
                      column.Width = attribute.ColumnWidth;
                      column.AutoSize = attribute.AutoSizeColumn;
                   }
-                  if (RaiseNodeControlPopulating(property.Name, column, nodeControl))
+                  if (RaiseColumnPopulating(property.Name, column) && RaiseNodeControlPopulating(property.Name, column, nodeControl))
                   {
                      Columns.Add(column);
                      NodeControls.Add(nodeControl.AttachToColumn(column));

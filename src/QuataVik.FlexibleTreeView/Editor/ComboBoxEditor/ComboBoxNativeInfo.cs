@@ -1,5 +1,7 @@
 using System;
+using System.Drawing;
 using System.Runtime.InteropServices;
+using System.Windows.Forms;
 
 namespace QuataVik.FlexibleTreeView.Components.Editors
 {
@@ -27,10 +29,29 @@ namespace QuataVik.FlexibleTreeView.Components.Editors
         public IntPtr hwndList;
     }
 
+    // user32 on Windows; under Mono, which has no user32, the same answer from the Windows Forms combo box,
+    // which draws its drop-down button as wide as a vertical scroll bar at the right of its client area.
     internal static class NativeMethods
     {
-        [DllImport("user32.dll", SetLastError = true)]
-        [return: MarshalAs(UnmanagedType.Bool)]
-        public static extern bool GetComboBoxInfo(IntPtr hWnd, ref ComboBoxNativeInfo pcbi);
+        private static readonly bool hasUser32 = Type.GetType("Mono.Runtime") == null;
+
+        public static bool GetComboBoxInfo(IntPtr hWnd, ref ComboBoxNativeInfo pcbi)
+        {
+            if (hasUser32) return User32.GetComboBoxInfo(hWnd, ref pcbi);
+            if (!(Control.FromHandle(hWnd) is ComboBox comboBox)) return false;
+            Rectangle client = comboBox.ClientRectangle;
+            int buttonLeft = client.Right - SystemInformation.VerticalScrollBarWidth;
+            pcbi.rcItem = new ComboBoxNativeRect { Left = client.Left, Top = client.Top, Right = buttonLeft, Bottom = client.Bottom };
+            pcbi.rcButton = new ComboBoxNativeRect { Left = buttonLeft, Top = client.Top, Right = client.Right, Bottom = client.Bottom };
+            pcbi.hwndCombo = hWnd;
+            return true;
+        }
+
+        private static class User32
+        {
+            [DllImport("user32.dll", SetLastError = true)]
+            [return: MarshalAs(UnmanagedType.Bool)]
+            public static extern bool GetComboBoxInfo(IntPtr hWnd, ref ComboBoxNativeInfo pcbi);
+        }
     }
 }

@@ -12,6 +12,8 @@ namespace QuataVik.FlexibleTreeView.Components.Editors
         public void BeforeShow()
         {
             Select(0, int.MaxValue);
+            // Mono leaves ChangingText set when a property write re-renders the same text; the next change is the user's.
+            ChangingText = false;
         }
 
         private bool ControlIsCapture()

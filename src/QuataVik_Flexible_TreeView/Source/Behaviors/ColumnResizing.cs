@@ -20,9 +20,9 @@ sealed class ColumnResizeBehavior : TreeColumnHeader
     {
     }
 
-    public override bool AcceptsMouseInput
+    public override bool DragActive()
     {
-        get { return TreeViewHost.Capture; }
+        return TreeViewHost.Capture;
     }
 
     public void BeginResize(TreeColumn column, Point mousePoint)

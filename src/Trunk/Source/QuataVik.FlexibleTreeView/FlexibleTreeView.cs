@@ -135,7 +135,7 @@ namespace QuataVik.FlexibleTreeView
 
             if (GetHighlightMode() != eNodeHighlightMode.FullRow || includeIndent)
             {
-                if (NodeControls.GetFirstVisibleControl() == null)
+                if (NodeControls.GetPlusMinus() == null)
                 {
                     hasPlusMinus = true; // if there are no node controls, always include the indent into the node bounds.
                 }
