@@ -186,9 +186,11 @@ internal static class MessageHelper
 		public static IntPtr WindowFromPoint(Point point)
 		{
 			if (hasUser32) return User32.WindowFromPoint(point);
-			for (int i = Application.OpenForms.Count - 1; i >= 0; i--)
+			// the popups (drop-downs, not forms) lie above the forms
+			QuataVik.FlexibleTreeView.Controls.Popup.PopupHost[] popups = QuataVik.FlexibleTreeView.Controls.Popup.PopupHost.GetOpenPopups();
+			for (int i = popups.Length + Application.OpenForms.Count - 1; i >= 0; i--)
 			{
-				Control control = Application.OpenForms[i];
+				Control control = i >= Application.OpenForms.Count ? popups[i - Application.OpenForms.Count] : Application.OpenForms[i];
 				if (!control.Visible || !control.Bounds.Contains(point)) continue;
 				for (Control child = control; child != null; child = child.GetChildAtPoint(child.PointToClient(point))) control = child;
 				return control.Handle;

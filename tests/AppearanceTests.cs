@@ -91,6 +91,7 @@ namespace QuataVik.FlexibleTreeView.Tests
 				tree.Columns.Add(new TreeColumn("Name", 380));
 				tree.NodeControls.Add(new NodePlusMinus { ColumnId = 0 });
 				tree.NodeControls.Add(new NodeTextBox { ColumnId = 0, DataFieldName = "Text", SupportHtml = true });
+				tree.Options.Node.AutoNodeHeight = true;
 				tree.Nodes.Add(new Node("plain text"));
 				tree.Nodes.Add(new Node("<b>bold text</b>"));
 				tree.Nodes.Add(new Node("<i>italic</i>"));
@@ -110,14 +111,31 @@ namespace QuataVik.FlexibleTreeView.Tests
 				using (var b = tree.Snapshot()) { b.Save("/tmp/j13a/html.png"); }
 				foreach (Node n in tree.Nodes) output.WriteLine(n.Text + " " + tree.GetNodeBounds(n) + " " + tree.GetNodeAt(new Point(30, Mid(tree, n).Y))?.Text);
 				Node ln = tree.Nodes[9];
-				for (int x = 25; x < 120; x += 8) {
+				string hot = "";
+				for (int x = 20; x < 120; x += 1) {
 					Hover(tree, new Point(x, Mid(tree, ln).Y));
-					output.WriteLine("x " + x + " cursor " + tree.Cursor);
+					if (tree.Cursor == Cursors.Hand) hot += x + ",";
 				}
-				Hover(tree, new Point(60, Mid(tree, ln).Y));
+				output.WriteLine("hot xs " + hot);
+				using (var b = tree.Snapshot()) { string blue = ""; for (int x = 0; x < 200; x++) for (int y = tree.GetNodeBounds(ln).Top; y < tree.GetNodeBounds(ln).Bottom; y++) { var c = b.GetPixel(x, y); if (c.B > 150 && c.R < 120 && c.G < 120) { blue += x + ","; break; } } output.WriteLine("blue xs " + blue); }
+				Hover(tree, new Point(45, Mid(tree, ln).Y));
 				using (var b = tree.Snapshot()) { b.Save("/tmp/j13a/html2.png"); }
-				tree.ClickAt(new Point(60, Mid(tree, ln).Y));
+				tree.ClickAt(new Point(45, Mid(tree, ln).Y));
 				output.WriteLine("clicked " + clicked);
+			}
+		}
+
+		[Fact]
+		public void Probe5()
+		{
+			using (var f = new Font(SystemFonts.DefaultFont, FontStyle.Italic))
+			using (var pf = new Font(SystemFonts.DefaultFont, FontStyle.Regular))
+			{
+				output.WriteLine("italic c width " + TextHelper.MeasureTextWidth("c", f) + " plain " + TextRenderer.MeasureText("c", pf, Size.Empty, TextFormatFlags.NoPadding).Width + " italic tr " + TextRenderer.MeasureText("c", f, Size.Empty, TextFormatFlags.NoPadding).Width + " font " + f.Name);
+				using (var u = new Font(SystemFonts.DefaultFont, FontStyle.Underline | FontStyle.Strikeout))
+				using (var bm = new Bitmap(60, 20)) { using (var g = Graphics.FromImage(bm)) { g.Clear(Color.White); TextRenderer.DrawText(g, "under", u, new Rectangle(0, 0, 60, 20), Color.Black, TextFormatFlags.NoPadding); } bm.Save("/tmp/j13a/under.png"); }
+				output.WriteLine("a_ " + TextRenderer.MeasureText("a ", pf, Size.Empty, TextFormatFlags.NoPadding) + " a " + TextRenderer.MeasureText("a", pf, Size.Empty, TextFormatFlags.NoPadding));
+				output.WriteLine("italic word " + TextRenderer.MeasureText("italic", f, Size.Empty, TextFormatFlags.NoPadding) + " plain " + TextRenderer.MeasureText("italic", pf, Size.Empty, TextFormatFlags.NoPadding));
 			}
 		}
 

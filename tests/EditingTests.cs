@@ -53,6 +53,7 @@ namespace QuataVik.FlexibleTreeView.Tests
 			Rectangle row = tree.GetNodeBounds(node);
 			var point = new Point(row.X + 20, row.Y + row.Height / 2);
 			Cursor.Position = tree.PointToScreen(point);
+			Application.DoEvents();
 			tree.MoveTo(point);
 			tree.ClickAt(point);
 		}

@@ -101,7 +101,6 @@ namespace QuataVik.FlexibleTreeView.Tests
 			}
 		}
 
-
 		[Fact]
 		public void NodesExpandAndCollapseByCodeGlyphClickAndDoubleClickAndRaiseTheirEvents()
 		{
@@ -146,6 +145,13 @@ namespace QuataVik.FlexibleTreeView.Tests
 				Assert.True(parent.Expanded);
 
 				parent.Expanded = false;
+				tree.Options.Node.AutoExpandMode = eNodeExpansionMode.OnMouseHover;
+				tree.Options.Node.AutoExpandDelay = 10;
+				tree.MoveTo(Cursor(tree, text));
+				for (var wait = DateTime.Now.AddSeconds(2); !parent.Expanded && DateTime.Now < wait; ) Application.DoEvents();
+				Assert.True(parent.Expanded, "not expanded by hovering");
+
+				parent.Expanded = false;
 				events.Clear();
 				tree.NodeExpanding += (t, e) => e.Cancel = true;
 				parent.Expanded = true;
@@ -154,7 +160,6 @@ namespace QuataVik.FlexibleTreeView.Tests
 				Assert.Equal(new[] { "expanding Parent True" }, events);
 			}
 		}
-
 
 		[Fact]
 		public void ClicksSelectAndFocusNodesWithTheModifierKeysAndTheSelectionModeAndRaiseTheEvents()
@@ -178,21 +183,28 @@ namespace QuataVik.FlexibleTreeView.Tests
 				tree.ClickAt(Cursor(tree, RowPoint(tree, child1, 60)));
 				Assert.Same(child1, tree.FocusedNode);
 				Assert.Same(child1, tree.SelectedNode);
+				Assert.Contains("focused Child1", events);
 				Assert.Contains("changed True Child1", events);
 
-				HoldKeys(Keys.Control);
-				tree.ClickAt(Cursor(tree, RowPoint(tree, second, 60)));
-				Assert.Equal("Second", Names(tree.SelectedNodes));
-				tree.Options.Selection.SelectionMode = eNodeSelectionMode.Multi;
-				tree.ClickAt(Cursor(tree, RowPoint(tree, child1, 60)));
-				Assert.Equal("Child1,Second", Names(tree.SelectedNodes));
-				tree.ClickAt(Cursor(tree, RowPoint(tree, second, 60)));
-				Assert.Equal("Child1", Names(tree.SelectedNodes));
-				HoldKeys(Keys.None);
-				tree.ClickAt(Cursor(tree, RowPoint(tree, parent, 60)));
-				HoldKeys(Keys.Shift);
-				tree.ClickAt(Cursor(tree, RowPoint(tree, child2, 60)));
-				HoldKeys(Keys.None);
+				try
+				{
+					HoldKeys(Keys.Control);
+					tree.ClickAt(Cursor(tree, RowPoint(tree, second, 60)));
+					Assert.Equal("Second", Names(tree.SelectedNodes));
+					tree.Options.Selection.SelectionMode = eNodeSelectionMode.Multi;
+					tree.ClickAt(Cursor(tree, RowPoint(tree, child1, 60)));
+					Assert.Equal("Child1,Second", Names(tree.SelectedNodes));
+					tree.ClickAt(Cursor(tree, RowPoint(tree, second, 60)));
+					Assert.Equal("Child1", Names(tree.SelectedNodes));
+					HoldKeys(Keys.None);
+					tree.ClickAt(Cursor(tree, RowPoint(tree, parent, 60)));
+					HoldKeys(Keys.Shift);
+					tree.ClickAt(Cursor(tree, RowPoint(tree, child2, 60)));
+				}
+				finally
+				{
+					HoldKeys(Keys.None);
+				}
 				Assert.Equal("Parent,Child1,Child2", Names(tree.SelectedNodes));
 				Assert.Same(child2, tree.FocusedNode);
 
@@ -201,6 +213,9 @@ namespace QuataVik.FlexibleTreeView.Tests
 				Assert.Null(tree.FocusedNode);
 				tree.SelectAll();
 				Assert.Equal("Parent,Child1,Child2,Second", Names(tree.SelectedNodes));
+				tree.SelectedNode = second;
+				Assert.Equal("Second", Names(tree.SelectedNodes));
+				Assert.Same(second, tree.FocusedNode);
 
 				tree.ClearSelection();
 				tree.Options.Selection.ValidateNodeSelection = true;
@@ -213,7 +228,6 @@ namespace QuataVik.FlexibleTreeView.Tests
 				Assert.Equal(new[] { "Child2 True True", "Second True True" }, asked.Distinct().OrderBy(a => a));
 			}
 		}
-
 
 		[Fact]
 		public void KeysMoveTheFocusExpandAndCollapseAndTheViewScrollsToTheFocusedNode()
@@ -259,7 +273,6 @@ namespace QuataVik.FlexibleTreeView.Tests
 			}
 		}
 
-
 		[Fact]
 		public void HitTestingFindsTheNodeAndTheCellUnderAPoint()
 		{
@@ -293,6 +306,71 @@ namespace QuataVik.FlexibleTreeView.Tests
 				tree.HorzScrollBar.Value = 100;
 				Application.DoEvents();
 				Assert.Same(check, tree.GetNodeControlAt(child, new Point(checkBounds.X + 2 - 100, text.Y)).Control);
+			}
+		}
+
+
+		[Fact]
+		public void SelectionRulesKeepTheSelectionWithinTheModeAndSkipNodesThatCannotBeSelected()
+		{
+			Node parent;
+			using (var tree = CreateTree(out parent))
+			{
+				parent.Expanded = true;
+				Node child1 = parent.Nodes[0], child2 = parent.Nodes[1], second = tree.Nodes[1];
+				tree.Options.Selection.SelectionMode = eNodeSelectionMode.MultiSameLevel;
+				tree.ClickAt(Cursor(tree, RowPoint(tree, child1, 60)));
+				try
+				{
+					HoldKeys(Keys.Control);
+					tree.ClickAt(Cursor(tree, RowPoint(tree, second, 60)));
+					tree.ClickAt(Cursor(tree, RowPoint(tree, child2, 60)));
+				}
+				finally
+				{
+					HoldKeys(Keys.None);
+				}
+				Assert.Equal("Child1,Child2", Names(tree.SelectedNodes));
+
+				tree.SelectedNode = child1;
+				child2.Selectable = false;
+				tree.Press(Keys.Down);
+				Assert.Same(second, tree.FocusedNode);
+
+				tree.Options.Selection.AllowEmptySelection = false;
+				tree.ClearSelection();
+				Assert.Equal("Second", Names(tree.SelectedNodes));
+				tree.ClearSelection(true);
+				Assert.Empty(tree.SelectedNodes);
+			}
+		}
+
+		[Fact]
+		public void ExpansionRulesHoldNodesThatMayNotCollapseAndCollapseOtherBranchesOnSingleExpand()
+		{
+			Node parent;
+			using (var tree = CreateTree(out parent))
+			{
+				Node other = tree.Nodes[1];
+				other.Nodes.Add(new Node("Other child"));
+				parent.Expanded = true;
+				parent.AllowCollapse = false;
+				tree.ClickAt(Cursor(tree, RowPoint(tree, parent, tree.GetNodeBounds(parent).X - 12)));
+				Assert.True(parent.Expanded);
+				tree.CollapseAll();
+				Assert.True(parent.Expanded);
+
+				parent.AllowCollapse = true;
+				tree.Options.Node.SingleExpand = true;
+				other.Expanded = true;
+				tree.SelectedNode = other.Nodes[0];
+				Assert.False(parent.Expanded);
+				Assert.True(other.Expanded);
+
+				tree.Options.Node.AlwaysExpanded = true;
+				Assert.True(parent.Expanded);
+				parent.Expanded = false;
+				Assert.True(parent.Expanded);
 			}
 		}
 	}

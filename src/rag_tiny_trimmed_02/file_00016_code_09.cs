@@ -46,7 +46,12 @@ internal static class TextHelper
 
         //Draws the string on the bitmap
         using (Graphics g = Graphics.FromImage(bmp))
+        {
+            // Mono's TextRenderer paints no back colour: fill the text's cell as Windows' TextRenderer does.
+            if (Type.GetType("Mono.Runtime") != null)
+                g.FillRectangle(Brushes.Red, new Rectangle(Point.Empty, TextRenderer.MeasureText(g, text, font, Size.Empty, TextFormatFlags.NoPadding)));
             TextRenderer.DrawText(g, text, font, Point.Empty, Color.Empty, Color.Red);
+        }
 
         //Calculates the drawn width and returns its value
         bmpWidth = bmp.MeasureTransparentGap();

@@ -14,6 +14,9 @@ namespace QuataVik.FlexibleTreeView.Controls.Popup
 	{
 		private const int WM_MOUSEWHEEL = 0x020A;
 
+		// the popups now open, the last opened last (MessageHelper.NativeMethods.WindowFromPoint finds windows through them on Mono)
+		private static readonly System.Collections.Generic.List<PopupHost> openPopups = new System.Collections.Generic.List<PopupHost>();
+
 		private ToolStripControlHost host;
 		private Color borderColor = Color.Empty;
 		private bool showBorder = true;
@@ -35,6 +38,14 @@ namespace QuataVik.FlexibleTreeView.Controls.Popup
 		public bool IsDroppedDown()
 		{
 			return Visible;
+		}
+
+		/// <summary>
+		/// Gets the popup windows now open, the last opened last.
+		/// </summary>
+		internal static PopupHost[] GetOpenPopups()
+		{
+			return openPopups.ToArray();
 		}
 
 		/// <summary>
@@ -131,6 +142,7 @@ namespace QuataVik.FlexibleTreeView.Controls.Popup
 
 		protected override void OnOpened(EventArgs e)
 		{
+			openPopups.Add(this);
 			if (captureMouseWheel && !filterInstalled)
 			{
 				Application.AddMessageFilter(this);
@@ -144,6 +156,7 @@ namespace QuataVik.FlexibleTreeView.Controls.Popup
 
 		protected override void OnClosed(ToolStripDropDownClosedEventArgs e)
 		{
+			openPopups.Remove(this);
 			RemoveMessageFilter();
 			base.OnClosed(e);
 		}

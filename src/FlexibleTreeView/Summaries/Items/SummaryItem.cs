@@ -649,7 +649,7 @@ namespace QuataVik.FlexibleTreeView.Summaries.Items
             if (this.DisplayFormat.Enabled)
                 formatStr = this.DisplayFormat.FormatText;
             else
-                formatStr = this.DataProvider.DisplayFormat.Enabled ? this.DataProvider.DisplayFormat.FormatText : "{0}: {1}";
+                formatStr = this.DataProvider.DisplayFormat.Enabled ? this.DataProvider.DisplayFormat.FormatText : "{0}: {2}";
             string valueStr;
             this.Treeview.RaiseFormatSummaryValue(this, node, ref formatStr, ref operationName, ref operationDelimiter, value, out valueStr);
             if (String.IsNullOrEmpty(formatStr))

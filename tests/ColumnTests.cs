@@ -1,0 +1,380 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Linq;
+using System.Windows.Forms;
+using QuataVik.FlexibleTreeView.Columns;
+using QuataVik.FlexibleTreeView.Columns.Controls;
+using QuataVik.FlexibleTreeView.Events.Columns;
+using QuataVik.FlexibleTreeView.NodeControls;
+using QuataVik.FlexibleTreeView.Nodes;
+using Xunit;
+
+namespace QuataVik.FlexibleTreeView.Tests
+{
+	public class ColumnTests
+	{
+		// Two columns (Name 120, Other 100) with a text box each; nodes b, c, a (Other: 2, 1, 3).
+		private static TestTree CreateTree(out TreeColumn name, out TreeColumn other)
+		{
+			var tree = new TestTree();
+			name = new TreeColumn("Name", 120);
+			other = new TreeColumn("Other", 100);
+			tree.Columns.Add(name);
+			tree.Columns.Add(other);
+			tree.NodeControls.Add(new NodeTextBox { ColumnId = 0, DataFieldName = "Text" });
+			tree.NodeControls.Add(new NodeTextBox { ColumnId = 1, DataFieldName = "Tag" });
+			tree.Nodes.Add(new Node("b") { Tag = "2" });
+			tree.Nodes.Add(new Node("c") { Tag = "1" });
+			tree.Nodes.Add(new Node("a") { Tag = "3" });
+			return tree;
+		}
+
+		private static string Order(FlexibleTreeView tree)
+		{
+			return string.Join(",", tree.Nodes.Select(n => n.Text));
+		}
+
+		private static Point HeaderPoint(FlexibleTreeView tree, TreeColumn column, int x)
+		{
+			return new Point(column.Bounds.StartPos + x, tree.ColumnHeaderHeight / 2);
+		}
+
+		private static int CountPixels(Bitmap bitmap, Rectangle area, Func<Color, bool> match)
+		{
+			int count = 0;
+			area.Intersect(new Rectangle(Point.Empty, bitmap.Size));
+			for (int x = area.Left; x < area.Right; x++)
+				for (int y = area.Top; y < area.Bottom; y++)
+					if (match(bitmap.GetPixel(x, y))) count++;
+			return count;
+		}
+
+		private static bool IsRed(Color c) => c.R > 200 && c.G < 60 && c.B < 60;
+		private static bool IsBlue(Color c) => c.B > 200 && c.R < 60 && c.G < 60;
+
+		private static Bitmap Solid(Color color, int width, int height)
+		{
+			var bitmap = new Bitmap(width, height);
+			using (var g = Graphics.FromImage(bitmap)) g.Clear(color);
+			return bitmap;
+		}
+
+		[Fact]
+		public void HeadersDrawTextImageAndHtml()
+		{
+			using (var tree = CreateTree(out var name, out var other))
+			{
+				name.Image = Solid(Color.Blue, 10, 10);
+				other.Text = "<font color=\"#FF0000\">Red</font>";
+				Rectangle nameHeader = new Rectangle(0, 0, 120, tree.ColumnHeaderHeight);
+				Rectangle otherHeader = new Rectangle(120, 0, 100, tree.ColumnHeaderHeight);
+				using (var plain = tree.Snapshot())
+				{
+					Assert.True(ControlTests.CountDarkPixels(plain, nameHeader) > 10, "no header text");
+					Assert.True(CountPixels(plain, nameHeader, IsBlue) > 50, "no header image");
+					Assert.Equal(0, CountPixels(plain, otherHeader, IsRed));
+				}
+				other.SupportHtml = true;
+				using (var html = tree.Snapshot())
+					Assert.True(CountPixels(html, otherHeader, IsRed) > 5, "no red html text");
+			}
+		}
+
+		[Fact]
+		public void ClickOnSortableHeaderSortsShowsTheMarkAndComesBackUnsorted()
+		{
+			using (var tree = CreateTree(out var name, out var other))
+			{
+				tree.Images.ColumnSortUp = Solid(Color.Red, 9, 5);
+				tree.Images.ColumnSortDown = Solid(Color.Blue, 9, 5);
+				Rectangle header = new Rectangle(0, 0, 120, tree.ColumnHeaderHeight);
+				Point p = HeaderPoint(tree, name, 40);
+
+				tree.ClickAt(p);
+				Assert.Equal(SortOrder.Ascending, name.SortOrder);
+				Assert.Equal("a,b,c", Order(tree));
+				using (var shot = tree.Snapshot())
+					Assert.True(CountPixels(shot, header, IsRed) > 20, "no ascending mark");
+
+				tree.ClickAt(p);
+				Assert.Equal(SortOrder.Descending, name.SortOrder);
+				Assert.Equal("c,b,a", Order(tree));
+				using (var shot = tree.Snapshot())
+					Assert.True(CountPixels(shot, header, IsBlue) > 20, "no descending mark");
+
+				tree.ClickAt(p);
+				Assert.Equal(SortOrder.None, name.SortOrder);
+				Assert.Equal("b,c,a", Order(tree));
+				using (var shot = tree.Snapshot())
+					Assert.Equal(0, CountPixels(shot, header, c => IsRed(c) || IsBlue(c)));
+			}
+		}
+
+		[Fact]
+		public void HeaderClickRules()
+		{
+			using (var tree = CreateTree(out var name, out var other))
+			{
+				// a click on another header clears the first sort and sorts once
+				tree.ClickAt(HeaderPoint(tree, name, 40));
+				var changed = new List<TreeColumn>();
+				tree.ColumnSortOrderChanged += (t, e) => changed.Add(e.Column);
+				tree.ClickAt(HeaderPoint(tree, other, 40));
+				Assert.Equal(SortOrder.None, name.SortOrder);
+				Assert.Equal(SortOrder.Ascending, other.SortOrder);
+				Assert.Equal("c,b,a", Order(tree));
+				Assert.Equal(new[] { other }, changed);
+
+				// a two-state column goes from descending back to ascending
+				other.ThreeStateSortOrder = false;
+				tree.ClickAt(HeaderPoint(tree, other, 40));
+				tree.ClickAt(HeaderPoint(tree, other, 40));
+				Assert.Equal(SortOrder.Ascending, other.SortOrder);
+
+				// an unsortable column ignores the click
+				name.Sortable = false;
+				tree.ClickAt(HeaderPoint(tree, name, 40));
+				Assert.Equal(SortOrder.None, name.SortOrder);
+				Assert.Equal(SortOrder.Ascending, other.SortOrder);
+			}
+		}
+
+		[Fact]
+		public void DraggingTheHeaderEdgeResizesWithinLimits()
+		{
+			using (var tree = CreateTree(out var name, out var other))
+			{
+				name.MinWidth = 60;
+				name.MaxWidth = 200;
+				Point edge = HeaderPoint(tree, name, 119);
+				tree.MoveTo(edge);
+				tree.MouseDownAt(edge);
+				tree.MoveTo(new Point(edge.X + 30, edge.Y));
+				Assert.Equal(150, name.Width);
+				tree.MoveTo(new Point(edge.X + 300, edge.Y));
+				Assert.Equal(200, name.Width);
+				tree.MoveTo(new Point(edge.X - 100, edge.Y));
+				Assert.Equal(60, name.Width);
+				tree.MoveTo(new Point(edge.X - 20, edge.Y));
+				tree.MouseUpAt(new Point(edge.X - 20, edge.Y));
+				Assert.Equal(100, name.Width);
+				tree.MoveTo(new Point(edge.X + 50, edge.Y));
+				Assert.Equal(100, name.Width);
+			}
+		}
+
+		[Fact]
+		public void DoubleClickOnTheEdgeAutoSizesToContent()
+		{
+			using (var tree = CreateTree(out var name, out var other))
+			{
+				tree.Nodes.Add(new Node("a much longer text than the column"));
+				name.Width = 40;
+				int preferred = tree.GetPreferableColumnWidth(name);
+				Assert.True(preferred > 100, "preferred " + preferred);
+				Point edge = HeaderPoint(tree, name, 39);
+				tree.MoveTo(edge);
+				tree.DoubleClickAt(edge);
+				Assert.Equal(preferred + 2, name.Width);
+
+				name.MaxWidth = 80;
+				tree.AutoSizeColumn(name);
+				Assert.Equal(80, name.Width);
+			}
+		}
+
+		[Fact]
+		public void FillFreeSpaceColumnTakesTheRestOfTheWidth()
+		{
+			using (var tree = CreateTree(out var name, out var other))
+			{
+				other.FillFreeSpace = true;
+				Assert.Equal(tree.DisplayRectangle.Width - 120, other.Width);
+				tree.Form.ClientSize = new Size(500, 300);
+				Assert.Equal(tree.DisplayRectangle.Width - 120, other.Width);
+			}
+		}
+
+		// Drags the header of 'column' onto 'target' and returns a snapshot taken before the drop.
+		private static Bitmap DragHeader(TestTree tree, TreeColumn column, TreeColumn target)
+		{
+			Point start = HeaderPoint(tree, column, 40);
+			tree.MoveTo(start);
+			tree.MouseDownAt(start);
+			tree.MoveTo(new Point(start.X + 20, start.Y));
+			Point drop = HeaderPoint(tree, target, target.Width - 20);
+			tree.MoveTo(drop);
+			Bitmap shot = tree.Snapshot();
+			tree.MouseUpAt(drop);
+			return shot;
+		}
+
+		[Fact]
+		public void DraggingAHeaderMovesTheColumnWithADropMark()
+		{
+			using (var tree = CreateTree(out var name, out var other))
+			{
+				var third = new TreeColumn("Third", 80);
+				tree.Columns.Add(third);
+				tree.Images.ColumnDragPositionMark = Solid(Color.Red, 9, 9);
+				tree.Images.ColumnDragPositionMarkDenied = Solid(Color.Blue, 9, 9);
+				bool cancel = true;
+				tree.ColumnIndexChanging += (t, e) => e.Cancel = cancel;
+				var marks = new Rectangle(0, 0, tree.Width, tree.ColumnHeaderHeight + 12);
+
+				using (Bitmap shot = DragHeader(tree, name, third))
+					Assert.True(CountPixels(shot, marks, IsBlue) > 20, "no denied mark");
+				Assert.Equal(new[] { name, other, third }, tree.Columns.ToArray());
+
+				cancel = false;
+				using (Bitmap shot = DragHeader(tree, name, third))
+					Assert.True(CountPixels(shot, marks, IsRed) > 20, "no drop mark");
+				Assert.Equal(new[] { other, third, name }, tree.Columns.ToArray());
+			}
+		}
+
+		[Fact]
+		public void HiddenColumnsTakeNoSpaceAndComeBack()
+		{
+			using (var tree = CreateTree(out var name, out var other))
+			{
+				name.Visible = false;
+				Assert.Equal(0, other.Bounds.StartPos);
+				Assert.Same(other, tree.Columns.GetColumnAt(10));
+				using (var shot = tree.Snapshot())
+					Assert.Equal(0, ControlTests.CountDarkPixels(shot, new Rectangle(100, 0, 120, tree.Height)));
+				name.Visible = true;
+				Assert.Equal(120, other.Bounds.StartPos);
+				Assert.Same(name, tree.Columns.GetColumnAt(10));
+			}
+		}
+
+		[Fact]
+		public void ColumnChooseFormListsColumnsAndAppliesOrderAndVisibility()
+		{
+			using (var tree = CreateTree(out var name, out var other))
+			{
+				List<string> listed = null;
+				var timer = new Timer { Interval = 50 };
+				timer.Tick += (s, e) =>
+				{
+					Form form = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "ColumnChooseForm");
+					if (form == null) return;
+					timer.Stop();
+					var list = form.Controls.OfType<CheckedListBox>().Single();
+					listed = list.Items.Cast<object>().Select(i => i + ":" + list.GetItemChecked(list.Items.IndexOf(i))).ToList();
+					list.SelectedIndex = 1;
+					((Button)form.Controls["moveUpButton"]).PerformClick();
+					list.SetItemChecked(1, false);
+					form.Controls.OfType<Button>().Single(b => b.DialogResult == DialogResult.OK).PerformClick();
+				};
+				timer.Start();
+				tree.ShowColumnChooseForm();
+				timer.Dispose();
+				Assert.Equal(new[] { "Name:True", "Other:True" }, listed);
+				Assert.Equal(new[] { other, name }, tree.Columns.ToArray());
+				Assert.False(name.Visible);
+				Assert.True(other.Visible);
+			}
+		}
+
+		private sealed class CountingButton : ButtonColumnControl
+		{
+			public int Clicks;
+			protected override void HandleButtonClick(Events.Treeviews.MouseActionArgs e, Drawing.DrawContext context) => Clicks++;
+		}
+
+		[Fact]
+		public void HeaderButtonAndDropDownControlsRaiseTheirEvents()
+		{
+			using (var tree = CreateTree(out var name, out var other))
+			{
+				var button = new CountingButton();
+				var dropDown = new DropDownColumnControl();
+				name.Controls.Add(button);
+				other.Controls.Add(dropDown);
+				ColumnControlDropDownEventArgs shown = null;
+				dropDown.ShowDropDown += (s, e) => shown = e;
+
+				tree.ClickAt(HeaderPoint(tree, name, 120 - 12));
+				Assert.Equal(1, button.Clicks);
+				tree.ClickAt(HeaderPoint(tree, other, 100 - 7));
+				Assert.NotNull(shown);
+				Assert.Same(other, shown.Column);
+				Assert.Same(dropDown, shown.ColumnControl);
+				Assert.Equal(SortOrder.None, name.SortOrder);
+			}
+		}
+
+		private static ToolStripItem MenuItem(ColumnMenuShowingEventArgs args, string text)
+		{
+			return args.Menu.Items.Cast<ToolStripItem>().Single(i => i.Text == text);
+		}
+
+		[Fact]
+		public void RightClickOnHeaderRaisesColumnMenuShowingWhoseItemsHideAndShowColumns()
+		{
+			using (var tree = CreateTree(out var name, out var other))
+			{
+				ColumnMenuShowingEventArgs args = null;
+				tree.ColumnMenuShowing += (s, e) => { args = e; e.Cancel = true; };
+				Point p = HeaderPoint(tree, other, 30);
+				tree.MoveTo(p);
+				tree.ClickAt(p, MouseButtons.Right);
+				Assert.NotNull(args);
+				Assert.Same(other, args.Column);
+				MenuItem(args, "Name").PerformClick();
+				Assert.False(name.Visible);
+
+				p = HeaderPoint(tree, other, 30);
+				tree.MoveTo(p);
+				tree.ClickAt(p, MouseButtons.Right);
+				Assert.False(MenuItem(args, "Other").Enabled);
+				MenuItem(args, "Name").PerformClick();
+				Assert.True(name.Visible);
+			}
+		}
+
+		[Fact]
+		public void ColumnEventsFireWithTheColumnAndCancelKeepsTheOldState()
+		{
+			using (var tree = CreateTree(out var name, out var other))
+			{
+				var log = new List<string>();
+				bool cancel = true;
+				tree.ColumnInserted += (t, c) => log.Add("added " + c.Text);
+				tree.ColumnRemoved += (t, c) => log.Add("removed " + c.Text);
+				tree.ColumnWidthChanged += (t, c) => log.Add("width " + c.Text + " " + c.Width);
+				tree.ColumnIndexChanging += (t, e) => { log.Add("index changing " + e.Column.Text + " " + e.OldIndex + ">" + e.NewIndex); e.Cancel = cancel; };
+				tree.ColumnIndexChanged += (t, e) => log.Add("index changed " + e.Column.Text + " " + e.OldIndex + ">" + e.NewIndex);
+				tree.ColumnSortOrderChanging += (t, e) => { log.Add("sort changing " + e.Column.Text + " " + e.NewSortOrder); e.Cancel = cancel; };
+				tree.ColumnSortOrderChanged += (t, e) => log.Add("sort changed " + e.Column.Text);
+
+				var third = new TreeColumn("Third", 80);
+				tree.Columns.Add(third);
+				third.Width = 90;
+				name.SortOrder = SortOrder.Ascending;
+				Assert.Equal(SortOrder.None, name.SortOrder);
+				third.Index = 0;
+				Assert.Equal(2, third.Index);
+				cancel = false;
+				name.SortOrder = SortOrder.Ascending;
+				Assert.Equal(SortOrder.Ascending, name.SortOrder);
+				third.Index = 0;
+				Assert.Equal(0, third.Index);
+				tree.Columns.Remove(third);
+
+				// Adding and removing a visible column re-sorts the tree, hence the "sort changed" before "added" and "removed".
+				Assert.Equal(new[]
+				{
+					"sort changed Third", "added Third", "width Third 90",
+					"sort changing Name Ascending", "index changing Third 2>0",
+					"sort changing Name Ascending", "sort changed Name",
+					"index changing Third 2>0", "index changed Third 2>0",
+					"sort changed Third", "removed Third",
+				}, log);
+			}
+		}
+	}
+}
