@@ -1,20 +1,267 @@
 using System;
+using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
 using QuataVik.FlexibleTreeView.Columns;
+using QuataVik.FlexibleTreeView.Enums;
 using QuataVik.FlexibleTreeView.NodeControls;
 using QuataVik.FlexibleTreeView.Nodes;
 using QuataVik.FlexibleTreeView.Themes;
 using Xunit;
-using Xunit.Abstractions;
 
 namespace QuataVik.FlexibleTreeView.Tests
 {
+	// Themes, colours, node styles, background and HTML text, as a program sets them and the user sees them.
 	public class AppearanceTests
 	{
-		private readonly ITestOutputHelper output;
-		public AppearanceTests(ITestOutputHelper output) { this.output = new FileOut(); }
-		class FileOut : ITestOutputHelper { public void WriteLine(string m) { System.IO.File.AppendAllText("/tmp/j13a/log.txt", m + "\n"); } public void WriteLine(string f, params object[] a) { WriteLine(string.Format(f, a)); } }
+		[Fact]
+		public void OwnAndGlobalThemeSwitchRepaintWithThatThemesColoursAndRaiseTheThemeEvents()
+		{
+			using (var tree = CreateTree("Alpha", "Beta"))
+			{
+				tree.Focus();
+				tree.SelectedNode = tree.Nodes[0];
+				Point row = new Point(150, Middle(tree, tree.Nodes[0]).Y), header = new Point(100, 5);
+				var events = new List<string>();
+				tree.ThemeManagerChanging += sender => events.Add("changing");
+				tree.ThemeManagerChanged += sender => events.Add("changed");
+				bool invalidated = false;
+				tree.Invalidated += (sender, e) => invalidated = true;
+				Assert.Equal(SystemColors.Highlight.ToArgb(), PixelAt(tree, row).ToArgb());
+				Color systemHeader = PixelAt(tree, header);
+
+				// The control's own theme.
+				tree.Theme = eVisualTheme.Office2007Blue;
+				Assert.Equal(new[] { "changing", "changed" }, events);
+				Assert.True(invalidated);
+				ColorCollection office = ThemeManager.Office2007BlueThemeManager.Colors;
+				AssertWithin(office.Gradients[eColorGradient.FocusedNodeBkgnd], PixelAt(tree, row));
+				AssertWithin(office.Gradients[eColorGradient.ColumnHeaderBkgndEnabled], PixelAt(tree, header));
+				tree.Theme = eVisualTheme.System;
+				Assert.Equal(SystemColors.Highlight.ToArgb(), PixelAt(tree, row).ToArgb());
+
+				// The global theme, which a tree without its own follows.
+				tree.Theme = eVisualTheme.Global;
+				events.Clear();
+				try
+				{
+					ThemeManager.ActiveTheme = eVisualTheme.Office2007Blue;
+					Assert.Equal(new[] { "changing", "changed" }, events);
+					AssertWithin(office.Gradients[eColorGradient.FocusedNodeBkgnd], PixelAt(tree, row));
+				}
+				finally
+				{
+					ThemeManager.ActiveTheme = eVisualTheme.System;
+				}
+				Assert.Equal(SystemColors.Highlight.ToArgb(), PixelAt(tree, row).ToArgb());
+				Assert.Equal(systemHeader, PixelAt(tree, header));
+			}
+		}
+
+		[Fact]
+		public void ColoursAndGradientsSetInColorsAreDrawnWhereTheirElementIsAndRaiseColorChanged()
+		{
+			using (var tree = CreateTree("Alpha", "Beta", "Gamma"))
+			{
+				var changed = new List<int>();
+				tree.Colors.ColorChanged += (sender, id) => changed.Add(id);
+				tree.Colors[eColor.NodeLine] = Color.Red;
+				tree.Colors[eColor.TextEnabled] = Color.Blue;
+				tree.Options.Appearance.HighlightOddEvenRows = true;
+				var stripe = new ColorGradient(Color.Lime);
+				stripe.Set(Color.Lime, Color.Green);
+				tree.Colors.Gradients[eColorGradient.EvenRowBkgnd] = stripe;
+
+				Assert.Contains((int)eColor.NodeLine, changed);
+				Assert.Contains((int)eColor.TextEnabled, changed);
+				using (Bitmap bitmap = tree.Snapshot())
+				{
+					Rectangle first = tree.GetNodeBounds(tree.Nodes[0]), second = tree.GetNodeBounds(tree.Nodes[1]);
+					Assert.True(Count(bitmap, new Rectangle(0, first.Y, 20, first.Height), c => c.R > 200 && c.G < 60 && c.B < 60) > 3, "tree lines not drawn in the NodeLine colour");
+					Assert.True(Count(bitmap, new Rectangle(20, second.Y, 100, second.Height), c => c.B > 200 && c.R < 60 && c.G < 60) > 10, "text not drawn in the TextEnabled colour");
+					// Row 0 is even: the stripe runs from lime at its top to green at its bottom; row 1 keeps the white back.
+					Color top = bitmap.GetPixel(200, first.Y + 1), bottom = bitmap.GetPixel(200, first.Bottom - 2);
+					Assert.True(top.G > bottom.G + 40 && top.R < 60 && bottom.R < 60, "even row stripe gradient not drawn: " + top + " " + bottom);
+					Assert.Equal(Color.White.ToArgb(), bitmap.GetPixel(200, second.Y + second.Height / 2).ToArgb());
+				}
+			}
+		}
+
+		[Fact]
+		public void BackgroundGradientWallpaperAndWatermarkAreDrawn()
+		{
+			using (var tree = CreateTree("Alpha"))
+			using (var wallpaper = Solid(Color.Blue))
+			using (var watermark = Solid(Color.Magenta))
+			{
+				var gradient = new ColorGradient(Color.Yellow);
+				gradient.Set(Color.Yellow, Color.Red);
+				tree.Background.Color = gradient;
+				tree.Background.Wallpaper.Image = wallpaper;
+				tree.Background.Wallpaper.Layout = eImageLayout.Normal;
+				tree.Background.Wallpaper.Align = ContentAlignment.BottomRight;
+				tree.Background.Watermark.Image = watermark;
+				tree.Background.Watermark.Layout = eImageLayout.Normal;
+				tree.Background.Watermark.Align = ContentAlignment.MiddleCenter;
+
+				Rectangle area = tree.NodeDisplayRectangle;
+				using (Bitmap bitmap = tree.Snapshot())
+				{
+					Color top = bitmap.GetPixel(300, area.Y + 30), bottom = bitmap.GetPixel(30, area.Bottom - 30);
+					Assert.True(top.R > 240 && top.G > 180 && top.B < 40, "gradient top " + top);
+					Assert.True(bottom.R > 240 && bottom.G < top.G - 100 && bottom.B < 40, "gradient bottom " + bottom);
+					Assert.Equal(Color.Blue.ToArgb(), bitmap.GetPixel(area.Right - 3, area.Bottom - 3).ToArgb());
+					Assert.Equal(Color.Magenta.ToArgb(), bitmap.GetPixel(area.X + area.Width / 2, area.Y + area.Height / 2).ToArgb());
+				}
+			}
+		}
+
+		[Fact]
+		public void NodeStylesColourTheFocusedSelectedHotAndSoftSelectedNodes()
+		{
+			using (var tree = CreateTree("Alpha", "Beta", "Gamma", "Delta"))
+			{
+				tree.Options.Selection.SelectionMode = eNodeSelectionMode.Multi;
+				tree.FocusedNodeStyle.BackgroundEnabledColor = new ColorGradient(Color.Red);
+				tree.SelectedNodeStyle.BackgroundEnabledColor = new ColorGradient(Color.Lime);
+				tree.HotNodeStyle.BackgroundEnabledColor = new ColorGradient(Color.Blue);
+				tree.SoftSelectedNodeStyle.BackgroundEnabledColor = new ColorGradient(Color.Yellow);
+				tree.Focus();
+				tree.SelectNodes(new[] { tree.Nodes[0], tree.Nodes[1] });
+				tree.FocusedNode = tree.Nodes[0];
+				Hover(tree, tree.Nodes[2]);
+
+				Assert.Equal(Color.Red.ToArgb(), RowColour(tree, tree.Nodes[0]).ToArgb());
+				Assert.Equal(Color.Lime.ToArgb(), RowColour(tree, tree.Nodes[1]).ToArgb());
+				Assert.Equal(Color.Blue.ToArgb(), RowColour(tree, tree.Nodes[2]).ToArgb());
+				Assert.Equal(Color.White.ToArgb(), RowColour(tree, tree.Nodes[3]).ToArgb());
+
+				tree.Options.Selection.HoverStyle = eHoverStyle.SoftSelect;
+				Hover(tree, tree.Nodes[3]);
+				Assert.Equal(Color.Yellow.ToArgb(), RowColour(tree, tree.Nodes[3]).ToArgb());
+				Assert.Equal(Color.White.ToArgb(), RowColour(tree, tree.Nodes[2]).ToArgb());
+			}
+		}
+
+		[Fact]
+		public void ANodesOwnStyleTheNodeStyleEventsAndColourNodesPaintTheirColours()
+		{
+			using (var tree = CreateTree())
+			{
+				tree.Columns.Add(new TreeColumn("Colour", 60));
+				tree.NodeControls.Add(new NodeColorPicker { ColumnId = 1, DataFieldName = "Color" });
+				var styled = new Node("Styled");
+				var red = new NodeWithColor("Red", Color.Red);
+				var gradient = new NodeWithGradient { Text = "Gradient", Color = new ColorGradient(Color.Blue) };
+				gradient.Color.Set(Color.Blue, Color.Cyan);
+				var asked = new Node("Asked");
+				foreach (Node node in new[] { styled, red, gradient, asked }) tree.Nodes.Add(node);
+				tree.Focus();
+				styled.Style.BgndEnabledColor = new ColorGradient(Color.Orange);
+				styled.Style.TextEnabledColor = Color.Blue;
+				// With VirtualNodeStyle the tree asks the program for the colours of nodes without their own.
+				tree.Options.Node.VirtualNodeStyle = true;
+				tree.NodeStyleGetColorGradient += (sender, e) =>
+				{
+					if (e.Node == asked && e.GradientId == eColorGradient.NodeBkgnd) e.Gradient = new ColorGradient(Color.Pink);
+				};
+				tree.NodeStyleGetColor += (sender, e) =>
+				{
+					if (e.Node == asked && e.ColorId == eColor.TextEnabled) e.Color = Color.Red;
+				};
+
+				Assert.Equal(Color.Orange.ToArgb(), RowColour(tree, styled).ToArgb());
+				Assert.Equal(Color.Pink.ToArgb(), RowColour(tree, asked).ToArgb());
+				using (Bitmap bitmap = tree.Snapshot())
+				{
+					Assert.True(Count(bitmap, Text(tree, styled), c => c.B > 200 && c.R < 60 && c.G < 60) > 10, "the node's own text colour is not drawn");
+					Assert.True(Count(bitmap, Text(tree, asked), c => c.R > 200 && c.G < 60 && c.B < 60) > 10, "the text colour NodeStyleGetColor gives is not drawn");
+					Rectangle swatch = SwatchOf(tree, red);
+					Assert.True(Count(bitmap, swatch, c => c.ToArgb() == Color.Red.ToArgb()) > swatch.Width * swatch.Height / 2, "NodeWithColor's colour not drawn in " + swatch);
+					swatch = SwatchOf(tree, gradient);
+					Color top = bitmap.GetPixel(swatch.X + swatch.Width / 2, swatch.Y + 1), bottom = bitmap.GetPixel(swatch.X + swatch.Width / 2, swatch.Bottom - 2);
+					Assert.True(top.R < 20 && top.B > 240 && bottom.R < 20 && bottom.B > 240 && bottom.G > top.G + 60, "NodeWithGradient's gradient not drawn: " + top + " " + bottom);
+				}
+			}
+		}
+
+		[Fact]
+		public void HtmlTagsInNodeTextAreMeasuredAndDrawnAndMalformedHtmlShowsItsText()
+		{
+			using (var tree = CreateTree())
+			using (var box = Solid(Color.Blue))
+			{
+				tree.NodeControls.Clear();
+				tree.NodeControls.Add(new NodePlusMinus { ColumnId = 0 });
+				tree.NodeControls.Add(new NodeTextBox { ColumnId = 0, DataFieldName = "Text", SupportHtml = true });
+				tree.Options.Node.AutoNodeHeight = true;
+				Node plain = new Node("italic"), bold = new Node("<b>italic</b>"), italic = new Node("<i>italic</i>");
+				Node colours = new Node("<font color=\"red\">red</font><span bgcolor=\"lime\">lime</span>");
+				Node lines = new Node("one<br/>two"), image = new Node("x<img src=\"treeview:box\"/>y"), unclosed = new Node("<b>unclosed");
+				foreach (Node node in new[] { plain, bold, italic, colours, lines, image, unclosed }) tree.Nodes.Add(node);
+				var requested = new List<string>();
+				tree.GetDynamicImage += (sender, e) =>
+				{
+					requested.Add(e.ImageName);
+					e.Image = box;
+				};
+
+				using (Bitmap bitmap = tree.Snapshot())
+				{
+					int plainRight = InkRight(tree, bitmap, plain);
+					Assert.True(InkRight(tree, bitmap, bold) > plainRight, "<b> text not measured and drawn bold");
+					Assert.True(InkRight(tree, bitmap, italic) >= plainRight, "<i> text cut short");
+					Assert.True(Count(bitmap, Text(tree, colours), c => c.R > 200 && c.G < 60 && c.B < 60) > 5, "<font color> not drawn");
+					Assert.True(Count(bitmap, Text(tree, colours), c => c.ToArgb() == Color.Lime.ToArgb()) > 20, "<span bgcolor> not drawn");
+					Assert.True(tree.GetNodeBounds(lines).Height > tree.GetNodeBounds(plain).Height + tree.Font.Height / 2, "<br> does not add a line");
+					Assert.Contains("box", requested);
+					Assert.True(Count(bitmap, Text(tree, image), c => c.ToArgb() == Color.Blue.ToArgb()) >= 100, "<img> not drawn");
+					Assert.True(Count(bitmap, Text(tree, unclosed), c => c.GetBrightness() < 0.4f) > 20, "an unclosed tag hides the text");
+					Assert.True(InkRight(tree, bitmap, unclosed) > InkRight(tree, bitmap, bold), "the unclosed tag's text is not shown as it is");
+				}
+			}
+		}
+
+		[Fact]
+		public void HoveringALinkShowsItHotAndClickingItRaisesLinkClickedWithItsHref()
+		{
+			using (var tree = CreateTree())
+			{
+				tree.NodeControls.Clear();
+				tree.NodeControls.Add(new NodePlusMinus { ColumnId = 0 });
+				tree.NodeControls.Add(new NodeTextBox { ColumnId = 0, DataFieldName = "Text", SupportHtml = true });
+				var node = new Node("go <a href=\"http://example.org/\">link</a> now");
+				tree.Nodes.Add(node);
+				tree.Nodes.Add(new Node("other"));
+				tree.Focus();
+				LinkEventArgs clicked = null;
+				tree.LinkClicked += (sender, e) => clicked = e;
+				Rectangle text = Text(tree, node);
+				Point link;
+				using (Bitmap bitmap = tree.Snapshot())
+				{
+					link = FindPixel(bitmap, text, c => c.ToArgb() == Color.Blue.ToArgb());
+				}
+				Assert.NotEqual(Point.Empty, link);
+				link.Y = text.Y + text.Height / 2;
+
+				Hover(tree, new Point(text.Right - 5, link.Y));
+				Assert.NotEqual(Cursors.Hand, tree.Cursor);
+				Hover(tree, link);
+				Assert.Equal(Cursors.Hand, tree.Cursor);
+				using (Bitmap bitmap = tree.Snapshot())
+				{
+					Color hot = tree.Colors.Text.LinkForeColorHot.IsEmpty ? tree.ThemeManager.Colors[eColor.LinkForeColorHot] : tree.Colors.Text.LinkForeColorHot;
+					Assert.True(Count(bitmap, text, c => c.ToArgb() == hot.ToArgb()) > 3, "the hovered link is not drawn in the hot link colour");
+				}
+				Assert.Null(clicked);
+
+				tree.ClickAt(link);
+				Assert.NotNull(clicked);
+				Assert.Equal("http://example.org/", clicked.Link);
+				Assert.Same(node, clicked.Node);
+			}
+		}
 
 		private static TestTree CreateTree(params string[] texts)
 		{
@@ -23,151 +270,102 @@ namespace QuataVik.FlexibleTreeView.Tests
 			tree.NodeControls.Add(new NodePlusMinus { ColumnId = 0 });
 			tree.NodeControls.Add(new NodeTextBox { ColumnId = 0, DataFieldName = "Text" });
 			foreach (string text in texts) tree.Nodes.Add(new Node(text));
-			tree.Nodes[0].Nodes.Add(new Node("Child"));
 			return tree;
 		}
 
-		[Fact]
-		public void Probe2()
-		{
-			using (var tree = CreateTree("Alpha", "Beta", "Gamma", "Delta"))
-			{
-				tree.Options.Selection.SelectionMode = QuataVik.FlexibleTreeView.Nodes.eNodeSelectionMode.Multi;
-				tree.FocusedNodeStyle.BackgroundEnabledColor = new ColorGradient(Color.Red);
-				tree.FocusedNodeStyle.BackgroundEnabledInactiveColor = new ColorGradient(Color.DarkRed);
-				tree.SelectedNodeStyle.BackgroundEnabledColor = new ColorGradient(Color.Lime);
-				tree.SelectedNodeStyle.BackgroundEnabledInactiveColor = new ColorGradient(Color.DarkGreen);
-				tree.HotNodeStyle.BackgroundEnabledColor = new ColorGradient(Color.Blue);
-				tree.HotNodeStyle.BackgroundEnabledInactiveColor = new ColorGradient(Color.DarkBlue);
-				tree.SoftSelectedNodeStyle.BackgroundEnabledColor = new ColorGradient(Color.Yellow);
-				tree.SoftSelectedNodeStyle.BackgroundEnabledInactiveColor = new ColorGradient(Color.Olive);
-				tree.Focus();
-				tree.SelectNodes(new[] { tree.Nodes[1], tree.Nodes[0] });
-				tree.FocusedNode = tree.Nodes[0];
-				output.WriteLine("focused " + tree.Focused + " fn " + tree.FocusedNode + " sel " + tree.SelectedNodesCount);
-				Hover(tree, new Point(30, Mid(tree, tree.Nodes[2]).Y));
-				output.WriteLine("hot " + tree.HotNode?.Text + " cur " + Cursor.Position + " " + tree.PointToScreen(Point.Empty));
-				using (var b = tree.Snapshot()) { b.Save("/tmp/j13a/styles.png"); foreach (Node n in tree.Nodes) output.WriteLine(n.Text + " " + b.GetPixel(150, Mid(tree, n).Y)); }
-				tree.Options.Selection.HoverStyle = QuataVik.FlexibleTreeView.Enums.eHoverStyle.SoftSelect;
-				Hover(tree, new Point(30, Mid(tree, tree.Nodes[3]).Y));
-				output.WriteLine("hot " + tree.HotNode?.Text + " cur " + Cursor.Position + " " + tree.PointToScreen(Point.Empty));
-				using (var b = tree.Snapshot()) { b.Save("/tmp/j13a/styles2.png"); foreach (Node n in tree.Nodes) output.WriteLine(n.Text + " " + b.GetPixel(150, Mid(tree, n).Y)); }
-			}
-		}
-
-[Fact]
-		public void Probe3()
-		{
-			using (var tree = CreateTree("Alpha", "Beta", "Gamma", "Delta"))
-			{
-				var ids = new System.Collections.Generic.List<int>();
-				tree.Colors.ColorChanged += (s, id) => ids.Add(id);
-				tree.Colors[eColor.TextEnabled] = Color.Red;
-				tree.Background.Color = new ColorGradient(Color.Yellow);
-				output.WriteLine("ids " + string.Join(",", ids));
-				var img = new Bitmap(16, 16); using (var g = Graphics.FromImage(img)) g.Clear(Color.Blue);
-				tree.Background.Wallpaper.Image = img;
-				tree.Background.Wallpaper.Layout = QuataVik.FlexibleTreeView.Enums.eImageLayout.Normal;
-				tree.Background.Wallpaper.Align = ContentAlignment.BottomRight;
-				var wm = new Bitmap(16, 16); using (var g = Graphics.FromImage(wm)) g.Clear(Color.Magenta);
-				tree.Background.Watermark.Image = wm;
-				tree.Background.Watermark.Layout = QuataVik.FlexibleTreeView.Enums.eImageLayout.Normal;
-				tree.Background.Watermark.Align = ContentAlignment.MiddleCenter;
-				tree.Nodes[3].Style.BgndEnabledColor = new ColorGradient(Color.Cyan);
-				tree.Nodes[3].Style.BgndEnabledInactiveColor = new ColorGradient(Color.Teal);
-				tree.Focus();
-				output.WriteLine("focused " + tree.Focused + " ndr " + tree.NodeDisplayRectangle);
-				using (var b = tree.Snapshot()) { b.Save("/tmp/j13a/colors.png"); foreach (Node n in tree.Nodes) output.WriteLine(n.Text + " " + b.GetPixel(150, Mid(tree, n).Y));
-					output.WriteLine("corner " + b.GetPixel(tree.NodeDisplayRectangle.Right - 3, tree.NodeDisplayRectangle.Bottom - 3) + " centre " + b.GetPixel(tree.NodeDisplayRectangle.X + tree.NodeDisplayRectangle.Width / 2, tree.NodeDisplayRectangle.Y + tree.NodeDisplayRectangle.Height / 2) + " below " + b.GetPixel(150, 200)); }
-			}
-		}
-
-		[Fact]
-		public void Probe4()
-		{
-			var tree = new TestTree();
-			using (tree)
-			{
-				tree.Columns.Add(new TreeColumn("Name", 380));
-				tree.NodeControls.Add(new NodePlusMinus { ColumnId = 0 });
-				tree.NodeControls.Add(new NodeTextBox { ColumnId = 0, DataFieldName = "Text", SupportHtml = true });
-				tree.Options.Node.AutoNodeHeight = true;
-				tree.Nodes.Add(new Node("plain text"));
-				tree.Nodes.Add(new Node("<b>bold text</b>"));
-				tree.Nodes.Add(new Node("<i>italic</i>"));
-				tree.Nodes.Add(new Node("<u>under</u>"));
-				tree.Nodes.Add(new Node("<s>strike</s>"));
-				tree.Nodes.Add(new Node("a <b>b</b> c"));
-				tree.Nodes.Add(new Node("<font color=\"red\">red</font> <span bgcolor=\"lime\">lime</span>"));
-				tree.Nodes.Add(new Node("one<br/>two"));
-				tree.Nodes.Add(new Node("x<img src=\"treeview:box\"/>y"));
-				tree.Nodes.Add(new Node("go <a href=\"http://example.org/\">link</a> now"));
-				tree.Nodes.Add(new Node("<b>unclosed"));
-				var box = new Bitmap(12, 12); using (var g = Graphics.FromImage(box)) g.Clear(Color.Blue);
-				tree.GetDynamicImage += (s, e) => { output.WriteLine("image " + e.ImageName); e.Image = e.ImageName == "box" ? box : null; };
-				string clicked = null;
-				tree.LinkClicked += (s, e) => clicked = e.Link;
-				tree.Focus();
-				using (var b = tree.Snapshot()) { b.Save("/tmp/j13a/html.png"); }
-				foreach (Node n in tree.Nodes) output.WriteLine(n.Text + " " + tree.GetNodeBounds(n) + " " + tree.GetNodeAt(new Point(30, Mid(tree, n).Y))?.Text);
-				Node ln = tree.Nodes[9];
-				string hot = "";
-				for (int x = 20; x < 120; x += 1) {
-					Hover(tree, new Point(x, Mid(tree, ln).Y));
-					if (tree.Cursor == Cursors.Hand) hot += x + ",";
-				}
-				output.WriteLine("hot xs " + hot);
-				using (var b = tree.Snapshot()) { string blue = ""; for (int x = 0; x < 200; x++) for (int y = tree.GetNodeBounds(ln).Top; y < tree.GetNodeBounds(ln).Bottom; y++) { var c = b.GetPixel(x, y); if (c.B > 150 && c.R < 120 && c.G < 120) { blue += x + ","; break; } } output.WriteLine("blue xs " + blue); }
-				Hover(tree, new Point(45, Mid(tree, ln).Y));
-				using (var b = tree.Snapshot()) { b.Save("/tmp/j13a/html2.png"); }
-				tree.ClickAt(new Point(45, Mid(tree, ln).Y));
-				output.WriteLine("clicked " + clicked);
-			}
-		}
-
-		[Fact]
-		public void Probe5()
-		{
-			using (var f = new Font(SystemFonts.DefaultFont, FontStyle.Italic))
-			using (var pf = new Font(SystemFonts.DefaultFont, FontStyle.Regular))
-			{
-				output.WriteLine("italic c width " + TextHelper.MeasureTextWidth("c", f) + " plain " + TextRenderer.MeasureText("c", pf, Size.Empty, TextFormatFlags.NoPadding).Width + " italic tr " + TextRenderer.MeasureText("c", f, Size.Empty, TextFormatFlags.NoPadding).Width + " font " + f.Name);
-				using (var u = new Font(SystemFonts.DefaultFont, FontStyle.Underline | FontStyle.Strikeout))
-				using (var bm = new Bitmap(60, 20)) { using (var g = Graphics.FromImage(bm)) { g.Clear(Color.White); TextRenderer.DrawText(g, "under", u, new Rectangle(0, 0, 60, 20), Color.Black, TextFormatFlags.NoPadding); } bm.Save("/tmp/j13a/under.png"); }
-				output.WriteLine("a_ " + TextRenderer.MeasureText("a ", pf, Size.Empty, TextFormatFlags.NoPadding) + " a " + TextRenderer.MeasureText("a", pf, Size.Empty, TextFormatFlags.NoPadding));
-				output.WriteLine("italic word " + TextRenderer.MeasureText("italic", f, Size.Empty, TextFormatFlags.NoPadding) + " plain " + TextRenderer.MeasureText("italic", pf, Size.Empty, TextFormatFlags.NoPadding));
-			}
-		}
-
-				// The pointer over the given point of the tree, as the user moves it (the tree checks the real cursor position).
+		// The pointer over the point of the tree, as the user moves it there (the tree asks where the real cursor is).
 		private static void Hover(TestTree tree, Point point)
 		{
 			Cursor.Position = tree.PointToScreen(point);
 			tree.MoveTo(point);
 		}
 
-		private static Point Mid(FlexibleTreeView tree, Node node)
+		private static void Hover(TestTree tree, Node node)
 		{
-			Rectangle r = tree.GetNodeBounds(node);
-			return new Point(r.X + r.Width / 2, r.Y + r.Height / 2);
+			Hover(tree, new Point(Text(tree, node).X + 5, Middle(tree, node).Y));
 		}
 
-		[Fact]
-		public void Probe()
+		private static Point Middle(FlexibleTreeView tree, Node node)
 		{
-			using (var tree = CreateTree("Alpha", "Beta"))
+			Rectangle bounds = tree.GetNodeBounds(node);
+			return new Point(bounds.X + bounds.Width / 2, bounds.Y + bounds.Height / 2);
+		}
+
+		// The row right of the node's text in the first column.
+		private static Rectangle Text(FlexibleTreeView tree, Node node)
+		{
+			Rectangle bounds = tree.GetNodeBounds(node);
+			return new Rectangle(bounds.X, bounds.Y, 200 - bounds.X, bounds.Height);
+		}
+
+		private static Color RowColour(TestTree tree, Node node)
+		{
+			return PixelAt(tree, new Point(180, Middle(tree, node).Y));
+		}
+
+		private static Rectangle SwatchOf(FlexibleTreeView tree, Node node)
+		{
+			Rectangle row = tree.GetNodeBounds(node);
+			var cell = new Rectangle(200, row.Y, 60, row.Height);
+			using (var bitmap = ((TestTree)tree).Snapshot())
 			{
-				tree.SelectedNode = tree.Nodes[0];
-				Rectangle row = tree.GetNodeBounds(tree.Nodes[0]);
-				output.WriteLine("row " + row + " theme " + tree.Theme + " global " + ThemeManager.ActiveTheme);
-				using (var b = tree.Snapshot()) { b.Save("/tmp/j13a/sys.png"); output.WriteLine("pix " + b.GetPixel(150, row.Y + row.Height / 2) + " hdr " + b.GetPixel(100, 5)); }
-				int changing = 0, changed = 0;
-				tree.ThemeManagerChanging += s => changing++;
-				tree.ThemeManagerChanged += s => changed++;
-				tree.Theme = eVisualTheme.Office2007Blue;
-				output.WriteLine("events " + changing + " " + changed);
-				using (var b = tree.Snapshot()) { b.Save("/tmp/j13a/office.png"); output.WriteLine("pix " + b.GetPixel(150, row.Y + row.Height / 2) + " hdr " + b.GetPixel(100, 5)); }
+				Point first = FindPixel(bitmap, cell, c => c.GetSaturation() > 0.5f);
+				return new Rectangle(first.X + 2, first.Y + 1, 14, 10);
 			}
+		}
+
+		private static Color PixelAt(TestTree tree, Point point)
+		{
+			using (Bitmap bitmap = tree.Snapshot())
+			{
+				return bitmap.GetPixel(point.X, point.Y);
+			}
+		}
+
+		private static void AssertWithin(ColorGradient gradient, Color color)
+		{
+			Assert.True(Between(color.R, gradient.Top.R, gradient.Bottom.R) && Between(color.G, gradient.Top.G, gradient.Bottom.G) && Between(color.B, gradient.Top.B, gradient.Bottom.B),
+				color + " is not drawn from " + gradient.Top + ".." + gradient.Bottom);
+		}
+
+		private static bool Between(int value, int a, int b)
+		{
+			return value >= Math.Min(a, b) - 2 && value <= Math.Max(a, b) + 2;
+		}
+
+		private static int InkRight(FlexibleTreeView tree, Bitmap bitmap, Node node)
+		{
+			Rectangle area = Text(tree, node);
+			int right = -1;
+			for (int x = area.Left; x < area.Right; x++)
+				for (int y = area.Top; y < area.Bottom; y++)
+					if (bitmap.GetPixel(x, y).GetBrightness() < 0.4f) right = x;
+			return right;
+		}
+
+		private static int Count(Bitmap bitmap, Rectangle area, Func<Color, bool> match)
+		{
+			int count = 0;
+			area.Intersect(new Rectangle(Point.Empty, bitmap.Size));
+			for (int x = area.Left; x < area.Right; x++)
+				for (int y = area.Top; y < area.Bottom; y++)
+					if (match(bitmap.GetPixel(x, y))) count++;
+			return count;
+		}
+
+		private static Point FindPixel(Bitmap bitmap, Rectangle area, Func<Color, bool> match)
+		{
+			for (int x = area.Left; x < area.Right; x++)
+				for (int y = area.Top; y < area.Bottom; y++)
+					if (match(bitmap.GetPixel(x, y))) return new Point(x, y);
+			return Point.Empty;
+		}
+
+		private static Bitmap Solid(Color color)
+		{
+			var bitmap = new Bitmap(12, 12);
+			using (Graphics graphics = Graphics.FromImage(bitmap)) graphics.Clear(color);
+			return bitmap;
 		}
 	}
 }

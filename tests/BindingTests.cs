@@ -56,6 +56,23 @@ namespace QuataVik.FlexibleTreeView.Tests
 			}
 		}
 
+		[Fact]
+		public void EnumFieldGetsAComboBoxOfItsNames()
+		{
+			using (var tree = new TestTree())
+			{
+				var table = CreateTable();
+				table.Columns.Add("Day", typeof(DayOfWeek));
+				tree.DataBinding.KeyFieldName = "Id";
+				tree.DataBinding.ParentFieldName = "ParentId";
+				tree.DataBinding.DataSource = table;
+
+				var combo = tree.NodeControls.OfType<NodeComboBoxEnum>().Single();
+				Assert.Equal("Day", combo.DataFieldName);
+				Assert.Equal(Enum.GetNames(typeof(DayOfWeek)), combo.DropDownItems.Cast<object>().Select(i => i.ToString()));
+			}
+		}
+
 		public class Item : INotifyPropertyChanged
 		{
 			private string name;

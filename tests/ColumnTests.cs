@@ -181,11 +181,18 @@ namespace QuataVik.FlexibleTreeView.Tests
 				name.MaxWidth = 80;
 				tree.AutoSizeColumn(name);
 				Assert.Equal(80, name.Width);
+
+				int before = tree.GetPreferableColumnWidth(other);
+				other.AutoSize = true;
+				Assert.Equal(before + 2, other.Width);
+				tree.Nodes.Add(new Node("x") { Tag = "a much longer tag than the column" });
+				Assert.Equal(tree.GetPreferableColumnWidth(other) + 2, other.Width);
+				Assert.True(other.Width > before + 50, "auto-size column didn't follow its content: " + other.Width);
 			}
 		}
 
 		[Fact]
-		public void FillFreeSpaceColumnTakesTheRestOfTheWidth()
+		public void FillFreeSpaceAndAutoFitColumnsTakeTheFreeWidth()
 		{
 			using (var tree = CreateTree(out var name, out var other))
 			{
@@ -193,6 +200,9 @@ namespace QuataVik.FlexibleTreeView.Tests
 				Assert.Equal(tree.DisplayRectangle.Width - 120, other.Width);
 				tree.Form.ClientSize = new Size(500, 300);
 				Assert.Equal(tree.DisplayRectangle.Width - 120, other.Width);
+				other.FillFreeSpace = false;
+				tree.Options.Column.AutoFitColumns = true;
+				Assert.Equal(tree.DisplayRectangle.Width, name.Width + other.Width);
 			}
 		}
 

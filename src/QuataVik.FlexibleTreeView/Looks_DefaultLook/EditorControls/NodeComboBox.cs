@@ -170,6 +170,11 @@ namespace QuataVik.FlexibleTreeView.NodeControls
 		[DebuggerBrowsable(DebuggerBrowsableState.Never)]
 		Array _values;
 
+		// Data binding creates it for an enum field, then calls SetEnumType.
+		public NodeComboBoxEnum()
+		{
+		}
+
 		public NodeComboBoxEnum(Type enumType)
 		{
 			SetEnumType(enumType);
