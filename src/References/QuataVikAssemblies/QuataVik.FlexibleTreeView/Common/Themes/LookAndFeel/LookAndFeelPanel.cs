@@ -453,7 +453,7 @@ internal sealed class GradientAngleEditor : UserControl
 		this.topCaptionLabel.Name = "setLeftButton";
 		this.topCaptionLabel.Size = new System.Drawing.Size(37, 20);
 		this.topCaptionLabel.TabIndex = 3;
-		this.topCaptionLabel.Text = "MonsterList";
+		this.topCaptionLabel.Text = "Top";
 		// 
 		// clearButton
 		// 
@@ -467,7 +467,7 @@ internal sealed class GradientAngleEditor : UserControl
 		this.clearButton.Name = "setSettingsButton";
 		this.clearButton.Size = new System.Drawing.Size(55, 23);
 		this.clearButton.TabIndex = 1;
-		this.clearButton.Text = "&In form";
+		this.clearButton.Text = "Clear";
 		this.clearButton.UseVisualStyleBackColor = false;
 		this.clearButton.Click += new System.EventHandler(this.clearButton_Click);
 		// 
