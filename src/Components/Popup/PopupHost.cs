@@ -189,7 +189,8 @@ namespace QuataVik.FlexibleTreeView.Controls.Popup
 
 		bool IMessageFilter.PreFilterMessage(ref Message m)
 		{
-			if (m.Msg != WM_MOUSEWHEEL || !captureMouseWheel || !Visible)
+			// Mono has no user32 to forward the wheel message with: there the wheel stays where it is.
+			if (m.Msg != WM_MOUSEWHEEL || !captureMouseWheel || !Visible || Type.GetType("Mono.Runtime") != null)
 				return false;
 			Control control = GetControl();
 			if (control == null || !control.IsHandleCreated)

@@ -47,15 +47,6 @@ namespace QuataVik.FlexibleTreeView.NodeControls
         {
             return _PlusMinus;
         }
-        internal NodeControl GetFirstVisibleControl()
-        {
-            foreach (NodeControl control in this)
-            {
-                if (control.Visible)
-                    return control;
-            }
-            return null;
-        }
         private void SetPlusMinus(NodePlusMinus value)
         {
             _PlusMinus = value;
