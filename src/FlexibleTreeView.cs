@@ -121,7 +121,7 @@ namespace QuataVik.FlexibleTreeView
 			SetStyle(ControlStyles.UserPaint | ControlStyles.ResizeRedraw | ControlStyles.Selectable | ControlStyles.SupportsTransparentBackColor | ControlStyles.AllPaintingInWmPaint | ControlStyles.OptimizedDoubleBuffer, true);
 			try
 			{
-				base.AllowDrop = Application.OleRequired() == System.Threading.ApartmentState.STA;
+				base.AllowDrop = Application.OleRequired() != System.Threading.ApartmentState.MTA; // Mono answers Unknown
 			}
 			catch
 			{

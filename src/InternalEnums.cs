@@ -229,12 +229,13 @@ internal enum ColumnAction
 	SortOrderChanging = SortOrderChanged,
 }
 
+// The scroll timer's job: the drag-and-drop callers name it None, the selection-rectangle callers SelectionRectangle.
 internal enum InvalidateKind
 {
 	None = 0,
-	Scroll = 1,
-	DragOver = 2,
-	SelectionRectangle = 3,
+	Scroll = None,
+	SelectionRectangle = 1,
+	DragOver = SelectionRectangle,
 }
 
 internal enum DisplayMode

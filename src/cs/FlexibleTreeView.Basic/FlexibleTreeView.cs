@@ -491,7 +491,7 @@ namespace QuataVik.FlexibleTreeView
 			SetAnimationEnabled(false);
 			Point clientLocation = PointToClient(new Point(e.X, e.Y));
 
-			SetScrollTimerMode(InvalidateKind.Scroll, true);
+			SetScrollTimerMode(InvalidateKind.None, true);
 			DragDropEffects effect = e.Effect;
 			Stack<Node> uncollapsed;
 			if (clientLocation != lastDragPoint)
