@@ -77,8 +77,8 @@ namespace QuataVik.FlexibleTreeView.Tests
 				using (Bitmap bitmap = tree.Snapshot())
 				{
 					Rectangle first = tree.GetNodeBounds(tree.Nodes[0]), second = tree.GetNodeBounds(tree.Nodes[1]);
-					Assert.True(Count(bitmap, new Rectangle(0, first.Y, 20, first.Height), c => c.R > 200 && c.G < 60 && c.B < 60) > 3, "tree lines not drawn in the NodeLine colour");
-					Assert.True(Count(bitmap, new Rectangle(20, second.Y, 100, second.Height), c => c.B > 200 && c.R < 60 && c.G < 60) > 10, "text not drawn in the TextEnabled colour");
+					Assert.True(Pixels.Count(bitmap, new Rectangle(0, first.Y, 20, first.Height), Pixels.IsRed) > 3, "tree lines not drawn in the NodeLine colour");
+					Assert.True(Pixels.Count(bitmap, new Rectangle(20, second.Y, 100, second.Height), Pixels.IsBlue) > 10, "text not drawn in the TextEnabled colour");
 					// Row 0 is even: the stripe runs from lime at its top to green at its bottom; row 1 keeps the white back.
 					Color top = bitmap.GetPixel(200, first.Y + 1), bottom = bitmap.GetPixel(200, first.Bottom - 2);
 					Assert.True(top.G > bottom.G + 40 && top.R < 60 && bottom.R < 60, "even row stripe gradient not drawn: " + top + " " + bottom);
@@ -91,8 +91,8 @@ namespace QuataVik.FlexibleTreeView.Tests
 		public void BackgroundGradientWallpaperAndWatermarkAreDrawn()
 		{
 			using (var tree = CreateTree("Alpha"))
-			using (var wallpaper = Solid(Color.Blue))
-			using (var watermark = Solid(Color.Magenta))
+			using (var wallpaper = Pixels.Solid(Color.Blue))
+			using (var watermark = Pixels.Solid(Color.Magenta))
 			{
 				var gradient = new ColorGradient(Color.Yellow);
 				gradient.Set(Color.Yellow, Color.Red);
@@ -174,10 +174,10 @@ namespace QuataVik.FlexibleTreeView.Tests
 				Assert.Equal(Color.Pink.ToArgb(), RowColour(tree, asked).ToArgb());
 				using (Bitmap bitmap = tree.Snapshot())
 				{
-					Assert.True(Count(bitmap, Text(tree, styled), c => c.B > 200 && c.R < 60 && c.G < 60) > 10, "the node's own text colour is not drawn");
-					Assert.True(Count(bitmap, Text(tree, asked), c => c.R > 200 && c.G < 60 && c.B < 60) > 10, "the text colour NodeStyleGetColor gives is not drawn");
+					Assert.True(Pixels.Count(bitmap, Text(tree, styled), Pixels.IsBlue) > 10, "the node's own text colour is not drawn");
+					Assert.True(Pixels.Count(bitmap, Text(tree, asked), Pixels.IsRed) > 10, "the text colour NodeStyleGetColor gives is not drawn");
 					Rectangle swatch = SwatchOf(tree, red);
-					Assert.True(Count(bitmap, swatch, c => c.ToArgb() == Color.Red.ToArgb()) > swatch.Width * swatch.Height / 2, "NodeWithColor's colour not drawn in " + swatch);
+					Assert.True(Pixels.Count(bitmap, swatch, Color.Red) > swatch.Width * swatch.Height / 2, "NodeWithColor's colour not drawn in " + swatch);
 					swatch = SwatchOf(tree, gradient);
 					Color top = bitmap.GetPixel(swatch.X + swatch.Width / 2, swatch.Y + 1), bottom = bitmap.GetPixel(swatch.X + swatch.Width / 2, swatch.Bottom - 2);
 					Assert.True(top.R < 20 && top.B > 240 && bottom.R < 20 && bottom.B > 240 && bottom.G > top.G + 60, "NodeWithGradient's gradient not drawn: " + top + " " + bottom);
@@ -189,7 +189,7 @@ namespace QuataVik.FlexibleTreeView.Tests
 		public void HtmlTagsInNodeTextAreMeasuredAndDrawnAndMalformedHtmlShowsItsText()
 		{
 			using (var tree = CreateTree())
-			using (var box = Solid(Color.Blue))
+			using (var box = Pixels.Solid(Color.Blue))
 			{
 				tree.NodeControls.Clear();
 				tree.NodeControls.Add(new NodePlusMinus { ColumnId = 0 });
@@ -211,12 +211,12 @@ namespace QuataVik.FlexibleTreeView.Tests
 					int plainRight = InkRight(tree, bitmap, plain);
 					Assert.True(InkRight(tree, bitmap, bold) > plainRight, "<b> text not measured and drawn bold");
 					Assert.True(InkRight(tree, bitmap, italic) >= plainRight, "<i> text cut short");
-					Assert.True(Count(bitmap, Text(tree, colours), c => c.R > 200 && c.G < 60 && c.B < 60) > 5, "<font color> not drawn");
-					Assert.True(Count(bitmap, Text(tree, colours), c => c.ToArgb() == Color.Lime.ToArgb()) > 20, "<span bgcolor> not drawn");
+					Assert.True(Pixels.Count(bitmap, Text(tree, colours), Pixels.IsRed) > 5, "<font color> not drawn");
+					Assert.True(Pixels.Count(bitmap, Text(tree, colours), Color.Lime) > 20, "<span bgcolor> not drawn");
 					Assert.True(tree.GetNodeBounds(lines).Height > tree.GetNodeBounds(plain).Height + tree.Font.Height / 2, "<br> does not add a line");
 					Assert.Contains("box", requested);
-					Assert.True(Count(bitmap, Text(tree, image), c => c.ToArgb() == Color.Blue.ToArgb()) >= 100, "<img> not drawn");
-					Assert.True(Count(bitmap, Text(tree, unclosed), c => c.GetBrightness() < 0.4f) > 20, "an unclosed tag hides the text");
+					Assert.True(Pixels.Count(bitmap, Text(tree, image), Color.Blue) >= 100, "<img> not drawn");
+					Assert.True(Pixels.CountDark(bitmap, Text(tree, unclosed)) > 20, "an unclosed tag hides the text");
 					Assert.True(InkRight(tree, bitmap, unclosed) > InkRight(tree, bitmap, bold), "the unclosed tag's text is not shown as it is");
 				}
 			}
@@ -245,14 +245,14 @@ namespace QuataVik.FlexibleTreeView.Tests
 				Assert.NotEqual(Point.Empty, link);
 				link.Y = text.Y + text.Height / 2;
 
-				Hover(tree, new Point(text.Right - 5, link.Y));
+				tree.MoveTo(new Point(text.Right - 5, link.Y));
 				Assert.NotEqual(Cursors.Hand, tree.Cursor);
-				Hover(tree, link);
+				tree.MoveTo(link);
 				Assert.Equal(Cursors.Hand, tree.Cursor);
 				using (Bitmap bitmap = tree.Snapshot())
 				{
 					Color hot = tree.Colors.Text.LinkForeColorHot.IsEmpty ? tree.ThemeManager.Colors[eColor.LinkForeColorHot] : tree.Colors.Text.LinkForeColorHot;
-					Assert.True(Count(bitmap, text, c => c.ToArgb() == hot.ToArgb()) > 3, "the hovered link is not drawn in the hot link colour");
+					Assert.True(Pixels.Count(bitmap, text, hot) > 3, "the hovered link is not drawn in the hot link colour");
 				}
 				Assert.Null(clicked);
 
@@ -273,16 +273,9 @@ namespace QuataVik.FlexibleTreeView.Tests
 			return tree;
 		}
 
-		// The pointer over the point of the tree, as the user moves it there (the tree asks where the real cursor is).
-		private static void Hover(TestTree tree, Point point)
-		{
-			Cursor.Position = tree.PointToScreen(point);
-			tree.MoveTo(point);
-		}
-
 		private static void Hover(TestTree tree, Node node)
 		{
-			Hover(tree, new Point(Text(tree, node).X + 5, Middle(tree, node).Y));
+			tree.MoveTo(new Point(Text(tree, node).X + 5, Middle(tree, node).Y));
 		}
 
 		private static Point Middle(FlexibleTreeView tree, Node node)
@@ -339,18 +332,8 @@ namespace QuataVik.FlexibleTreeView.Tests
 			int right = -1;
 			for (int x = area.Left; x < area.Right; x++)
 				for (int y = area.Top; y < area.Bottom; y++)
-					if (bitmap.GetPixel(x, y).GetBrightness() < 0.4f) right = x;
+					if (Pixels.IsDark(bitmap.GetPixel(x, y))) right = x;
 			return right;
-		}
-
-		private static int Count(Bitmap bitmap, Rectangle area, Func<Color, bool> match)
-		{
-			int count = 0;
-			area.Intersect(new Rectangle(Point.Empty, bitmap.Size));
-			for (int x = area.Left; x < area.Right; x++)
-				for (int y = area.Top; y < area.Bottom; y++)
-					if (match(bitmap.GetPixel(x, y))) count++;
-			return count;
 		}
 
 		private static Point FindPixel(Bitmap bitmap, Rectangle area, Func<Color, bool> match)
@@ -359,13 +342,6 @@ namespace QuataVik.FlexibleTreeView.Tests
 				for (int y = area.Top; y < area.Bottom; y++)
 					if (match(bitmap.GetPixel(x, y))) return new Point(x, y);
 			return Point.Empty;
-		}
-
-		private static Bitmap Solid(Color color)
-		{
-			var bitmap = new Bitmap(12, 12);
-			using (Graphics graphics = Graphics.FromImage(bitmap)) graphics.Clear(color);
-			return bitmap;
 		}
 	}
 }

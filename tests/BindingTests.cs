@@ -51,7 +51,7 @@ namespace QuataVik.FlexibleTreeView.Tests
 				{
 					var cell = tree.GetNodeBounds(tree.Nodes[1]);
 					cell.X = tree.Columns[0].Width; cell.Width = tree.Columns[1].Width;
-					Assert.True(ControlTests.CountDarkPixels(bitmap, cell) > 10, "no text in " + cell);
+					Assert.True(Pixels.CountDark(bitmap, cell) > 10, "no text in " + cell);
 				}
 			}
 		}

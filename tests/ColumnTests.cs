@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
@@ -40,44 +39,24 @@ namespace QuataVik.FlexibleTreeView.Tests
 			return new Point(column.Bounds.StartPos + x, tree.ColumnHeaderHeight / 2);
 		}
 
-		private static int CountPixels(Bitmap bitmap, Rectangle area, Func<Color, bool> match)
-		{
-			int count = 0;
-			area.Intersect(new Rectangle(Point.Empty, bitmap.Size));
-			for (int x = area.Left; x < area.Right; x++)
-				for (int y = area.Top; y < area.Bottom; y++)
-					if (match(bitmap.GetPixel(x, y))) count++;
-			return count;
-		}
-
-		private static bool IsRed(Color c) => c.R > 200 && c.G < 60 && c.B < 60;
-		private static bool IsBlue(Color c) => c.B > 200 && c.R < 60 && c.G < 60;
-
-		private static Bitmap Solid(Color color, int width, int height)
-		{
-			var bitmap = new Bitmap(width, height);
-			using (var g = Graphics.FromImage(bitmap)) g.Clear(color);
-			return bitmap;
-		}
-
 		[Fact]
 		public void HeadersDrawTextImageAndHtml()
 		{
 			using (var tree = CreateTree(out var name, out var other))
 			{
-				name.Image = Solid(Color.Blue, 10, 10);
+				name.Image = Pixels.Solid(Color.Blue, 10, 10);
 				other.Text = "<font color=\"#FF0000\">Red</font>";
 				Rectangle nameHeader = new Rectangle(0, 0, 120, tree.ColumnHeaderHeight);
 				Rectangle otherHeader = new Rectangle(120, 0, 100, tree.ColumnHeaderHeight);
 				using (var plain = tree.Snapshot())
 				{
-					Assert.True(ControlTests.CountDarkPixels(plain, nameHeader) > 10, "no header text");
-					Assert.True(CountPixels(plain, nameHeader, IsBlue) > 50, "no header image");
-					Assert.Equal(0, CountPixels(plain, otherHeader, IsRed));
+					Assert.True(Pixels.CountDark(plain, nameHeader) > 10, "no header text");
+					Assert.True(Pixels.Count(plain, nameHeader, Pixels.IsBlue) > 50, "no header image");
+					Assert.Equal(0, Pixels.Count(plain, otherHeader, Pixels.IsRed));
 				}
 				other.SupportHtml = true;
 				using (var html = tree.Snapshot())
-					Assert.True(CountPixels(html, otherHeader, IsRed) > 5, "no red html text");
+					Assert.True(Pixels.Count(html, otherHeader, Pixels.IsRed) > 5, "no red html text");
 			}
 		}
 
@@ -86,8 +65,8 @@ namespace QuataVik.FlexibleTreeView.Tests
 		{
 			using (var tree = CreateTree(out var name, out var other))
 			{
-				tree.Images.ColumnSortUp = Solid(Color.Red, 9, 5);
-				tree.Images.ColumnSortDown = Solid(Color.Blue, 9, 5);
+				tree.Images.ColumnSortUp = Pixels.Solid(Color.Red, 9, 5);
+				tree.Images.ColumnSortDown = Pixels.Solid(Color.Blue, 9, 5);
 				Rectangle header = new Rectangle(0, 0, 120, tree.ColumnHeaderHeight);
 				Point p = HeaderPoint(tree, name, 40);
 
@@ -95,19 +74,19 @@ namespace QuataVik.FlexibleTreeView.Tests
 				Assert.Equal(SortOrder.Ascending, name.SortOrder);
 				Assert.Equal("a,b,c", Order(tree));
 				using (var shot = tree.Snapshot())
-					Assert.True(CountPixels(shot, header, IsRed) > 20, "no ascending mark");
+					Assert.True(Pixels.Count(shot, header, Pixels.IsRed) > 20, "no ascending mark");
 
 				tree.ClickAt(p);
 				Assert.Equal(SortOrder.Descending, name.SortOrder);
 				Assert.Equal("c,b,a", Order(tree));
 				using (var shot = tree.Snapshot())
-					Assert.True(CountPixels(shot, header, IsBlue) > 20, "no descending mark");
+					Assert.True(Pixels.Count(shot, header, Pixels.IsBlue) > 20, "no descending mark");
 
 				tree.ClickAt(p);
 				Assert.Equal(SortOrder.None, name.SortOrder);
 				Assert.Equal("b,c,a", Order(tree));
 				using (var shot = tree.Snapshot())
-					Assert.Equal(0, CountPixels(shot, header, c => IsRed(c) || IsBlue(c)));
+					Assert.Equal(0, Pixels.Count(shot, header, c => Pixels.IsRed(c) || Pixels.IsBlue(c)));
 			}
 		}
 
@@ -227,19 +206,19 @@ namespace QuataVik.FlexibleTreeView.Tests
 			{
 				var third = new TreeColumn("Third", 80);
 				tree.Columns.Add(third);
-				tree.Images.ColumnDragPositionMark = Solid(Color.Red, 9, 9);
-				tree.Images.ColumnDragPositionMarkDenied = Solid(Color.Blue, 9, 9);
+				tree.Images.ColumnDragPositionMark = Pixels.Solid(Color.Red, 9, 9);
+				tree.Images.ColumnDragPositionMarkDenied = Pixels.Solid(Color.Blue, 9, 9);
 				bool cancel = true;
 				tree.ColumnIndexChanging += (t, e) => e.Cancel = cancel;
 				var marks = new Rectangle(0, 0, tree.Width, tree.ColumnHeaderHeight + 12);
 
 				using (Bitmap shot = DragHeader(tree, name, third))
-					Assert.True(CountPixels(shot, marks, IsBlue) > 20, "no denied mark");
+					Assert.True(Pixels.Count(shot, marks, Pixels.IsBlue) > 20, "no denied mark");
 				Assert.Equal(new[] { name, other, third }, tree.Columns.ToArray());
 
 				cancel = false;
 				using (Bitmap shot = DragHeader(tree, name, third))
-					Assert.True(CountPixels(shot, marks, IsRed) > 20, "no drop mark");
+					Assert.True(Pixels.Count(shot, marks, Pixels.IsRed) > 20, "no drop mark");
 				Assert.Equal(new[] { other, third, name }, tree.Columns.ToArray());
 			}
 		}
@@ -253,7 +232,7 @@ namespace QuataVik.FlexibleTreeView.Tests
 				Assert.Equal(0, other.Bounds.StartPos);
 				Assert.Same(other, tree.Columns.GetColumnAt(10));
 				using (var shot = tree.Snapshot())
-					Assert.Equal(0, ControlTests.CountDarkPixels(shot, new Rectangle(100, 0, 120, tree.Height)));
+					Assert.Equal(0, Pixels.CountDark(shot, new Rectangle(100, 0, 120, tree.Height)));
 				name.Visible = true;
 				Assert.Equal(120, other.Bounds.StartPos);
 				Assert.Same(name, tree.Columns.GetColumnAt(10));

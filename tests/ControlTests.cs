@@ -38,19 +38,9 @@ namespace QuataVik.FlexibleTreeView.Tests
 					tree.DrawToBitmap(bitmap, new Rectangle(Point.Empty, tree.Size));
 					Rectangle row = tree.GetNodeBounds(parent.Nodes[0]);
 					var cell = new Rectangle(0, row.Y, 200, row.Height);
-					Assert.True(CountDarkPixels(bitmap, cell) > 10, "no text drawn in the child's cell " + cell);
+					Assert.True(Pixels.CountDark(bitmap, cell) > 10, "no text drawn in the child's cell " + cell);
 				}
 			}
-		}
-
-		internal static int CountDarkPixels(Bitmap bitmap, Rectangle area)
-		{
-			int count = 0;
-			area.Intersect(new Rectangle(Point.Empty, bitmap.Size));
-			for (int x = area.Left; x < area.Right; x++)
-				for (int y = area.Top; y < area.Bottom; y++)
-					if (bitmap.GetPixel(x, y).GetBrightness() < 0.4f) count++;
-			return count;
 		}
 	}
 }

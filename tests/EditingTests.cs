@@ -47,14 +47,12 @@ namespace QuataVik.FlexibleTreeView.Tests
 			return tree;
 		}
 
-		// The user clicks in the node's cell: the pointer is there too, as the tree reads it from the screen.
+		// The user moves the pointer into the node's cell and clicks there.
 		private static void Click(TestTree tree, Node node)
 		{
 			Rectangle row = tree.GetNodeBounds(node);
 			var point = new Point(row.X + 20, row.Y + row.Height / 2);
-			Cursor.Position = tree.PointToScreen(point);
-			Application.DoEvents();
-			tree.MoveTo(point);
+			tree.HoverAt(point);
 			tree.ClickAt(point);
 		}
 

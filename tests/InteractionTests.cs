@@ -17,17 +17,12 @@ namespace QuataVik.FlexibleTreeView.Tests
 {
 	// The control on a shown form, with the drag and drop messages a drag over it gives (the protected
 	// handlers the messages reach) and the data object the control itself builds for a drag.
-	internal sealed class DragTree : FlexibleTreeView
+	internal sealed class DragTree : TestTree
 	{
-		public readonly Form Form;
 		private DragDropEffects lastEffect;
 
-		public DragTree(int width = 300, int height = 200)
+		public DragTree(int width = 300, int height = 200) : base(width, height)
 		{
-			Dock = DockStyle.Fill;
-			Form = new Form { ClientSize = new Size(width, height) };
-			Form.Controls.Add(this);
-			Form.Show();
 			NodeControls.Add(new NodeTextBox { DataFieldName = "Text" });
 			DragDropOptions.AllowDrag = true;
 			DragDropOptions.AllowDrop = true;
@@ -48,13 +43,13 @@ namespace QuataVik.FlexibleTreeView.Tests
 
 		public void Enter(DataObject data, Point point)
 		{
-			Cursor.Position = PointToScreen(point);
+			PointerTo(point);
 			OnDragEnter(Args(data, point, 1, DragDropEffects.None));
 		}
 
 		public DragDropEffects Over(DataObject data, Point point, int keyState = 1)
 		{
-			Cursor.Position = PointToScreen(point);
+			PointerTo(point);
 			var e = Args(data, point, keyState, lastEffect);
 			OnDragOver(e);
 			return lastEffect = e.Effect;
@@ -69,33 +64,9 @@ namespace QuataVik.FlexibleTreeView.Tests
 				OnDragDrop(Args(data, point, 0, lastEffect));
 		}
 
-		public void MouseDownAt(Point point)
-		{
-			Cursor.Position = PointToScreen(point);
-			OnMouseDown(new MouseEventArgs(MouseButtons.Left, 1, point.X, point.Y, 0));
-		}
-
-		public void MouseUpAt(Point point)
-		{
-			OnMouseUp(new MouseEventArgs(MouseButtons.Left, 1, point.X, point.Y, 0));
-		}
-
-		public void MoveTo(Point point)
-		{
-			Cursor.Position = PointToScreen(point);
-			OnMouseMove(new MouseEventArgs(MouseButtons.Left, 0, point.X, point.Y, 0));
-		}
-
 		public void Leave()
 		{
 			OnDragLeave(EventArgs.Empty);
-		}
-
-		public Bitmap Snapshot()
-		{
-			var bitmap = new Bitmap(Width, Height);
-			DrawToBitmap(bitmap, new Rectangle(Point.Empty, Size));
-			return bitmap;
 		}
 
 		protected override void Dispose(bool disposing)
@@ -103,7 +74,6 @@ namespace QuataVik.FlexibleTreeView.Tests
 			base.Dispose(disposing);
 			if (disposing)
 				DragDropState.GetContentForm().Dispose();
-			if (disposing && !Form.Disposing && !Form.IsDisposed) Form.Dispose();
 		}
 	}
 
@@ -122,15 +92,6 @@ namespace QuataVik.FlexibleTreeView.Tests
 		{
 			Rectangle bounds = tree.GetNodeBounds(node);
 			return new Point(bounds.X + x, bounds.Y + bounds.Height / 2);
-		}
-
-		// The pointer moves onto the point (the tree reads what is under the mouse from the pointer): the X server
-		// sends the tree the motion, crossing and focus events of the move, then the mouse move reaches it.
-		private static void Hover(TestTree tree, Point point)
-		{
-			Cursor.Position = tree.PointToScreen(point);
-			Application.DoEvents();
-			tree.MoveTo(point);
 		}
 
 		// The pointer rests off the tree (so that the next move onto it is a move the X server reports).
@@ -175,13 +136,13 @@ namespace QuataVik.FlexibleTreeView.Tests
 					Park(tree);
 					Point point = RowPoint(tree, tree.Nodes[0], 10);
 					var watch = Stopwatch.StartNew();
-					Hover(tree, point);
+					tree.HoverAt(point);
 					Assert.True(WaitFor(() => window.Visible && window.Text == "First"), "no tooltip with the node's text");
 					Assert.True(watch.ElapsedMilliseconds >= 200, "shown before the delay: " + watch.ElapsedMilliseconds);
 					Assert.Equal(tree.PointToScreen(new Point(point.X + 16, point.Y + 16)), window.Location);
 
 					tree.Tooltips.Position = eTooltipPosition.UnderObject;
-					Hover(tree, RowPoint(tree, tree.Nodes[1], 10));
+					tree.HoverAt(RowPoint(tree, tree.Nodes[1], 10));
 					Assert.True(WaitFor(() => window.Visible && window.Text == "Body"), "no tooltip with the body of the event's TooltipInfo");
 					Rectangle bounds = tree.GetNodeBounds(tree.Nodes[1]);
 					Assert.Equal(tree.PointToScreen(new Point(bounds.X, bounds.Bottom)), window.Location);
@@ -219,19 +180,6 @@ namespace QuataVik.FlexibleTreeView.Tests
 			return new Point(bounds.X + 10, bounds.Y + (int)(bounds.Height * fraction));
 		}
 
-		private static int CountRed(Bitmap bitmap, Rectangle area)
-		{
-			int count = 0;
-			area.Intersect(new Rectangle(Point.Empty, bitmap.Size));
-			for (int x = area.Left; x < area.Right; x++)
-				for (int y = area.Top; y < area.Bottom; y++)
-				{
-					Color c = bitmap.GetPixel(x, y);
-					if (c.R > 200 && c.G < 60 && c.B < 60) count++;
-				}
-			return count;
-		}
-
 		[Fact]
 		public void DroppingNodesMovesThemBeforeAfterOrIntoTheTargetAsTheDropPositionSays()
 		{
@@ -247,7 +195,7 @@ namespace QuataVik.FlexibleTreeView.Tests
 				Assert.Equal(eDropPosition.After, tree.DragDropState.Position);
 				Rectangle row = tree.GetNodeBounds(c);
 				using (Bitmap shot = tree.Snapshot())
-					Assert.True(CountRed(shot, new Rectangle(0, row.Bottom - 3, tree.Width, 6)) > 20, "no drop mark under the target");
+					Assert.True(Pixels.Count(shot, new Rectangle(0, row.Bottom - 3, tree.Width, 6), Pixels.IsRed) > 20, "no drop mark under the target");
 				tree.Drop(data, At(tree, c, 0.9f));
 				Assert.Equal("B,C,A,D", Order(tree.Nodes));
 				Assert.False(tree.DragDropState.IsDragging);
@@ -265,7 +213,7 @@ namespace QuataVik.FlexibleTreeView.Tests
 				Assert.Equal(eDropPosition.Inside, tree.DragDropState.Position);
 				row = tree.GetNodeBounds(b);
 				using (Bitmap shot = tree.Snapshot())
-					Assert.Equal(0, CountRed(shot, new Rectangle(0, row.Y - 3, tree.Width, row.Height + 6)));
+					Assert.Equal(0, Pixels.Count(shot, new Rectangle(0, row.Y - 3, tree.Width, row.Height + 6), Pixels.IsRed));
 				tree.Drop(data, At(tree, b, 0.5f));
 				Assert.Equal("D,B(A),C", Order(tree.Nodes));
 			}
@@ -325,10 +273,7 @@ namespace QuataVik.FlexibleTreeView.Tests
 		// Mono's X11 drag loop ends at the release of the mouse button: queue one (Mono: XplatUI.PostMessage).
 		private static void QueueButtonRelease(Control control)
 		{
-			Type xplat = typeof(Control).Assembly.GetType("System.Windows.Forms.XplatUI");
-			Type msg = typeof(Control).Assembly.GetType("System.Windows.Forms.Msg");
-			var post = xplat.GetMethod("PostMessage", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic, null, new[] { typeof(IntPtr), msg, typeof(IntPtr), typeof(IntPtr) }, null);
-			post.Invoke(null, new object[] { control.Handle, Enum.ToObject(msg, 0x0202 /* WM_LBUTTONUP */), IntPtr.Zero, IntPtr.Zero });
+			Input.Post(control, Input.WM_LBUTTONUP, 0, Point.Empty);
 		}
 
 		[Fact]
@@ -346,7 +291,7 @@ namespace QuataVik.FlexibleTreeView.Tests
 				Point down = At(tree, b, 0.5f);
 				tree.MouseDownAt(down);
 				Assert.True(b.IsSelected);
-				tree.MoveTo(new Point(down.X + 10, down.Y));
+				tree.MoveTo(new Point(down.X + 10, down.Y), MouseButtons.Left);
 				Assert.Single(starting);
 				Assert.Equal(new[] { b }, (IEnumerable<Node>)starting[0].Item);
 				Assert.Equal(0, images);
@@ -355,7 +300,7 @@ namespace QuataVik.FlexibleTreeView.Tests
 				cancel = false;
 				tree.MouseDownAt(down);
 				QueueButtonRelease(tree);
-				tree.MoveTo(new Point(down.X + 10, down.Y));
+				tree.MoveTo(new Point(down.X + 10, down.Y), MouseButtons.Left);
 				Assert.Equal(2, starting.Count);
 				Assert.Equal(1, images);
 				Assert.Equal("A,B,C", Order(tree.Nodes));
@@ -393,7 +338,6 @@ namespace QuataVik.FlexibleTreeView.Tests
 				tree.ColumnMenuShowing += (s, e) => { menu = e; e.Cancel = true; };
 
 				var header = new Point(tree.Columns[1].Bounds.StartPos + 30, tree.ColumnHeaderHeight / 2);
-				Cursor.Position = tree.PointToScreen(header);
 				tree.MoveTo(header);
 				tree.ClickAt(header, MouseButtons.Right);
 				Assert.NotNull(menu);

@@ -35,14 +35,8 @@ namespace QuataVik.FlexibleTreeView.Tests
 			return new Point(x, bounds.Y + bounds.Height / 2);
 		}
 
-		// The tree reads the mouse position and the modifier keys from the system, as a user's mouse and
-		// keyboard set them: put the cursor on the point (and hold the keys) before the input reaches the tree.
-		static Point Cursor(TestTree tree, Point point)
-		{
-			System.Windows.Forms.Cursor.Position = tree.PointToScreen(point);
-			return point;
-		}
-
+		// The tree reads the modifier keys from the system, as a user's keyboard sets them: hold the keys
+		// before the input reaches the tree.
 		static void HoldKeys(Keys modifiers)
 		{
 			// Mono keeps the state of the keyboard in XplatUIX11.Keyboard.key_state_table (bit 0x80: key down).
@@ -75,8 +69,8 @@ namespace QuataVik.FlexibleTreeView.Tests
 				using (Bitmap bitmap = tree.Snapshot())
 				{
 					var indent = new Rectangle(parentBounds.X, childBounds.Y, childBounds.X - parentBounds.X, childBounds.Height);
-					Assert.Equal(0, ControlTests.CountDarkPixels(bitmap, indent));
-					Assert.True(ControlTests.CountDarkPixels(bitmap, new Rectangle(childBounds.X, childBounds.Y, 60, childBounds.Height)) > 10);
+					Assert.Equal(0, Pixels.CountDark(bitmap, indent));
+					Assert.True(Pixels.CountDark(bitmap, new Rectangle(childBounds.X, childBounds.Y, 60, childBounds.Height)) > 10);
 				}
 
 				parent.Nodes.Remove(child1);
@@ -123,31 +117,31 @@ namespace QuataVik.FlexibleTreeView.Tests
 
 				Point glyph = RowPoint(tree, parent, tree.GetNodeBounds(parent).X - 12);
 				events.Clear();
-				tree.ClickAt(Cursor(tree, glyph));
+				tree.ClickAt(glyph);
 				Assert.False(parent.Expanded);
 				Assert.Equal(new[] { "expanding Parent False", "expanded Parent False" }, events);
-				tree.ClickAt(Cursor(tree, glyph));
+				tree.ClickAt(glyph);
 				Assert.True(parent.Expanded);
 
 				Point text = RowPoint(tree, parent, tree.GetNodeBounds(parent).X + 10);
-				tree.ClickAt(Cursor(tree, text));
+				tree.ClickAt(text);
 				Assert.True(parent.Expanded);
-				tree.DoubleClickAt(Cursor(tree, text));
+				tree.DoubleClickAt(text);
 				Assert.False(parent.Expanded);
-				tree.DoubleClickAt(Cursor(tree, text));
+				tree.DoubleClickAt(text);
 				Assert.True(parent.Expanded);
 
 				tree.Options.Node.AutoCollapseMode = eNodeExpansionMode.OnClick;
 				tree.Options.Node.AutoExpandMode = eNodeExpansionMode.OnClick;
-				tree.ClickAt(Cursor(tree, text));
+				tree.ClickAt(text);
 				Assert.False(parent.Expanded);
-				tree.ClickAt(Cursor(tree, text));
+				tree.ClickAt(text);
 				Assert.True(parent.Expanded);
 
 				parent.Expanded = false;
 				tree.Options.Node.AutoExpandMode = eNodeExpansionMode.OnMouseHover;
 				tree.Options.Node.AutoExpandDelay = 10;
-				tree.MoveTo(Cursor(tree, text));
+				tree.MoveTo(text);
 				for (var wait = DateTime.Now.AddSeconds(2); !parent.Expanded && DateTime.Now < wait; ) Application.DoEvents();
 				Assert.True(parent.Expanded, "not expanded by hovering");
 
@@ -174,13 +168,13 @@ namespace QuataVik.FlexibleTreeView.Tests
 				tree.FocusedNodeChanged += t => events.Add("focused " + t.FocusedNode?.Text);
 				tree.HotNodeChanged += (t, e) => events.Add("hot " + e.OldHotNode?.Text + ">" + e.NewHotNode?.Text);
 
-				tree.MoveTo(Cursor(tree, RowPoint(tree, child1, 60)));
+				tree.MoveTo(RowPoint(tree, child1, 60));
 				Assert.Same(child1, tree.HotNode);
-				tree.MoveTo(Cursor(tree, RowPoint(tree, child2, 60)));
+				tree.MoveTo(RowPoint(tree, child2, 60));
 				Assert.Equal(new[] { "hot >Child1", "hot Child1>Child2" }, events);
 
 				events.Clear();
-				tree.ClickAt(Cursor(tree, RowPoint(tree, child1, 60)));
+				tree.ClickAt(RowPoint(tree, child1, 60));
 				Assert.Same(child1, tree.FocusedNode);
 				Assert.Same(child1, tree.SelectedNode);
 				Assert.Contains("focused Child1", events);
@@ -189,17 +183,17 @@ namespace QuataVik.FlexibleTreeView.Tests
 				try
 				{
 					HoldKeys(Keys.Control);
-					tree.ClickAt(Cursor(tree, RowPoint(tree, second, 60)));
+					tree.ClickAt(RowPoint(tree, second, 60));
 					Assert.Equal("Second", Names(tree.SelectedNodes));
 					tree.Options.Selection.SelectionMode = eNodeSelectionMode.Multi;
-					tree.ClickAt(Cursor(tree, RowPoint(tree, child1, 60)));
+					tree.ClickAt(RowPoint(tree, child1, 60));
 					Assert.Equal("Child1,Second", Names(tree.SelectedNodes));
-					tree.ClickAt(Cursor(tree, RowPoint(tree, second, 60)));
+					tree.ClickAt(RowPoint(tree, second, 60));
 					Assert.Equal("Child1", Names(tree.SelectedNodes));
 					HoldKeys(Keys.None);
-					tree.ClickAt(Cursor(tree, RowPoint(tree, parent, 60)));
+					tree.ClickAt(RowPoint(tree, parent, 60));
 					HoldKeys(Keys.Shift);
-					tree.ClickAt(Cursor(tree, RowPoint(tree, child2, 60)));
+					tree.ClickAt(RowPoint(tree, child2, 60));
 				}
 				finally
 				{
@@ -221,9 +215,9 @@ namespace QuataVik.FlexibleTreeView.Tests
 				tree.Options.Selection.ValidateNodeSelection = true;
 				var asked = new List<string>();
 				tree.SelectionChanging += (t, e) => { asked.Add(e.Node.Text + " " + e.IsNodeSelecting + " " + e.ByMouse); e.Cancel = e.Node == second; };
-				tree.ClickAt(Cursor(tree, RowPoint(tree, second, 60)));
+				tree.ClickAt(RowPoint(tree, second, 60));
 				Assert.Empty(tree.SelectedNodes);
-				tree.ClickAt(Cursor(tree, RowPoint(tree, child2, 60)));
+				tree.ClickAt(RowPoint(tree, child2, 60));
 				Assert.Equal("Child2", Names(tree.SelectedNodes));
 				Assert.Equal(new[] { "Child2 True True", "Second True True" }, asked.Distinct().OrderBy(a => a));
 			}
@@ -319,12 +313,12 @@ namespace QuataVik.FlexibleTreeView.Tests
 				parent.Expanded = true;
 				Node child1 = parent.Nodes[0], child2 = parent.Nodes[1], second = tree.Nodes[1];
 				tree.Options.Selection.SelectionMode = eNodeSelectionMode.MultiSameLevel;
-				tree.ClickAt(Cursor(tree, RowPoint(tree, child1, 60)));
+				tree.ClickAt(RowPoint(tree, child1, 60));
 				try
 				{
 					HoldKeys(Keys.Control);
-					tree.ClickAt(Cursor(tree, RowPoint(tree, second, 60)));
-					tree.ClickAt(Cursor(tree, RowPoint(tree, child2, 60)));
+					tree.ClickAt(RowPoint(tree, second, 60));
+					tree.ClickAt(RowPoint(tree, child2, 60));
 				}
 				finally
 				{
@@ -355,7 +349,7 @@ namespace QuataVik.FlexibleTreeView.Tests
 				other.Nodes.Add(new Node("Other child"));
 				parent.Expanded = true;
 				parent.AllowCollapse = false;
-				tree.ClickAt(Cursor(tree, RowPoint(tree, parent, tree.GetNodeBounds(parent).X - 12)));
+				tree.ClickAt(RowPoint(tree, parent, tree.GetNodeBounds(parent).X - 12));
 				Assert.True(parent.Expanded);
 				tree.CollapseAll();
 				Assert.True(parent.Expanded);

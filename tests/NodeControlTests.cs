@@ -33,39 +33,11 @@ namespace QuataVik.FlexibleTreeView.Tests
 			return new Point(r.X + r.Width / 2, r.Y + r.Height / 2);
 		}
 
-		// The tree reads the pointer position to find what is under the mouse: put the cursor there too.
-		private static void Click(TestTree tree, Point point)
-		{
-			Cursor.Position = tree.PointToScreen(point);
-			tree.ClickAt(point);
-		}
-
-		private static int CountPixels(Bitmap bitmap, Rectangle area, Func<Color, bool> match)
-		{
-			int count = 0;
-			area.Intersect(new Rectangle(Point.Empty, bitmap.Size));
-			for (int x = area.Left; x < area.Right; x++)
-				for (int y = area.Top; y < area.Bottom; y++)
-					if (match(bitmap.GetPixel(x, y))) count++;
-			return count;
-		}
-
-		private static bool IsRed(Color c) { return c.R > 200 && c.G < 60 && c.B < 60; }
-
-		private static bool IsBlue(Color c) { return c.B > 200 && c.R < 60 && c.G < 60; }
-
-		private static Bitmap Filled(Color color, int size = 12)
-		{
-			var bitmap = new Bitmap(size, size);
-			using (var g = Graphics.FromImage(bitmap)) g.Clear(color);
-			return bitmap;
-		}
-
 		private static int RedInCell(TestTree tree, NodeControl control, Node node)
 		{
 			Application.DoEvents();
 			using (var shot = tree.Snapshot())
-				return CountPixels(shot, control.GetBounds(node), IsRed);
+				return Pixels.Count(shot, control.GetBounds(node), Pixels.IsRed);
 		}
 
 		// --- NodeCheckBox ---
@@ -83,9 +55,9 @@ namespace QuataVik.FlexibleTreeView.Tests
 				Application.DoEvents();
 
 				Point cell = Center(box.GetBounds(node));
-				Click(tree, cell);
+				tree.ClickAt(cell);
 				Assert.Equal(eCheckState.Checked, node.CheckState);
-				Click(tree, cell);
+				tree.ClickAt(cell);
 				Assert.Equal(eCheckState.Unchecked, node.CheckState);
 			}
 		}
@@ -112,13 +84,13 @@ namespace QuataVik.FlexibleTreeView.Tests
 				using (var shot = tree.Snapshot())
 				{
 					// grey ink, with black ink weighted above it: the grey mark of the third state sets it apart from the black tick
-					Func<Node, int> ink = n => CountPixels(shot, box.GetBounds(n), c => c.GetBrightness() < 0.8f) + 1000 * ControlTests.CountDarkPixels(shot, box.GetBounds(n));
+					Func<Node, int> ink = n => Pixels.Count(shot, box.GetBounds(n), c => c.GetBrightness() < 0.8f) + 1000 * Pixels.CountDark(shot, box.GetBounds(n));
 					Assert.True(ink(on) > ink(two), "checked " + ink(on) + ", unchecked " + ink(two));
 					Assert.NotEqual(ink(two), ink(three));
 					Assert.NotEqual(ink(on), ink(three));
 				}
 
-				Click(tree, Center(box.GetBounds(three)));
+				tree.ClickAt(Center(box.GetBounds(three)));
 				Assert.Equal(eCheckState.Unchecked, three.CheckState);
 			}
 		}
@@ -140,16 +112,16 @@ namespace QuataVik.FlexibleTreeView.Tests
 				parent.Expanded = true;
 				Application.DoEvents();
 
-				Click(tree, Center(box.GetBounds(parent)));
+				tree.ClickAt(Center(box.GetBounds(parent)));
 				Assert.Equal(eCheckState.Checked, parent.CheckState);
 				Assert.Equal(eCheckState.Checked, first.CheckState);
 				Assert.Equal(eCheckState.Checked, second.CheckState);
 
-				Click(tree, Center(box.GetBounds(first)));
+				tree.ClickAt(Center(box.GetBounds(first)));
 				Assert.Equal(eCheckState.Unchecked, first.CheckState);
 				Assert.Equal(eCheckState.Unknown, parent.CheckState);
 
-				Click(tree, Center(box.GetBounds(second)));
+				tree.ClickAt(Center(box.GetBounds(second)));
 				Assert.Equal(eCheckState.Unchecked, parent.CheckState);
 			}
 		}
@@ -167,12 +139,12 @@ namespace QuataVik.FlexibleTreeView.Tests
 				tree.Nodes.Add(b);
 				Application.DoEvents();
 
-				Click(tree, Center(box.GetBounds(a)));
+				tree.ClickAt(Center(box.GetBounds(a)));
 				Assert.True(a.Checked);
-				Click(tree, Center(box.GetBounds(b)));
+				tree.ClickAt(Center(box.GetBounds(b)));
 				Assert.True(b.Checked);
 				Assert.False(a.Checked);
-				Click(tree, Center(box.GetBounds(b)));
+				tree.ClickAt(Center(box.GetBounds(b)));
 				Assert.True(b.Checked);
 			}
 		}
@@ -190,7 +162,7 @@ namespace QuataVik.FlexibleTreeView.Tests
 				eCheckState? proposed = null;
 				tree.NodeCheckStateChanging += (sender, e) => { proposed = e.NewCheckState; e.Cancel = true; };
 
-				Click(tree, Center(box.GetBounds(node)));
+				tree.ClickAt(Center(box.GetBounds(node)));
 				Assert.Equal(eCheckState.Checked, proposed);
 				Assert.Equal(eCheckState.Unchecked, node.CheckState);
 			}
@@ -213,8 +185,8 @@ namespace QuataVik.FlexibleTreeView.Tests
 
 				using (var shot = tree.Snapshot())
 				{
-					Assert.True(ControlTests.CountDarkPixels(shot, plain.GetBounds(node)) > 10);
-					Assert.True(ControlTests.CountDarkPixels(shot, html.GetBounds(node)) > 10, "no HTML text drawn");
+					Assert.True(Pixels.CountDark(shot, plain.GetBounds(node)) > 10);
+					Assert.True(Pixels.CountDark(shot, html.GetBounds(node)) > 10, "no HTML text drawn");
 				}
 				int markupWidth = html.GetBounds(node).Width;
 				html.SupportHtml = false;
@@ -257,8 +229,8 @@ namespace QuataVik.FlexibleTreeView.Tests
 				tree.LinkClicked += (sender, e) => clicked = e.Link;
 
 				using (var shot = tree.Snapshot())
-					Assert.True(CountPixels(shot, link.GetBounds(node), c => c.GetBrightness() < 0.8f) > 10, "no link text drawn");
-				Click(tree, Center(link.GetBounds(node)));
+					Assert.True(Pixels.Count(shot, link.GetBounds(node), c => c.GetBrightness() < 0.8f) > 10, "no link text drawn");
+				tree.ClickAt(Center(link.GetBounds(node)));
 				Assert.Equal("http://example.org/", clicked);
 			}
 		}
@@ -272,7 +244,7 @@ namespace QuataVik.FlexibleTreeView.Tests
 			{
 				var image = new NodeImage { DataFieldName = "Picture" };
 				tree.NodeControls.Add(image);
-				var withImage = new ValueNode("A") { Picture = Filled(Color.Red) };
+				var withImage = new ValueNode("A") { Picture = Pixels.Solid(Color.Red) };
 				var without = new ValueNode("B");
 				tree.Nodes.Add(withImage);
 				tree.Nodes.Add(without);
@@ -287,8 +259,8 @@ namespace QuataVik.FlexibleTreeView.Tests
 		{
 			using (var tree = new TestTree())
 			{
-				tree.StateImages.GroupCollapsed = Filled(Color.Red);
-				tree.StateImages.GroupExpanded = Filled(Color.Blue);
+				tree.StateImages.GroupCollapsed = Pixels.Solid(Color.Red);
+				tree.StateImages.GroupExpanded = Pixels.Solid(Color.Blue);
 				var image = new NodeImage { UseStateImages = true };
 				tree.NodeControls.Add(image);
 				var group = new Node("Group");
@@ -299,7 +271,7 @@ namespace QuataVik.FlexibleTreeView.Tests
 				group.Expanded = true;
 				Application.DoEvents();
 				using (var shot = tree.Snapshot())
-					Assert.True(CountPixels(shot, image.GetBounds(group), IsBlue) > 50);
+					Assert.True(Pixels.Count(shot, image.GetBounds(group), Pixels.IsBlue) > 50);
 			}
 		}
 
@@ -310,7 +282,7 @@ namespace QuataVik.FlexibleTreeView.Tests
 			{
 				var image = new NodeImage { DataFieldName = "Animation", SupportAnimation = true, AnimationDelay = 20 };
 				tree.NodeControls.Add(image);
-				var node = new ValueNode("A") { Animation = new SequenceImageAnimation(new[] { Filled(Color.Red), Filled(Color.Blue) }) };
+				var node = new ValueNode("A") { Animation = new SequenceImageAnimation(new[] { Pixels.Solid(Color.Red), Pixels.Solid(Color.Blue) }) };
 				tree.Nodes.Add(node);
 				Application.DoEvents();
 
@@ -322,8 +294,8 @@ namespace QuataVik.FlexibleTreeView.Tests
 					using (var shot = tree.Snapshot())
 					{
 						Rectangle cell = image.GetBounds(node);
-						red |= CountPixels(shot, cell, IsRed) > 50;
-						blue |= CountPixels(shot, cell, IsBlue) > 50;
+						red |= Pixels.Count(shot, cell, Pixels.IsRed) > 50;
+						blue |= Pixels.Count(shot, cell, Pixels.IsBlue) > 50;
 					}
 				}
 				Assert.True(red && blue, "red " + red + ", blue " + blue);
@@ -347,7 +319,7 @@ namespace QuataVik.FlexibleTreeView.Tests
 
 				using (var shot = tree.Snapshot())
 				{
-					Func<Node, int> filled = n => CountPixels(shot, bar.GetBounds(n), c => c.GetBrightness() < 0.85f);
+					Func<Node, int> filled = n => Pixels.Count(shot, bar.GetBounds(n), c => c.GetBrightness() < 0.85f);
 					Assert.True(filled(empty) < filled(half), "empty " + filled(empty) + ", half " + filled(half));
 					Assert.True(filled(half) < filled(full), "half " + filled(half) + ", full " + filled(full));
 				}
@@ -372,8 +344,8 @@ namespace QuataVik.FlexibleTreeView.Tests
 				Func<Node, Rectangle> edge = n => new Rectangle(0, tree.GetNodeBounds(n).Y, 6, tree.GetNodeBounds(n).Height);
 				using (var shot = tree.Snapshot())
 				{
-					Assert.True(CountPixels(shot, edge(marked), IsRed) > 20);
-					Assert.Equal(0, CountPixels(shot, edge(plain), IsRed));
+					Assert.True(Pixels.Count(shot, edge(marked), Pixels.IsRed) > 20);
+					Assert.Equal(0, Pixels.Count(shot, edge(plain), Pixels.IsRed));
 				}
 			}
 		}
@@ -392,7 +364,7 @@ namespace QuataVik.FlexibleTreeView.Tests
 				Rectangle cell = separator.GetBounds(node);
 				Assert.True(cell.Width > tree.Width / 2);
 				using (var shot = tree.Snapshot())
-					Assert.True(CountPixels(shot, cell, c => c.GetBrightness() < 0.9f) > cell.Width / 2);
+					Assert.True(Pixels.Count(shot, cell, c => c.GetBrightness() < 0.9f) > cell.Width / 2);
 			}
 		}
 
@@ -434,9 +406,9 @@ namespace QuataVik.FlexibleTreeView.Tests
 				Application.DoEvents();
 
 				Point sign = Center(plusMinus.GetBounds(parent));
-				Click(tree, sign);
+				tree.ClickAt(sign);
 				Assert.True(parent.Expanded);
-				Click(tree, sign);
+				tree.ClickAt(sign);
 				Assert.False(parent.Expanded);
 			}
 		}
@@ -456,7 +428,7 @@ namespace QuataVik.FlexibleTreeView.Tests
 				Application.DoEvents();
 				int collapsed = box.GetBounds(node).Height;
 
-				Click(tree, Center(box.GetBounds(node)));
+				tree.ClickAt(Center(box.GetBounds(node)));
 				Application.DoEvents();
 				Assert.True(node.IsFocused);
 				Assert.True(box.GetBounds(node).Height > collapsed + 5);
@@ -542,7 +514,7 @@ namespace QuataVik.FlexibleTreeView.Tests
 				tree.Refresh();
 				Assert.False(node.Control.Visible);
 
-				Click(tree, Center(host.GetBounds(node)));
+				tree.ClickAt(Center(host.GetBounds(node)));
 				tree.Refresh();
 				Assert.True(node.Control.Visible);
 				Assert.Same(tree, node.Control.Parent);
@@ -566,7 +538,7 @@ namespace QuataVik.FlexibleTreeView.Tests
 				tree.NodeControlPopupShowing += (sender, e) => e.PopupContent = content;
 				tree.NodeControlPopupShown += (sender, e) => shown = e.Node;
 
-				Click(tree, Center(popup.GetBounds(node)));
+				tree.ClickAt(Center(popup.GetBounds(node)));
 				Application.DoEvents();
 				Assert.Same(node, shown);
 				Assert.True(content.Visible);

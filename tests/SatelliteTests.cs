@@ -312,53 +312,6 @@ namespace QuataVik.FlexibleTreeView.Tests
 			timer.Dispose();
 		}
 
-		// Window messages as the windowing system gives them (Mono's XplatUI, else user32).
-		internal static class Input
-		{
-			public const int WM_KEYDOWN = 0x100, WM_LBUTTONDOWN = 0x201, WM_LBUTTONUP = 0x202;
-
-			private static readonly Type xplat = typeof(Control).Assembly.GetType("System.Windows.Forms.XplatUI");
-			private static readonly Type msgType = typeof(Control).Assembly.GetType("System.Windows.Forms.Msg");
-
-			public static void Post(Control target, int msg, int wParam, Point point)
-			{
-				Call("PostMessage", target, msg, wParam, point);
-			}
-
-			public static void Send(Control target, int msg, int wParam, Point point)
-			{
-				Call("SendMessage", target, msg, wParam, point);
-			}
-
-			// A left click as the mouse gives it: down and up at the point.
-			public static void Click(Control target, Point point)
-			{
-				Send(target, WM_LBUTTONDOWN, 1, point);
-				Send(target, WM_LBUTTONUP, 0, point);
-			}
-
-			private static void Call(string name, Control target, int msg, int wParam, Point point)
-			{
-				var lParam = new IntPtr((point.Y << 16) | (point.X & 0xFFFF));
-				if (xplat != null)
-				{
-					var method = xplat.GetMethod(name, System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public,
-						null, new[] { typeof(IntPtr), msgType, typeof(IntPtr), typeof(IntPtr) }, null);
-					method.Invoke(null, new object[] { target.Handle, Enum.ToObject(msgType, msg), new IntPtr(wParam), lParam });
-				}
-				else if (name == "PostMessage")
-					NativePostMessage(target.Handle, msg, new IntPtr(wParam), lParam);
-				else
-					NativeSendMessage(target.Handle, msg, new IntPtr(wParam), lParam);
-			}
-
-			[System.Runtime.InteropServices.DllImport("user32.dll", EntryPoint = "PostMessage")]
-			private static extern bool NativePostMessage(IntPtr hWnd, int msg, IntPtr wParam, IntPtr lParam);
-
-			[System.Runtime.InteropServices.DllImport("user32.dll", EntryPoint = "SendMessage")]
-			private static extern IntPtr NativeSendMessage(IntPtr hWnd, int msg, IntPtr wParam, IntPtr lParam);
-		}
-
 		// The tree shown in the drop-down: one column of node texts.
 		private sealed class DropTree : FlexibleTreeView
 		{

@@ -70,15 +70,6 @@ namespace QuataVik.FlexibleTreeView.Tests
 			return values;
 		}
 
-		private static int CountPixels(Bitmap bitmap, Rectangle area, Color color)
-		{
-			int count = 0;
-			for (int x = area.Left; x < area.Right; x++)
-				for (int y = area.Top; y < area.Bottom; y++)
-					if (bitmap.GetPixel(x, y).ToArgb() == color.ToArgb()) count++;
-			return count;
-		}
-
 		// The context menu the tree has shown (Mono keeps the tool strips in ToolStripManager.toolstrips).
 		private static ContextMenuStrip ShownMenu()
 		{
@@ -224,7 +215,7 @@ namespace QuataVik.FlexibleTreeView.Tests
 				TreeviewSummaryItem item = AddFooterSummary(tree, eSummaryOperation.Sum);
 				Rectangle cell = FooterCell(tree);
 				int shown;
-				using (Bitmap bitmap = tree.Snapshot()) shown = ControlTests.CountDarkPixels(bitmap, cell);
+				using (Bitmap bitmap = tree.Snapshot()) shown = Pixels.CountDark(bitmap, cell);
 				Assert.True(shown > 10);
 
 				// The caller formats the text: no text at all, the value only, a value of its own.
@@ -235,13 +226,13 @@ namespace QuataVik.FlexibleTreeView.Tests
 					e.FormattedValue = text;
 				};
 				int border;
-				using (Bitmap bitmap = tree.Snapshot()) border = ControlTests.CountDarkPixels(bitmap, cell);
+				using (Bitmap bitmap = tree.Snapshot()) border = Pixels.CountDark(bitmap, cell);
 				Assert.True(shown > border + 10);
 				pattern = "{2}";
 				text = "";
-				using (Bitmap bitmap = tree.Snapshot()) Assert.Equal(border, ControlTests.CountDarkPixels(bitmap, cell));
+				using (Bitmap bitmap = tree.Snapshot()) Assert.Equal(border, Pixels.CountDark(bitmap, cell));
 				text = "WWW";
-				using (Bitmap bitmap = tree.Snapshot()) Assert.True(ControlTests.CountDarkPixels(bitmap, cell) > border + 10);
+				using (Bitmap bitmap = tree.Snapshot()) Assert.True(Pixels.CountDark(bitmap, cell) > border + 10);
 				pattern = "";
 
 				// The caller paints the background of the footer and of the summary, and no text.
@@ -254,8 +245,8 @@ namespace QuataVik.FlexibleTreeView.Tests
 				};
 				using (Bitmap bitmap = tree.Snapshot())
 				{
-					Assert.Equal(0, ControlTests.CountDarkPixels(bitmap, cell));
-					Assert.True(CountPixels(bitmap, cell, Color.Lime) > cell.Width * 10);
+					Assert.Equal(0, Pixels.CountDark(bitmap, cell));
+					Assert.True(Pixels.Count(bitmap, cell, Color.Lime) > cell.Width * 10);
 				}
 				Assert.Equal(new ISummaryItem[] { null, item }, painted);
 
@@ -266,7 +257,7 @@ namespace QuataVik.FlexibleTreeView.Tests
 					using (var brush = new SolidBrush(Color.Blue)) e.Context.Graphics.FillRectangle(brush, e.Context.Bounds);
 					e.Handled = true;
 				};
-				using (Bitmap bitmap = tree.Snapshot()) Assert.True(CountPixels(bitmap, cell, Color.Blue) > cell.Width * 5);
+				using (Bitmap bitmap = tree.Snapshot()) Assert.True(Pixels.Count(bitmap, cell, Color.Blue) > cell.Width * 5);
 			}
 		}
 
