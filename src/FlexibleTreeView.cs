@@ -81,7 +81,7 @@ namespace QuataVik.FlexibleTreeView
 
 		private int defaultIndentWidth = 22;
 
-		private string defaultText = "";
+		private string defaultText = "\\"; // PathSeparator, DefaultValue("\\")
 
 		private int defaultMaxWidth = 600;
 

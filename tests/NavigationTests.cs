@@ -53,6 +53,18 @@ namespace QuataVik.FlexibleTreeView.Tests
 		}
 
 		[Fact]
+		public void NodePathJoinsTheNodesWithThePathSeparator()
+		{
+			Node parent;
+			using (var tree = CreateTree(out parent))
+			{
+				Assert.Equal("Parent\\Child2", parent.Nodes[1].Path.ToString());
+				tree.PathSeparator = "/";
+				Assert.Equal("Parent/Child2", parent.Nodes[1].Path.ToString());
+			}
+		}
+
+		[Fact]
 		public void NestedNodesShowIndentedUnderTheirParentAndTheViewFollowsChanges()
 		{
 			Node parent;
