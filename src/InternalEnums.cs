@@ -167,7 +167,6 @@ internal enum ColumnFilter
 	Sortable = NodeControlFilter2.Sortable,
 	HasColumn = NodeControlFilter2.InColumn,
 	HasNodeOrContainerNodeControl = Visible | Sortable,
-	Editable = NodeControlFilter2.Editable,
 }
 
 [Flags]
@@ -190,7 +189,6 @@ internal enum DrawFlags
 {
 	None = 0,
 	ForceAntialias = 1,
-	NoClipping = 2,
 	Unfocused = 4,
 	IsCustomLocation = 8,
 	NoWrapText = 16,
@@ -290,8 +288,8 @@ internal enum EventKey
 	FocusedNodeChanged = 7,
 	FocusChanged = FocusedNodeChanged,
 	HotNodeChanged = 8,
-	TopNodeChanged = 9,
 	VertScrollPosChanged = 10,
+	TopNodeChanged = VertScrollPosChanged,
 	HorzScrollPosChanged = 11,
 	NodeCheckStateChanging = 12,
 	NodeCheckStateChanged = 13,

@@ -79,16 +79,6 @@ internal sealed class IndexChangeArgs : NodeChangeEventArgs2
 		NewRow = newRow;
 		NewIndex = newIndex;
 	}
-
-	public int aud()
-	{
-		return OldRow;
-	}
-
-	public int auf()
-	{
-		return NewRow;
-	}
 }
 
 internal static class MessageHelper
@@ -169,11 +159,12 @@ internal static class MessageHelper
 	// user32 on Windows; under Mono, which has no user32, the same answers from the Windows Forms controls.
 	public static class NativeMethods
 	{
-		private static readonly bool hasUser32 = Type.GetType("Mono.Runtime") == null;
+		// False under Mono, which has no user32.
+		internal static readonly bool HasUser32 = Type.GetType("Mono.Runtime") == null;
 
 		public static IntPtr GetFocus()
 		{
-			if (hasUser32) return User32.GetFocus();
+			if (HasUser32) return User32.GetFocus();
 			foreach (Form form in Application.OpenForms)
 			{
 				Control control = form;
@@ -185,7 +176,7 @@ internal static class MessageHelper
 
 		public static IntPtr WindowFromPoint(Point point)
 		{
-			if (hasUser32) return User32.WindowFromPoint(point);
+			if (HasUser32) return User32.WindowFromPoint(point);
 			// the popups (drop-downs, not forms) lie above the forms
 			QuataVik.FlexibleTreeView.Controls.Popup.PopupHost[] popups = QuataVik.FlexibleTreeView.Controls.Popup.PopupHost.GetOpenPopups();
 			for (int i = popups.Length + Application.OpenForms.Count - 1; i >= 0; i--)
@@ -200,7 +191,7 @@ internal static class MessageHelper
 
 		public static bool SetWindowPos(IntPtr hWnd, IntPtr hWndInsertAfter, int x, int y, int width, int height, uint flags)
 		{
-			if (hasUser32) return User32.SetWindowPos(hWnd, hWndInsertAfter, x, y, width, height, flags);
+			if (HasUser32) return User32.SetWindowPos(hWnd, hWndInsertAfter, x, y, width, height, flags);
 			Control control = Control.FromHandle(hWnd);
 			if (control is Form form && hWndInsertAfter == new IntPtr(-1)) form.TopMost = true;
 			control?.Invalidate(true);
@@ -210,17 +201,17 @@ internal static class MessageHelper
 		// The window's device context includes its non-client frame, which Mono draws itself: there is none to hand out.
 		public static IntPtr GetWindowDC(IntPtr hWnd)
 		{
-			return hasUser32 ? User32.GetWindowDC(hWnd) : IntPtr.Zero;
+			return HasUser32 ? User32.GetWindowDC(hWnd) : IntPtr.Zero;
 		}
 
 		public static int ReleaseDC(IntPtr hWnd, IntPtr hDC)
 		{
-			return hasUser32 ? User32.ReleaseDC(hWnd, hDC) : 0;
+			return HasUser32 ? User32.ReleaseDC(hWnd, hDC) : 0;
 		}
 
 		public static bool GetWindowRect(IntPtr hWnd, out NativeRect rect)
 		{
-			if (hasUser32) return User32.GetWindowRect(hWnd, out rect);
+			if (HasUser32) return User32.GetWindowRect(hWnd, out rect);
 			Control control = Control.FromHandle(hWnd);
 			Rectangle bounds = control == null ? Rectangle.Empty : control.Parent == null ? control.Bounds : control.Parent.RectangleToScreen(control.Bounds);
 			rect = new NativeRect { Left = bounds.Left, Top = bounds.Top, Right = bounds.Right, Bottom = bounds.Bottom };

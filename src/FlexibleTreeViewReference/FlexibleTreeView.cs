@@ -183,7 +183,7 @@ namespace QuataVik.FlexibleTreeView
 
                     ViewUpdate();
 
-                    eventRegistry.GetHandler<TreeEventHandler>(EventKey.VertScrollPosChanged)?.Invoke(this);
+                    eventRegistry.GetHandler<TreeEventHandler>(EventKey.TopNodeChanged)?.Invoke(this);
                 }
             }
         }

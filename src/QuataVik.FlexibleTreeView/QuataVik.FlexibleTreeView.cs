@@ -385,8 +385,7 @@ namespace QuataVik.FlexibleTreeView
 		{
 			get
 			{
-				foreach (int i in PaintState.EnumerateValues())
-					yield return GetNodeByRow(i);
+				return new NodeEnumerator(-2) { owner = this };
 			}
 		}
 		[Browsable(false), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]

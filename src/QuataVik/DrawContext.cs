@@ -177,7 +177,10 @@ namespace QuataVik.FlexibleTreeView.Drawing
 		[System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
 		private static readonly DrawContext sharedContext = new DrawContext();
 
-		internal DrawContext() : this(null)
+		/// <summary>
+		/// A context without a <see cref="Graphics" /> of its own: its users set one (or need none).
+		/// </summary>
+		internal DrawContext()
 		{
 		}
 

@@ -707,41 +707,6 @@ internal sealed class RangeSet
 
         return max;
     }
-
-    public void Suspend ()
-    {
-        BeginBatch();
-    }
-
-    public void Resume ()
-    {
-        EndBatch();
-    }
-
-    public void BeginSelectionChange ()
-    {
-        BeginBatch();
-    }
-
-    public void EndSelectionChange ()
-    {
-        EndBatch();
-    }
-
-    public IEnumerator<int> GetRowEnumerator ()
-    {
-        return EnumerateValues().GetEnumerator();
-    }
-
-    public void AddSelectedRow (int value)
-    {
-        AddValue(value);
-    }
-
-    public void ClearSelectedRows ()
-    {
-        Clear();
-    }
 }
 
 internal struct RowRange
@@ -1152,7 +1117,7 @@ internal readonly struct TextRenderingScope : IDisposable
     }
 
     public TextRenderingScope (Graphics target, FlexibleTreeView treeView)
-        : this(target, treeView, (DrawFlags)0)
+        : this(target, treeView, DrawFlags.None)
     {
     }
 

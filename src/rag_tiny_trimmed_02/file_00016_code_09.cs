@@ -48,7 +48,7 @@ internal static class TextHelper
         using (Graphics g = Graphics.FromImage(bmp))
         {
             // Mono's TextRenderer paints no back colour: fill the text's cell as Windows' TextRenderer does.
-            if (Type.GetType("Mono.Runtime") != null)
+            if (!MessageHelper.NativeMethods.HasUser32)
                 g.FillRectangle(Brushes.Red, new Rectangle(Point.Empty, TextRenderer.MeasureText(g, text, font, Size.Empty, TextFormatFlags.NoPadding)));
             TextRenderer.DrawText(g, text, font, Point.Empty, Color.Empty, Color.Red);
         }

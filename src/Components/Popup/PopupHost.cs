@@ -143,7 +143,8 @@ namespace QuataVik.FlexibleTreeView.Controls.Popup
 		protected override void OnOpened(EventArgs e)
 		{
 			openPopups.Add(this);
-			if (captureMouseWheel && !filterInstalled)
+			// Mono has no user32 to forward the wheel message with: there the wheel stays where it is.
+			if (captureMouseWheel && MessageHelper.NativeMethods.HasUser32 && !filterInstalled)
 			{
 				Application.AddMessageFilter(this);
 				filterInstalled = true;
@@ -189,8 +190,7 @@ namespace QuataVik.FlexibleTreeView.Controls.Popup
 
 		bool IMessageFilter.PreFilterMessage(ref Message m)
 		{
-			// Mono has no user32 to forward the wheel message with: there the wheel stays where it is.
-			if (m.Msg != WM_MOUSEWHEEL || !captureMouseWheel || !Visible || Type.GetType("Mono.Runtime") != null)
+			if (m.Msg != WM_MOUSEWHEEL || !captureMouseWheel || !Visible)
 				return false;
 			Control control = GetControl();
 			if (control == null || !control.IsHandleCreated)

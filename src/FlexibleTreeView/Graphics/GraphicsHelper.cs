@@ -255,6 +255,27 @@ namespace QuataVik.FlexibleTreeView
             }
         }
         #endregion
+
+        #region DrawBorders
+        /// <summary>
+        /// Draws the chosen sides of a rectangle, keeping a wide pen inside it.
+        /// </summary>
+        public static void DrawBorders(Graphics g, Pen pen, Rectangle rect, QuataVik.FlexibleTreeView.Enums.eBorder borders)
+        {
+            int half = (int)pen.Width / 2;
+            int right = rect.Right - 1 - half;
+            int bottom = rect.Bottom - 1 - half;
+
+            if ((borders & QuataVik.FlexibleTreeView.Enums.eBorder.Left) != 0)
+                g.DrawLine(pen, rect.Left + half, rect.Top, rect.Left + half, rect.Bottom - 1);
+            if ((borders & QuataVik.FlexibleTreeView.Enums.eBorder.Top) != 0)
+                g.DrawLine(pen, rect.Left, rect.Top + half, rect.Right - 1, rect.Top + half);
+            if ((borders & QuataVik.FlexibleTreeView.Enums.eBorder.Right) != 0)
+                g.DrawLine(pen, right, rect.Top, right, rect.Bottom - 1);
+            if ((borders & QuataVik.FlexibleTreeView.Enums.eBorder.Bottom) != 0)
+                g.DrawLine(pen, rect.Left, bottom, rect.Right - 1, bottom);
+        }
+        #endregion
         #region contenttolignv
         public static HorizontalAlignment ContentAlignmentToHorizontalAlignment(ContentAlignment alignment)
         {
@@ -406,7 +427,7 @@ namespace QuataVik.FlexibleTreeView
                     //shrink bottom border...
                     for (int i = backgr.Height - 1; i >= 0; --i)
                     {
-                        if (!IsLineEmpty(backgr, i, true))
+                        if (!backgr.IsRowOrColumnTransparent(i, true))
                         {
                             s.Height = i;
                             break;
@@ -416,7 +437,7 @@ namespace QuataVik.FlexibleTreeView
                     //shrink right border...
                     for (int i = backgr.Width - 1; i >= 0; --i)
                     {
-                        if (!IsLineEmpty(backgr, i, false))
+                        if (!backgr.IsRowOrColumnTransparent(i, false))
                         {
                             s.Width = i;
                             break;
@@ -426,23 +447,6 @@ namespace QuataVik.FlexibleTreeView
             }
 
             return s;
-        }
-
-        private static bool IsLineEmpty(Bitmap bmp, int index, bool isRow)
-        {
-            int length = isRow ? bmp.Width : bmp.Height;
-
-            for (int i = 0; i < length; i++)
-            {
-                Color c = isRow ? bmp.GetPixel(i, index) : bmp.GetPixel(index, i);
-
-                if (c.A != 0)
-                {
-                    return false;
-                }
-            }
-
-            return true;
         }
         #endregion
 

@@ -536,20 +536,6 @@ internal sealed class Resources2 {
     private sealed class PlaceholderResourceManager : global::System.Resources.ResourceManager {
         
         private static readonly global::System.Collections.Generic.Dictionary<string, global::System.Drawing.Size> sizes = new global::System.Collections.Generic.Dictionary<string, global::System.Drawing.Size> {
-            { "AddIcon", new global::System.Drawing.Size(16, 16) },
-            { "DeleteIcon", new global::System.Drawing.Size(16, 16) },
-            { "MoveUpIcon", new global::System.Drawing.Size(16, 16) },
-            { "MoveDownIcon", new global::System.Drawing.Size(16, 16) },
-            { "AlignLeftIcon", new global::System.Drawing.Size(16, 16) },
-            { "AlignCenterIcon", new global::System.Drawing.Size(16, 16) },
-            { "AlignRightIcon", new global::System.Drawing.Size(16, 16) },
-            { "SumIcon", new global::System.Drawing.Size(16, 16) },
-            { "CountIcon", new global::System.Drawing.Size(16, 16) },
-            { "AverageIcon", new global::System.Drawing.Size(16, 16) },
-            { "MinIcon", new global::System.Drawing.Size(16, 16) },
-            { "MaxIcon", new global::System.Drawing.Size(16, 16) },
-            { "ShowColorPicker", new global::System.Drawing.Size(16, 16) },
-            { "None", new global::System.Drawing.Size(16, 16) },
             { "Image_PlusOutlineMinus", new global::System.Drawing.Size(9, 9) },
             { "Image_PlusOutlinePlus", new global::System.Drawing.Size(9, 9) },
             { "Image_ColumnSortUp", new global::System.Drawing.Size(9, 5) },

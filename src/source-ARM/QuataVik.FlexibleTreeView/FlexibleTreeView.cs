@@ -675,7 +675,6 @@ namespace QuataVik.FlexibleTreeView
             {
                 if (state == -3 || state == 1)
                 {
-                    state = -1;
                     ReleaseEnumerator();
                 }
             }

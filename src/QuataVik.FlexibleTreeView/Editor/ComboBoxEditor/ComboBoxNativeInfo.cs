@@ -5,15 +5,6 @@ using System.Windows.Forms;
 
 namespace QuataVik.FlexibleTreeView.Components.Editors
 {
-    [StructLayout(LayoutKind.Sequential)]
-    internal struct ComboBoxNativeRect
-    {
-        public int Left;
-        public int Top;
-        public int Right;
-        public int Bottom;
-    }
-
     /// <summary>
     /// The Win32 COMBOBOXINFO structure.
     /// </summary>
@@ -21,8 +12,8 @@ namespace QuataVik.FlexibleTreeView.Components.Editors
     internal struct ComboBoxNativeInfo
     {
         public int cbSize;
-        public ComboBoxNativeRect rcItem;
-        public ComboBoxNativeRect rcButton;
+        public MessageHelper.NativeRect rcItem;
+        public MessageHelper.NativeRect rcButton;
         public int stateButton;
         public IntPtr hwndCombo;
         public IntPtr hwndItem;
@@ -33,16 +24,15 @@ namespace QuataVik.FlexibleTreeView.Components.Editors
     // which draws its drop-down button as wide as a vertical scroll bar at the right of its client area.
     internal static class NativeMethods
     {
-        private static readonly bool hasUser32 = Type.GetType("Mono.Runtime") == null;
 
         public static bool GetComboBoxInfo(IntPtr hWnd, ref ComboBoxNativeInfo pcbi)
         {
-            if (hasUser32) return User32.GetComboBoxInfo(hWnd, ref pcbi);
+            if (MessageHelper.NativeMethods.HasUser32) return User32.GetComboBoxInfo(hWnd, ref pcbi);
             if (!(Control.FromHandle(hWnd) is ComboBox comboBox)) return false;
             Rectangle client = comboBox.ClientRectangle;
             int buttonLeft = client.Right - SystemInformation.VerticalScrollBarWidth;
-            pcbi.rcItem = new ComboBoxNativeRect { Left = client.Left, Top = client.Top, Right = buttonLeft, Bottom = client.Bottom };
-            pcbi.rcButton = new ComboBoxNativeRect { Left = buttonLeft, Top = client.Top, Right = client.Right, Bottom = client.Bottom };
+            pcbi.rcItem = new MessageHelper.NativeRect { Left = client.Left, Top = client.Top, Right = buttonLeft, Bottom = client.Bottom };
+            pcbi.rcButton = new MessageHelper.NativeRect { Left = buttonLeft, Top = client.Top, Right = client.Right, Bottom = client.Bottom };
             pcbi.hwndCombo = hWnd;
             return true;
         }

@@ -55,11 +55,6 @@ internal sealed class AngleDial : Control
       _angleChanged += handler;
    }
    
-   public void RemoveAngleChanged(SimpleCallback handler)
-   {
-      _angleChanged -= handler;
-   }
-   
    #endregion
    
    #region METHODS

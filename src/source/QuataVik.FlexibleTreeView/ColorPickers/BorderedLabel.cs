@@ -2,6 +2,7 @@ using System.Drawing;
 using System.Drawing.Text;
 using System.Windows.Forms;
 
+using QuataVik.FlexibleTreeView;
 using QuataVik.FlexibleTreeView.Enums;
 
 /// <summary>
@@ -86,18 +87,8 @@ internal sealed class BorderedLabel : Label
       if (_borders == eBorder.None)
          return;
       
-      Rectangle rect = ClientRectangle;
       using (Pen pen = new Pen(_borderColor))
-      {
-         if ((_borders & eBorder.Left) != 0)
-            e.Graphics.DrawLine(pen, rect.Left, rect.Top, rect.Left, rect.Bottom - 1);
-         if ((_borders & eBorder.Top) != 0)
-            e.Graphics.DrawLine(pen, rect.Left, rect.Top, rect.Right - 1, rect.Top);
-         if ((_borders & eBorder.Right) != 0)
-            e.Graphics.DrawLine(pen, rect.Right - 1, rect.Top, rect.Right - 1, rect.Bottom - 1);
-         if ((_borders & eBorder.Bottom) != 0)
-            e.Graphics.DrawLine(pen, rect.Left, rect.Bottom - 1, rect.Right - 1, rect.Bottom - 1);
-      }
+         GraphicsHelper.DrawBorders(e.Graphics, pen, ClientRectangle, _borders);
    }
    
    #endregion

@@ -55,19 +55,9 @@ internal sealed class ColorPickerPanel : UserControl
       _colorPreview += handler;
    }
    
-   public void RemoveColorChanged(Action<NodeWithColor> handler)
-   {
-      _colorPreview -= handler;
-   }
-   
    public void AddColorChanged(Action<ColorPickerPanel> handler)
    {
       _colorPicked += handler;
-   }
-   
-   public void RemoveColorChanged(Action<ColorPickerPanel> handler)
-   {
-      _colorPicked -= handler;
    }
    
    #endregion

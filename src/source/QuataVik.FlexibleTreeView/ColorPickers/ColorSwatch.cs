@@ -3,6 +3,7 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Windows.Forms;
 
+using QuataVik.FlexibleTreeView;
 using QuataVik.FlexibleTreeView.Enums;
 
 /// <summary>
@@ -103,19 +104,9 @@ internal sealed class ColorSwatch : Control
       _stateChanged += handler;
    }
    
-   public void RemoveStateHandler(ItemStateHandler handler)
-   {
-      _stateChanged -= handler;
-   }
-   
    public void AddClickHandler(Action<ColorSwatch> handler)
    {
       _clicked += handler;
-   }
-   
-   public void RemoveClickHandler(Action<ColorSwatch> handler)
-   {
-      _clicked -= handler;
    }
    
    #endregion
@@ -186,20 +177,7 @@ internal sealed class ColorSwatch : Control
       if (_borderWidth > 0)
       {
          using (Pen pen = new Pen(_borderColor, _borderWidth))
-         {
-            int half = _borderWidth / 2;
-            int right = rect.Right - 1 - half;
-            int bottom = rect.Bottom - 1 - half;
-            
-            if ((_borders & eBorder.Left) != 0)
-               g.DrawLine(pen, rect.Left + half, rect.Top, rect.Left + half, rect.Bottom - 1);
-            if ((_borders & eBorder.Top) != 0)
-               g.DrawLine(pen, rect.Left, rect.Top + half, rect.Right - 1, rect.Top + half);
-            if ((_borders & eBorder.Right) != 0)
-               g.DrawLine(pen, right, rect.Top, right, rect.Bottom - 1);
-            if ((_borders & eBorder.Bottom) != 0)
-               g.DrawLine(pen, rect.Left, bottom, rect.Right - 1, bottom);
-         }
+            GraphicsHelper.DrawBorders(g, pen, rect, _borders);
       }
       
       if (_hot)

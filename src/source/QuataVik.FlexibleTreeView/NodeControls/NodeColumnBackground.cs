@@ -1,6 +1,4 @@
 using System.Drawing;
-using System.ComponentModel;
-using System.Diagnostics;
 using System.Windows.Forms;
 using QuataVik.FlexibleTreeView.Nodes;
 using QuataVik.FlexibleTreeView.Drawing;
@@ -8,7 +6,7 @@ using QuataVik.FlexibleTreeView.Drawing;
 namespace QuataVik.FlexibleTreeView.NodeControls
 {
     /// <summary>
-    /// Paints the background of the node's whole column cell with a bound or a set color.
+    /// Paints the background of the node's whole column cell with the bound color.
     /// </summary>
     public class NodeColumnBackground : BindableControl, IDrawPrioritizedControl
     {
@@ -19,20 +17,6 @@ namespace QuataVik.FlexibleTreeView.NodeControls
             SetFlag(EditFlag.DrawPriority, true);
         }
 
-        [Category("Data"), Description("Gets or sets the cell background default color."), DefaultValue(null)]
-        public Color? StaticColor
-        {
-            get { return _staticColor; }
-            set
-            {
-                if (_staticColor != value)
-                {
-                    _staticColor = value;
-                    OnContentChanged();
-                }
-            }
-        }
-
         protected override Size MeasureSize(Node node, DrawContext context)
         {
             return new Size(0, 0);
@@ -40,7 +24,7 @@ namespace QuataVik.FlexibleTreeView.NodeControls
 
         protected internal override void Draw(Node node, DrawContext context)
         {
-            var color = StaticColor ?? (GetValueCore(context.Node, this.DataFieldName) as Color?);
+            var color = GetValueCore(context.Node, this.DataFieldName) as Color?;
 
             if (!color.HasValue || !(color.Value.A > 0))
             {
@@ -67,8 +51,5 @@ namespace QuataVik.FlexibleTreeView.NodeControls
                 context.Graphics.FillRectangle(brush, rect);
             }
         }
-
-        [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        private Color? _staticColor = null;
     }
 }
