@@ -28,7 +28,8 @@ namespace QuataVik.FlexibleTreeView.Tests
 				form.Controls.Add(combo);
 				form.Show();
 
-				combo.DropDownByMessage();
+				Input.Click(combo, new Point(combo.Width - 8, combo.Height / 2)); // on the drop-down button
+				Application.DoEvents();
 				Assert.True(combo.IsDroppedDown);
 				Rectangle row = tree.GetNodeBounds(parent.Nodes[0]);
 				var point = new Point(row.X + 20, row.Y + row.Height / 2);

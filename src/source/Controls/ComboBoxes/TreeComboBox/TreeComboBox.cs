@@ -257,6 +257,14 @@ namespace QuataVik.FlexibleTreeView.Controls.TreeComboBox
             return base.PreProcessMessage(ref m);
         }
 
+        // Mono sends no CBN_DROPDOWN: there the tree drops down with the combo box's own list, which the timer closes.
+        protected override void OnDropDown(EventArgs e)
+        {
+            base.OnDropDown(e);
+            if (!MessageHelper.NativeMethods.HasUser32)
+                this.ShowDropDown();
+        }
+
         protected override void WndProc(ref Message m)
         {
             if (m.Msg == WM_REFLECT_COMMAND
