@@ -132,8 +132,12 @@ namespace QuataVik.FlexibleTreeView.Tests
 				tree.ClickAt(glyph);
 				Assert.False(parent.Expanded);
 				Assert.Equal(new[] { "expanding Parent False", "expanded Parent False" }, events);
+				Application.DoEvents();
+				tree.Paints = 0;
 				tree.ClickAt(glyph);
 				Assert.True(parent.Expanded);
+				for (var wait = DateTime.Now.AddSeconds(2); tree.Paints == 0 && DateTime.Now < wait; ) Application.DoEvents();
+				Assert.True(tree.Paints > 0, "the shown tree did not repaint itself after the expansion");
 
 				Point text = RowPoint(tree, parent, tree.GetNodeBounds(parent).X + 10);
 				tree.ClickAt(text);

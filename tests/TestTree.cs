@@ -14,6 +14,7 @@ namespace QuataVik.FlexibleTreeView.Tests
 	internal class TestTree : FlexibleTreeView
 	{
 		public readonly Form Form;
+		public int Paints;
 
 		public TestTree(int width = 400, int height = 300)
 		{
@@ -76,6 +77,12 @@ namespace QuataVik.FlexibleTreeView.Tests
 		{
 			OnKeyDown(new KeyEventArgs(keys));
 			OnKeyUp(new KeyEventArgs(keys));
+		}
+
+		protected override void OnPaint(PaintEventArgs e)
+		{
+			Paints++;
+			base.OnPaint(e);
 		}
 
 		public Bitmap Snapshot()

@@ -448,6 +448,9 @@ namespace QuataVik.FlexibleTreeView
 					msg.Result = IntPtr.Zero;
 					return;
 				case WmNcPaint:
+					// Mono keeps a non-client paint that its default procedure doesn't see pending, and then queues no client paint.
+					if (!MessageHelper.NativeMethods.HasUser32)
+						break;
 					// If borders specified draw them otherwise draw nothing.
 					if (Border != eBorder.None)
 						PaintBorder(ref msg);

@@ -105,7 +105,11 @@ internal sealed class BorderedHostPanel : UserControl
 			break;
 		}
 		case 133:
-			if (GetDrawBorder())
+			if (!NativeMethods.HasUser32)
+			{
+				base.WndProc(ref message);
+			}
+			else if (GetDrawBorder())
 			{
 				DrawBorder(ref message);
 			}
