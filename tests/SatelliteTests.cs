@@ -69,6 +69,17 @@ namespace QuataVik.FlexibleTreeView.Tests
 				seen.Add(combo.Text);
 				Assert.Equal(new[] { "Parent", "Child", "Second", "Third", "Third", "Second" }, seen);
 				Assert.Same(second, combo.SelectedNode);
+				combo.KeyDownAt(Keys.Alt | Keys.Down); // drops down only
+				Assert.Same(second, combo.SelectedNode);
+				combo.CloseDropDown();
+
+				// Up in the drop-down, then Escape: the box keeps its node and the next Down walks on from it.
+				combo.DropDownByMessage();
+				Input.Send(tree, Input.WM_KEYDOWN, (int)Keys.Up, Point.Empty);
+				Input.Send(tree, Input.WM_KEYDOWN, (int)Keys.Escape, Point.Empty);
+				Assert.Same(second, combo.SelectedNode);
+				Input.Send(combo, Input.WM_KEYDOWN, (int)Keys.Down, Point.Empty);
+				Assert.Equal("Third", combo.Text);
 			}
 		}
 
@@ -226,9 +237,16 @@ namespace QuataVik.FlexibleTreeView.Tests
 					Input.Click(swatches[i], new Point(5, 5));
 					var palette = DroppedDown() as ColorPaletteControl;
 					Assert.True(palette != null && palette.Visible, "the palette dropped down");
-					ColorSwatch standard = VisibleSwatches(palette, "_panelBaseColors")[i == 0 ? 1 : 7];
+					List<ColorSwatch> standards = VisibleSwatches(palette, "_panelBaseColors");
+					Point lastLeft = palette.PointToClient(standards[standards.Count - 1].PointToScreen(Point.Empty));
+					Assert.True(lastLeft.X < Find(palette, "_panelSettings").Left, "a standard colour lies under the settings");
+					ColorSwatch standard = standards[i == 0 ? 1 : 7];
 					picked[i] = standard.GetColor();
+					Cursor.Position = standard.PointToScreen(new Point(5, 5)); // hovered, then chosen
+					Application.DoEvents();
 					Input.Click(standard, new Point(5, 5));
+					Cursor.Position = form.PointToScreen(new Point(290, 290)); // and the pointer moves on
+					Application.DoEvents();
 					Assert.False(palette.Visible, "the palette closed");
 				}
 				AngleDial dial = null;
@@ -326,6 +344,11 @@ namespace QuataVik.FlexibleTreeView.Tests
 		// The combo box with the message Windows sends it when its list is to drop down: the reflected CBN_DROPDOWN notification.
 		private sealed class ComboHarness : TreeComboBox
 		{
+			public void KeyDownAt(Keys keys)
+			{
+				OnKeyDown(new KeyEventArgs(keys));
+			}
+
 			public void DropDownByMessage()
 			{
 				var m = Message.Create(Handle, 0x2111, new IntPtr(7 << 16), IntPtr.Zero);

@@ -116,6 +116,8 @@ namespace QuataVik.FlexibleTreeView.Controls.Popup
 		{
 			ArgumentChecks.RequireNotNull(owner, "owner");
 			ArgumentChecks.RequireNotNull(content, "content");
+			// the content takes the owner's font, as on the owner's form (a drop-down's own font is the menu font)
+			Font = owner.Font;
 			SetContent(content);
 			// a caller may keep the control hidden until it drops down (TreeComboBox hides its Treeview)
 			content.Visible = true;

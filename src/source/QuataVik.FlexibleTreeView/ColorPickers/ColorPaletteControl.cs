@@ -453,6 +453,8 @@ internal sealed class ColorPaletteControl : UserControl
       {
          components.Dispose();
       }
+      if (disposing)
+         _popupHost.Dispose();
       base.Dispose(disposing);
    }
    

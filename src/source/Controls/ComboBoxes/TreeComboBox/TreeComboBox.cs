@@ -153,6 +153,7 @@ namespace QuataVik.FlexibleTreeView.Controls.TreeComboBox
                     this.dropDownTimer.Dispose();
                     this.dropDownTimer = null;
                 }
+                this.popupHost.Dispose();
             }
 
             base.Dispose(pDisposing);
@@ -232,6 +233,7 @@ namespace QuataVik.FlexibleTreeView.Controls.TreeComboBox
                     break;
 
                 case Keys.Escape:
+                    this.SelectedNode?.Focus();
                     this.CloseDropDown();
                     break;
             }
@@ -282,7 +284,7 @@ namespace QuataVik.FlexibleTreeView.Controls.TreeComboBox
         {
             var changedNode = false;
 
-            if (this.Treeview != null && !this.Treeview.IsEmpty)
+            if (this.Treeview != null && !this.Treeview.IsEmpty && !e.Alt)
             {
                 if (e.KeyCode == Keys.Up)
                 {

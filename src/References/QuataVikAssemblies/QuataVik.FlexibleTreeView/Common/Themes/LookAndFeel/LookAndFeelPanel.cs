@@ -173,6 +173,7 @@ internal sealed class GradientAngleEditor : UserControl
 	private void colorPalette_ColorSelected(ColorPaletteControl palette, Color color)
 	{
 		_popupHost.Close();
+		_originalColor = color;
 		ApplyColor(palette, color);
 	}
 
@@ -236,6 +237,8 @@ internal sealed class GradientAngleEditor : UserControl
 		if (disposing && components != null) {
 			components.Dispose();
 		}
+		if (disposing)
+			_popupHost.Dispose();
 		base.Dispose(disposing);
 	}
 
