@@ -88,7 +88,7 @@ internal enum UpdateFlags
 	InPaint = 2,
 	SortingColumns = 4,
 	Sorting = 8,
-	AutoSize = 32,
+	AutoSize = CheckBoxAutomationDisabled, // one flag (2.8.6 eSuspendedAction.InteractiveCheckStateRecalc = 64): the CheckState setter sets it, PropagateCheckState reads it
 	CheckBoxAutomationDisabled = 64,
 	SuppressEvents = 128,
 	IsFullExpanding = 256,

@@ -106,22 +106,32 @@ namespace QuataVik.FlexibleTreeView.Tests
 				var parent = new Node("Parent") { ThreeCheckState = true, InteractiveCheckMode = eInteractiveCheckMode.ManualChangeAllowed };
 				var first = new Node("First");
 				var second = new Node("Second");
+				var third = new Node("Third");
 				parent.Nodes.Add(first);
 				parent.Nodes.Add(second);
+				parent.Nodes.Add(third);
 				tree.Nodes.Add(parent);
 				parent.Expanded = true;
 				Application.DoEvents();
+				string raised = "";
+				tree.NodeCheckStateChanged += (sender, n) => { if (n == parent) raised += n.CheckState + ";"; };
 
 				tree.ClickAt(Center(box.GetBounds(parent)));
 				Assert.Equal(eCheckState.Checked, parent.CheckState);
 				Assert.Equal(eCheckState.Checked, first.CheckState);
 				Assert.Equal(eCheckState.Checked, second.CheckState);
+				Assert.Equal("Checked;", raised); // the children's changes don't re-evaluate the parent while it sets them
 
 				tree.ClickAt(Center(box.GetBounds(first)));
 				Assert.Equal(eCheckState.Unchecked, first.CheckState);
 				Assert.Equal(eCheckState.Unknown, parent.CheckState);
 
+				parent.Nodes.Remove(first); // the parent is re-evaluated without the removed child
+				Assert.Equal(eCheckState.Checked, parent.CheckState);
+
+				Application.DoEvents();
 				tree.ClickAt(Center(box.GetBounds(second)));
+				tree.ClickAt(Center(box.GetBounds(third)));
 				Assert.Equal(eCheckState.Unchecked, parent.CheckState);
 			}
 		}

@@ -608,7 +608,7 @@ namespace QuataVik.FlexibleTreeView
                                 this.pendingCount--;
                             }
 
-                            this.PropagateCheckState(node, false);
+                            this.PropagateCheckState(node, false, node);
                             this.ShiftSiblingOffsets(node, -(node.ExpandedChildrenCount + 1));
                         }
                         else

@@ -588,7 +588,7 @@ namespace QuataVik.FlexibleTreeView
         /// </summary>
         /// <param name="node"></param>
         /// <param name="isChecked"></param>
-        private void PropagateCheckState(Node node, bool isChecked)
+        private void PropagateCheckState(Node node, bool isChecked, Node detachingNode = null)
         {
             if (pendingCount == 0 || HasStateFlag(UpdateFlags.CheckBoxAutomationDisabled) || node.CheckType != 0)
             {
@@ -619,6 +619,7 @@ namespace QuataVik.FlexibleTreeView
                 {
                     foreach (Node subnode in node.Nodes)
                     {
+                        if (subnode == detachingNode) continue; // still in its parent's Nodes during the Detach before-action
                         AccumulateCheckState(subnode, ref newNodeState, ncb);
                         if (newNodeState == eCheckState.Unknown)
                         {
