@@ -106,6 +106,9 @@ namespace QuataVik.FlexibleTreeView.Tests
 
 				list[0].Name = "Renamed";
 				Assert.Equal("Renamed", text.GetValue(root));
+
+				list.Remove(list[1]);
+				Assert.Equal(new[] { "Added" }, root.Nodes.Select(n => text.GetValue(n)));
 			}
 		}
 

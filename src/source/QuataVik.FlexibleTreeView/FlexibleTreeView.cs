@@ -272,6 +272,14 @@ namespace QuataVik.FlexibleTreeView
 				break;
 
 			case ListChangedType.ItemDeleted:
+				foreach (Node node in Root.AllNodes) { // the item is gone from the list: its node's bound object is the one the list no longer holds
+					if (node is BindableNode boundNode && boundNode.BoundObject != null && !((IList)GetDataSourceList()).Contains(boundNode.BoundObject)) {
+						DataBinding.changeCounter++;
+						boundNode.Detach();
+						DataBinding.changeCounter--;
+						break;
+					}
+				}
 				break;
 
 			case ListChangedType.ItemMoved:
