@@ -240,7 +240,8 @@ namespace QuataVik.FlexibleTreeView.Tests
 		public void DateTimeEditorWritesTheChosenDate()
 		{
 			var node = new EditNode("Launch") { When = new DateTime(2020, 5, 1) };
-			using (var tree = CreateTree(new NodeDateTime { DataFieldName = "When" }, node))
+			var dateTime = new NodeDateTime { DataFieldName = "When" };
+			using (var tree = CreateTree(dateTime, node))
 			{
 				var editor = BeginEdit<DateTimePicker>(tree, node);
 				Assert.Equal(new DateTime(2020, 5, 1), editor.Value);
@@ -248,12 +249,16 @@ namespace QuataVik.FlexibleTreeView.Tests
 				KeyInto(editor, Keys.Enter);
 				Assert.Null(tree.CurrentEditor);
 				Assert.Equal(new DateTime(2021, 2, 3), node.When);
+				Assert.Equal(dateTime.GetValueAsString(node), editor.Text);
 
-				// A date picked in the editor's drop-down calendar is written at once.
+				// A day clicked in the calendar the editor's arrow drops down is written at once.
 				editor = BeginEdit<DateTimePicker>(tree, node);
-				typeof(DateTimePicker).GetMethod("OnDropDown", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(editor, new object[] { EventArgs.Empty });
-				editor.Value = new DateTime(2022, 1, 2);
-				Assert.Equal(new DateTime(2022, 1, 2), node.When);
+				Input.Click(editor, new Point(editor.Width - 8, editor.Height / 2));
+				Assert.NotNull(tree.CurrentEditor);
+				var calendar = (MonthCalendar)typeof(DateTimePicker).GetField("month_calendar", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(editor);
+				Input.Click(calendar, Enumerable.Range(0, calendar.Width * calendar.Height).Select(i => new Point(i % calendar.Width, i / calendar.Width))
+					.First(p => calendar.HitTest(p).HitArea == MonthCalendar.HitArea.Date && calendar.HitTest(p).Time.Date == new DateTime(2021, 2, 10)));
+				Assert.Equal(new DateTime(2021, 2, 10), node.When);
 				KeyInto(editor, Keys.Escape);
 			}
 		}
@@ -294,6 +299,12 @@ namespace QuataVik.FlexibleTreeView.Tests
 				KeyInto(box, Keys.Enter);
 				Assert.Equal("Gamma", node.Text);
 				Assert.Equal(1, edited);
+
+				// Key by key the text each key makes is asked about: the backspace that would empty it is dropped.
+				box = BeginEdit<TextBox>(tree, node);
+				foreach (char key in "\bZed") Input.Send(box, Input.WM_CHAR, key, Point.Empty);
+				KeyInto(box, Keys.Enter);
+				Assert.Equal("Zed", node.Text);
 			}
 		}
 

@@ -139,7 +139,7 @@ namespace QuataVik.FlexibleTreeView.Tests
 	// Window messages as the windowing system gives them (Mono's XplatUI, else user32).
 	internal static class Input
 	{
-		public const int WM_KEYDOWN = 0x100, WM_LBUTTONDOWN = 0x201, WM_LBUTTONUP = 0x202;
+		public const int WM_KEYDOWN = 0x100, WM_CHAR = 0x102, WM_LBUTTONDOWN = 0x201, WM_LBUTTONUP = 0x202;
 
 		private static readonly Type xplat = typeof(Control).Assembly.GetType("System.Windows.Forms.XplatUI");
 		private static readonly Type msgType = typeof(Control).Assembly.GetType("System.Windows.Forms.Msg");

@@ -78,7 +78,6 @@ internal static class ResourceStrings
         { -552958650, "item" },
         { -552951897, "control" },
         { -552951500, "The collection already holds a NodePlusMinus control." },
-        { -552951481, "dd{0}MM{0}yyyy" },
         { -552951460, "HH" },
         { -552951387, "mm" },
         { -552951378, " " },

@@ -33,7 +33,7 @@ namespace QuataVik.FlexibleTreeView.NodeControls
             DataFieldName = string.Empty;
             _PlaceholderText = string.Empty;
             DateTimeFormatInfo dateTimeFormatInfo = CultureInfo.CurrentCulture.DateTimeFormat;
-            dateFormat = String.Format(ResourceStrings.Get(-552951481), dateTimeFormatInfo.DateSeparator);
+            dateFormat = dateTimeFormatInfo.ShortDatePattern;
             timeFormat = ResourceStrings.Get(-552951460) + dateTimeFormatInfo.TimeSeparator + ResourceStrings.Get(-552951387);
             dateTimeFormat = dateFormat + ResourceStrings.Get(-552951378) + timeFormat;
         }

@@ -64,6 +64,16 @@ namespace QuataVik.FlexibleTreeView.Components.Editors
             SendKeys.Send("{tab}");
         }
 
+        // Mono calls neither OnDropDown nor OnCloseUp: its calendar takes the focus (WM_KILLFOCUS) and gives it back (WM_SETFOCUS).
+        protected override void WndProc(ref Message m)
+        {
+            if (!MessageHelper.NativeMethods.HasUser32 && m.Msg == 0x8 && FromHandle(m.WParam) is MonthCalendar)
+                SetDropDownIsOpened(true);
+            else if (!MessageHelper.NativeMethods.HasUser32 && m.Msg == 0x7 && IsDropDownOpened)
+                OnCloseUp(EventArgs.Empty);
+            base.WndProc(ref m);
+        }
+
         public void SetFormat(string format)
         {
             Format = DateTimePickerFormat.Custom;

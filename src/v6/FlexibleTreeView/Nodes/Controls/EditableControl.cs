@@ -343,7 +343,11 @@ namespace QuataVik.FlexibleTreeView.NodeControls
         /// <summary>Called after getting a KeyPress event from the editor control. The base implementation suppresses the key if the new value is not valid.</summary>
         protected virtual void OnEditorKeyPress(object sender, KeyPressEventArgs args)
         {
-            if (!ValidateAndApplyChanges())
+            // a text box is asked about the text the key makes: its selection (a backspace: else the character before the caret) replaced by the key
+            TextBoxBase box = sender as TextBoxBase;
+            int start = box == null ? 0 : box.SelectionStart - (args.KeyChar == '\b' && box.SelectionLength == 0 && box.SelectionStart > 0 ? 1 : 0);
+            string keyText = box == null || char.IsControl(args.KeyChar) && args.KeyChar != '\b' ? null : box.Text.Remove(start, box.SelectionStart + box.SelectionLength - start).Insert(start, args.KeyChar.ToString().Trim('\b'));
+            if (keyText != null ? !Treeview.RaiseNodeEditValidate(this, EditNode, EditorOldValue, keyText) : !ValidateAndApplyChanges())
                 args.Handled = true;
         }
         #endregion
