@@ -140,6 +140,17 @@ namespace QuataVik.FlexibleTreeView.Tests
 				Assert.Equal(100, name.Width);
 				tree.MoveTo(new Point(edge.X + 50, edge.Y));
 				Assert.Equal(100, name.Width);
+
+				// Escape sets the width back and ends the resize: the pointer moving on changes nothing.
+				edge = HeaderPoint(tree, name, 99);
+				tree.MoveTo(edge);
+				tree.MouseDownAt(edge);
+				tree.MoveTo(new Point(edge.X + 30, edge.Y));
+				Assert.Equal(130, name.Width);
+				tree.Press(Keys.Escape);
+				Assert.Equal(100, name.Width);
+				tree.MoveTo(new Point(edge.X + 60, edge.Y));
+				Assert.Equal(100, name.Width);
 			}
 		}
 
@@ -209,7 +220,9 @@ namespace QuataVik.FlexibleTreeView.Tests
 				tree.Images.ColumnDragPositionMark = Pixels.Solid(Color.Red, 9, 9);
 				tree.Images.ColumnDragPositionMarkDenied = Pixels.Solid(Color.Blue, 9, 9);
 				bool cancel = true;
-				tree.ColumnIndexChanging += (t, e) => e.Cancel = cancel;
+				var reported = new List<int>();
+				tree.ColumnIndexChanging += (t, e) => { reported.Add(e.NewIndex); e.Cancel = cancel; };
+				tree.ColumnIndexChanged += (t, e) => reported.Add(e.NewIndex);
 				var marks = new Rectangle(0, 0, tree.Width, tree.ColumnHeaderHeight + 12);
 
 				using (Bitmap shot = DragHeader(tree, name, third))
@@ -217,9 +230,11 @@ namespace QuataVik.FlexibleTreeView.Tests
 				Assert.Equal(new[] { name, other, third }, tree.Columns.ToArray());
 
 				cancel = false;
+				reported.Clear();
 				using (Bitmap shot = DragHeader(tree, name, third))
 					Assert.True(Pixels.Count(shot, marks, Pixels.IsRed) > 20, "no drop mark");
 				Assert.Equal(new[] { other, third, name }, tree.Columns.ToArray());
+				Assert.Equal(new[] { 2, 2, 2 }, reported);
 			}
 		}
 
@@ -256,6 +271,8 @@ namespace QuataVik.FlexibleTreeView.Tests
 					list.SelectedIndex = 1;
 					((Button)form.Controls["moveUpButton"]).PerformClick();
 					list.SetItemChecked(1, false);
+					list.SelectedIndex = 0;
+					((Button)form.Controls["hideColumnButton"]).PerformClick();
 					form.Controls.OfType<Button>().Single(b => b.DialogResult == DialogResult.OK).PerformClick();
 				};
 				timer.Start();
@@ -352,6 +369,9 @@ namespace QuataVik.FlexibleTreeView.Tests
 				Assert.Equal(SortOrder.Ascending, name.SortOrder);
 				third.Index = 0;
 				Assert.Equal(0, third.Index);
+				name.Index = 2;
+				Assert.Equal(new[] { third, other, name }, tree.Columns.ToArray());
+				Assert.Throws<System.ArgumentOutOfRangeException>(() => third.Index = 3);
 				tree.Columns.Remove(third);
 
 				// Adding and removing a visible column re-sorts the tree, hence the "sort changed" before "added" and "removed".
@@ -361,6 +381,7 @@ namespace QuataVik.FlexibleTreeView.Tests
 					"sort changing Name Ascending", "index changing Third 2>0",
 					"sort changing Name Ascending", "sort changed Name",
 					"index changing Third 2>0", "index changed Third 2>0",
+					"index changing Name 1>2", "index changed Name 1>2",
 					"sort changed Third", "removed Third",
 				}, log);
 			}

@@ -141,6 +141,13 @@ namespace QuataVik.FlexibleTreeView.Tests
 				Assert.Equal("p,o,k", Order(tree.Nodes));
 				Assert.Equal("c,b,a", Order(parent.Nodes));
 			}
+
+			// Columns, none of them sorted: the caller's comparer sorts all the same.
+			using (var tree = CreateColumnTree(out var text, out var number, out var date))
+			{
+				tree.Root.Sort(SortOrder.Ascending, ReverseText);
+				Assert.Equal("c,b,a", Order(tree.Nodes));
+			}
 		}
 
 		[Fact]

@@ -1491,11 +1491,8 @@ namespace QuataVik.FlexibleTreeView.Nodes {
 			if(IsAttached || IsTreeRoot) {
 				Dictionary<SortOrder, List<QuataVik.FlexibleTreeView.NodeControls.NodeControl>> dictionary = Treeview.BuildSortGroups();
 
-				if(dictionary.Count > 0) {
-					SortInternal(sortOrder, customComparer, dictionary);
-				}
+				SortInternal(sortOrder, customComparer, dictionary); // no sorted column: the caller's comparer still orders
 			}
-			else SortInternal(sortOrder, customComparer, null);
 		}
 
 		internal void SortInternal(SortOrder sortOrder, CompareNodesHandler comparer, Dictionary<SortOrder, List<QuataVik.FlexibleTreeView.NodeControls.NodeControl>> sortGroups) {

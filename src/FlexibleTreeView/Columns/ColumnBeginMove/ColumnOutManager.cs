@@ -102,7 +102,7 @@ internal sealed class ColumnDragController : BaseRenderer
 		if (dragStarted)
 		{
 			if (toIndex != -1 && !moveCancelled)
-				outColumn.Index = toIndex;
+				outColumn.Index = toIndex > outColumn.Index ? toIndex - 1 : toIndex; // toIndex: the column it goes before
 
 			dragStarted = false;
 			return;
@@ -225,7 +225,7 @@ internal sealed class ColumnDragController : BaseRenderer
 					}
 
 					if (toIndex != -1)
-						moveCancelled = TreeViewHost.RaiseColumnIndexChanging(outColumn, toIndex);
+						moveCancelled = TreeViewHost.RaiseColumnIndexChanging(outColumn, toIndex > outColumn.Index ? toIndex - 1 : toIndex);
 				}
 			}
 

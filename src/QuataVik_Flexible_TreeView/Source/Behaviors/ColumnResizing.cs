@@ -101,6 +101,7 @@ sealed class ColumnResizeBehavior : TreeColumnHeader
         if (e.KeyCode == Keys.Escape)
         {
             ActionResizeColumn(initialColWidth);
+            TreeViewHost.ApplyFocusOrMouseState(true);
             TreeViewHost.FullRepaint();
 
             e.Handled = true;

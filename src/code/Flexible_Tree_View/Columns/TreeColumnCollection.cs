@@ -457,7 +457,7 @@ namespace QuataVik.FlexibleTreeView.Columns
 
 		public bool ChangeColumnIndex(TreeColumn column, int newIndex, bool shiftOther)
 		{
-			if (newIndex < 0 || (!shiftOther && newIndex > Count - 1) || (shiftOther && newIndex > Count))
+			if (newIndex < 0 || newIndex > Count - 1)
 			{
     			throw new ArgumentOutOfRangeException();
 			}
@@ -492,13 +492,13 @@ namespace QuataVik.FlexibleTreeView.Columns
 					raiseEvent(column, ColumnAction.ColumnMoving, false, index, newIndex);
 				}
 			}
-			else if (newIndex != index + 1 && !raiseEvent(column, ColumnAction.ColumnMoving, true, index, newIndex).Cancel)
+			else if (!raiseEvent(column, ColumnAction.ColumnMoving, true, index, newIndex).Cancel)
 			{
 				_areEventsSuppressed = true;
 
-				if (newIndex < Count)
+				if (newIndex + 1 < Count)
 				{
-					Insert(newIndex, column);
+					Insert(newIndex + 1, column);
 				}
 				else
 				{
