@@ -291,13 +291,18 @@ namespace QuataVik.FlexibleTreeView.Tests
 			protected override void HandleButtonClick(Events.Treeviews.MouseActionArgs e, Drawing.DrawContext context) => Clicks++;
 		}
 
+		private sealed class OpeningDropDown : DropDownColumnControl
+		{
+			public bool Opened => IsDropDownOpened;
+		}
+
 		[Fact]
 		public void HeaderButtonAndDropDownControlsRaiseTheirEvents()
 		{
 			using (var tree = CreateTree(out var name, out var other))
 			{
 				var button = new CountingButton();
-				var dropDown = new DropDownColumnControl();
+				var dropDown = new OpeningDropDown();
 				name.Controls.Add(button);
 				other.Controls.Add(dropDown);
 				ColumnControlDropDownEventArgs shown = null;
@@ -310,6 +315,12 @@ namespace QuataVik.FlexibleTreeView.Tests
 				Assert.Same(other, shown.Column);
 				Assert.Same(dropDown, shown.ColumnControl);
 				Assert.Equal(SortOrder.None, name.SortOrder);
+
+				dropDown.DropDownContent = new Panel { Size = new Size(80, 60) };
+				tree.ClickAt(HeaderPoint(tree, other, 100 - 7));
+				Assert.True(dropDown.Opened);
+				dropDown.ClosePopup();
+				Assert.False(dropDown.Opened, "the header button stays pressed after the drop-down closed");
 			}
 		}
 

@@ -157,7 +157,7 @@ namespace QuataVik.FlexibleTreeView.Columns.Controls
 			if (this.IsDropDownOpened == false)
 				return;
 
-			this.mDropDown.Hide();
+			this.mDropDown.Close(); // Mono's Hide() raises no Closed
 		}
 
 
