@@ -6,6 +6,7 @@ using QuataVik.FlexibleTreeView.Columns;
 using QuataVik.FlexibleTreeView.Enums;
 using QuataVik.FlexibleTreeView.NodeControls;
 using QuataVik.FlexibleTreeView.Nodes;
+using QuataVik.FlexibleTreeView.Text.Html;
 using QuataVik.FlexibleTreeView.Themes;
 using Xunit;
 
@@ -198,7 +199,8 @@ namespace QuataVik.FlexibleTreeView.Tests
 				Node plain = new Node("italic"), bold = new Node("<b>italic</b>"), italic = new Node("<i>italic</i>");
 				Node colours = new Node("<font color=\"red\">red</font><span bgcolor=\"lime\">lime</span>");
 				Node lines = new Node("one<br/>two"), image = new Node("x<img src=\"treeview:box\"/>y"), unclosed = new Node("<b>unclosed");
-				foreach (Node node in new[] { plain, bold, italic, colours, lines, image, unclosed }) tree.Nodes.Add(node);
+				Node spaceBefore = new Node("go <u>x</u>"), spaceAfter = new Node("go<u> x</u>");
+				foreach (Node node in new[] { plain, bold, italic, colours, lines, image, unclosed, spaceBefore, spaceAfter }) tree.Nodes.Add(node);
 				var requested = new List<string>();
 				tree.GetDynamicImage += (sender, e) =>
 				{
@@ -218,7 +220,13 @@ namespace QuataVik.FlexibleTreeView.Tests
 					Assert.True(Pixels.Count(bitmap, Text(tree, image), Color.Blue) >= 100, "<img> not drawn");
 					Assert.True(Pixels.CountDark(bitmap, Text(tree, unclosed)) > 20, "an unclosed tag hides the text");
 					Assert.True(InkRight(tree, bitmap, unclosed) > InkRight(tree, bitmap, bold), "the unclosed tag's text is not shown as it is");
+					Assert.True(InkRight(tree, bitmap, spaceBefore) >= InkRight(tree, bitmap, spaceAfter) - 1, "the space before a tag is left out");
 				}
+				Assert.NotNull(HtmlTextHelper.ValidateHtmlText(unclosed.Text));
+				tree.Focus();
+				tree.ClickAt(new Point(Text(tree, bold).X + 5, Middle(tree, bold).Y));
+				using (Bitmap bitmap = tree.Snapshot())
+					Assert.True(Pixels.CountDark(bitmap, Rectangle.Inflate(Text(tree, bold), -3, -3)) < 5, "the focused node's HTML text is drawn black on the selection");
 			}
 		}
 

@@ -36,7 +36,7 @@ namespace QuataVik.FlexibleTreeView.Text.Html
             if (string.IsNullOrEmpty(text))
                 return string.Empty;
 
-            text = text.Replace("<", "&lt;").Replace(">", "&lt;").Replace("\"", string.Empty);
+            text = text.Replace("<", "&lt;").Replace(">", "&gt;").Replace("\"", string.Empty);
 
             text = text.Replace("&lt;b&gt;", "<b>").Replace("&lt;/b&gt;", "</b>");
             text = HtmlTextHelper.AlphaNumericInAttributesRegex.Replace(text, "(removed wrong tag: [$0] )");
@@ -145,6 +145,7 @@ namespace QuataVik.FlexibleTreeView.Text.Html
           string htmlText,
           DrawContext context,
           Font font,
+          Color foreColor,
           StringFormat frmt,
           eTextOptions options)
         {
@@ -158,6 +159,8 @@ namespace QuataVik.FlexibleTreeView.Text.Html
                     return false;
                 }
 
+                if (htmlTextTag.ForeColor.IsEmpty)
+                    htmlTextTag.ForeColor = foreColor;
                 if (htmlTextTag.GetFontStyle() == font.Style)
                     htmlTextTag.Draw(context, font, flags);
                 else

@@ -99,6 +99,9 @@ namespace QuataVik.FlexibleTreeView.Text
             if (!sizes.ContainsKey(textId))
             {
                var size = TextRenderer.MeasureText(graphics, text, font, Size.Empty, TextFormatFlags.NoClipping | TextFormatFlags.NoPrefix | TextFormatFlags.PreserveGraphicsTranslateTransform | TextFormatFlags.NoPadding);
+               // Mono leaves trailing spaces out of the width (Windows counts them): measure them before a bar, less the bar
+               if (!MessageHelper.NativeMethods.HasUser32 && text.EndsWith(" "))
+                  size.Width = MeasureCachedText(graphics, text + "|", font).Width - MeasureCachedText(graphics, "|", font).Width;
                sizes.Add(textId, size);
                return size;
             }
@@ -545,7 +548,7 @@ namespace QuataVik.FlexibleTreeView.Text
                {
                   options &= ~eTextOptions.SupportHtmlHotLink;
                }
-               if (HtmlTextHelper.DrawText(text, context, font, format, options))
+               if (HtmlTextHelper.DrawText(text, context, font, foreColor, format, options))
                   return;
             }
             if ((options & eTextOptions.WrapText) == 0)
