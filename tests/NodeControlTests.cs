@@ -534,6 +534,7 @@ namespace QuataVik.FlexibleTreeView.Tests
 		[Fact]
 		public void PopupContainerOpensTheCallersPopupOnAClick()
 		{
+			Control window;
 			using (var tree = new TestTree())
 			{
 				var popup = new NodePopupContainer();
@@ -545,17 +546,26 @@ namespace QuataVik.FlexibleTreeView.Tests
 				Application.DoEvents();
 				var content = new Label { Text = "Popup", Size = new Size(100, 60) };
 				Node shown = null;
+				int hidden = 0;
 				tree.NodeControlPopupShowing += (sender, e) => e.PopupContent = content;
 				tree.NodeControlPopupShown += (sender, e) => shown = e.Node;
+				tree.NodeControlPopupHide += (sender, e) => hidden++;
 
 				tree.ClickAt(Center(popup.GetBounds(node)));
 				Application.DoEvents();
 				Assert.Same(node, shown);
 				Assert.True(content.Visible);
+				window = content.Parent;
+				tree.ClickAt(Center(popup.GetBounds(node)));
+				Assert.Equal(1, hidden);
+				tree.ClickAt(Center(popup.GetBounds(node)));
+				Assert.Same(window, content.Parent);
 				popup.ClosePopup();
 				Application.DoEvents();
+				Assert.Equal(2, hidden);
 				content.Dispose();
 			}
+			Assert.True(window.IsDisposed, "the popup window outlives the tree");
 		}
 
 		// --- NodeControlFilter ---

@@ -210,6 +210,7 @@ namespace QuataVik.FlexibleTreeView.Tests
 				Assert.Equal(new[] { picker.GetSelectedColor() }, chosen);
 				Assert.False(chosen[0].IsEmpty);
 				Assert.False(picker.Visible, "the drop-down closed");
+				Assert.Null(DroppedDown());
 			}
 		}
 

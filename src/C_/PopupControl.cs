@@ -191,7 +191,8 @@ namespace QuataVik.FlexibleTreeView.NodeControls
 
 		private void EventDropDown(PopupContent popupContent, Point location)
 		{
-			_dropDownWindow = new PopupHost();
+			if (_dropDownWindow == null)
+				_dropDownWindow = new PopupHost();
 			_dropDownWindow.Opened += new EventHandler(DropDownOpened);
 			_dropDownWindow.Closed += new ToolStripDropDownClosedEventHandler(DropDownClosed);
 			_dropDownWindow.SetShowBorder(ShowBorder);
@@ -244,7 +245,14 @@ namespace QuataVik.FlexibleTreeView.NodeControls
 		public void ClosePopup()
 		{
 			if (IsOpened)
-				_dropDownWindow.Hide();
+				_dropDownWindow.Close();
+		}
+
+		protected override void Dispose(bool disposing)
+		{
+			if (disposing && _dropDownWindow != null)
+				_dropDownWindow.Dispose();
+			base.Dispose(disposing);
 		}
 
 		/// <summary>

@@ -388,7 +388,7 @@ internal sealed class ColorPaletteControl : UserControl
    
    private void ColorPickerPanel_ColorPicked(ColorPickerPanel panel)
    {
-      _popupHost.Hide();
+      _popupHost.Close();
       SendColorBoxClick(panel.GetSelectedColor());
    }
    
