@@ -124,12 +124,12 @@ namespace QuataVik.FlexibleTreeView.Tests
 		[Fact]
 		public void HoveringANodeShowsItsTextOrTheTooltipEventsInfoAfterTheDelayAtTheSetPosition()
 		{
-			using (var tree = CreateTree("First", "Second"))
+			using (var tree = CreateTree("First", "Second", "Third"))
 			{
 				tree.TooltipProvider.ShowDelay = 200;
 				tree.Tooltips.Enabled = true;
 				var raised = new List<Node>();
-				tree.TooltipPopup += (s, e) => { raised.Add(e.Node); if (e.Node.Text == "Second") e.Data = new TooltipInfo("Header", "Body", "Footer"); };
+				tree.TooltipPopup += (s, e) => { raised.Add(e.Node); if (e.Node.Text == "Second") e.Data = new TooltipInfo("Header", "Body", "Footer"); e.Cancel = e.Node.Text == "Third"; };
 				Control window = TooltipWindow(tree);
 				try
 				{
@@ -147,6 +147,11 @@ namespace QuataVik.FlexibleTreeView.Tests
 					Rectangle bounds = tree.GetNodeBounds(tree.Nodes[1]);
 					Assert.Equal(tree.PointToScreen(new Point(bounds.X, bounds.Bottom)), window.Location);
 					Assert.Equal(new[] { tree.Nodes[0], tree.Nodes[1] }, raised);
+
+					tree.HoverAt(RowPoint(tree, tree.Nodes[2], 10));
+					Assert.True(WaitFor(() => !window.Visible), "Second's tooltip stays over Third, whose tooltip was cancelled");
+					tree.HoverAt(RowPoint(tree, tree.Nodes[1], 10));
+					Assert.True(WaitFor(() => window.Visible));
 
 					tree.HideTooltip();
 					Assert.False(window.Visible);
@@ -298,11 +303,13 @@ namespace QuataVik.FlexibleTreeView.Tests
 				tree.MouseUpAt(down);
 
 				cancel = false;
+				bool? imageShown = null;
+				tree.DragOver += (s, e) => { if (imageShown == null) QueueButtonRelease(tree); imageShown = tree.DragDropState.GetContentForm().Visible; };
 				tree.MouseDownAt(down);
-				QueueButtonRelease(tree);
 				tree.MoveTo(new Point(down.X + 10, down.Y), MouseButtons.Left);
 				Assert.Equal(2, starting.Count);
 				Assert.Equal(1, images);
+				Assert.True(imageShown == true, "no drag image beside the pointer over the tree");
 				Assert.Equal("A,B,C", Order(tree.Nodes));
 			}
 		}

@@ -416,6 +416,8 @@ namespace QuataVik.FlexibleTreeView
         public static Size GetCursorSize()
         {
             Size s = Cursor.Current.Size;
+            if (s.IsEmpty)
+                s = SystemInformation.CursorSize;
 
             using (Bitmap backgr = new Bitmap(s.Width, s.Height))
             {

@@ -200,6 +200,7 @@ namespace QuataVik.FlexibleTreeView
             tooltipTextNeeded(this, args);
             if (args.Cancel)
             {
+               HideTooltip();
                return;
             }
             position = args.Location;
