@@ -251,7 +251,8 @@ internal enum StateKey
 {
 	AnchorNode = 0,
 	AutoCheckChildNodes = 1,
-	ClearSelection = 2,
+	// a node moving to another parent: NodeCollection.InsertItem sets it under this name, the binding code reads the other
+	ClearSelection = AutoCheckChildNodes,
 	MouseDownNode = 5,
 	MouseDownNodeControl = 6,
 	// EditableControl.CanStartEdit reads under these names what the mouse handlers store under the others.

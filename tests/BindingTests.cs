@@ -127,6 +127,9 @@ namespace QuataVik.FlexibleTreeView.Tests
 				table.Rows.Add(5, 4, "Added");
 				Assert.Equal(5, ((BindableNode)second.Nodes[0]).Id);
 
+				second.Nodes.Add(tree.Nodes[0].Nodes[0]); // a node moved to another parent: its row stays, under the new parent's id
+				Assert.Equal(4, table.Select("Id = 2").Single()["ParentId"]);
+
 				table.Rows[0].Delete();
 				Assert.Equal(1, tree.Nodes.Count);
 				Assert.Same(second, tree.Nodes[0]);
