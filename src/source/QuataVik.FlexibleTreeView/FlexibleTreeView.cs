@@ -272,8 +272,9 @@ namespace QuataVik.FlexibleTreeView
 				break;
 
 			case ListChangedType.ItemDeleted:
+				IList sourceList = (IList)GetDataSourceList();
 				foreach (Node node in Root.AllNodes) { // the item is gone from the list: its node's bound object is the one the list no longer holds
-					if (node is BindableNode boundNode && boundNode.BoundObject != null && !((IList)GetDataSourceList()).Contains(boundNode.BoundObject)) {
+					if (node is BindableNode boundNode && boundNode.BoundObject != null && !sourceList.Contains(boundNode.BoundObject)) {
 						DataBinding.changeCounter++;
 						boundNode.Detach();
 						DataBinding.changeCounter--;
