@@ -100,11 +100,12 @@ namespace QuataVik.FlexibleTreeView.Tests
 		{
 			ContextMenuStrip menu = RightClick(tree, point);
 			Exception error = null;
+			Form form = null;
 			EventHandler idle = null;
 			idle = (sender, e) =>
 			{
 				Application.Idle -= idle;
-				Form form = Application.OpenForms.OfType<SummaryEditorForm>().Single();
+				form = Application.OpenForms.OfType<SummaryEditorForm>().Single();
 				try
 				{
 					work(form);
@@ -119,6 +120,7 @@ namespace QuataVik.FlexibleTreeView.Tests
 			MenuItem(menu, "Summary Editor...").PerformClick();
 			menu.Close();
 			if (error != null) throw new Exception("in the summary editor", error);
+			Assert.True(form.IsDisposed, "the closed summary editor is disposed");
 		}
 
 		private static string ListedItems(Form form)

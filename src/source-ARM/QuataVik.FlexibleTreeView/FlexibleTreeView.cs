@@ -517,8 +517,8 @@ namespace QuataVik.FlexibleTreeView
         private void ShowSummaryEditorClicked(object sender, System.EventArgs e)
         {
             IndexedMenuItem menuItem = (IndexedMenuItem)sender;
-            SummaryEditorForm formEditor = new SummaryEditorForm(this, (HitTestResult)menuItem.Tag);
-            formEditor.ShowDialog();
+            using (SummaryEditorForm formEditor = new SummaryEditorForm(this, (HitTestResult)menuItem.Tag))
+                formEditor.ShowDialog();
         }
 
         private void HandleThemeCommand(ColorCollection sender, int index)
