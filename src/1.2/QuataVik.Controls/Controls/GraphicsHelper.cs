@@ -125,6 +125,8 @@ namespace QuataVik.Utils
             if (image != null)
             {
                 pContext.Graphics.DrawImage(image, rect);
+                if (!ReferenceEquals(image, pImage))
+                    image.Dispose();
             }
         }
 
@@ -134,6 +136,8 @@ namespace QuataVik.Utils
             if (image != null)
             {
                 pContext.Graphics.DrawImage(image, pLeft, pTop, pWidth, pHeight);
+                if (!ReferenceEquals(image, pImage))
+                    image.Dispose();
             }
         }   
 
