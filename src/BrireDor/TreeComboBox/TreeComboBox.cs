@@ -28,7 +28,7 @@ namespace QuataVik.Controls.TreeComboBox
         public TreeComboBox()
         {
             this.DropDownHeight = 1;
-            this.DropDownStyle = ComboBoxStyle.DropDownList;
+            base.DropDownStyle = ComboBoxStyle.DropDownList;
             this.dropdown = new DropDown();
         }
         /// <summary>
