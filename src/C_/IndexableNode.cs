@@ -23,7 +23,7 @@ namespace QuataVik.FlexibleTreeView.Nodes
 
 		public override int GetHashCode()
 		{
-			return base.GetHashCode() ^ Id.GetHashCode();
+			return Id.GetHashCode();
 		}
 	}
 }
