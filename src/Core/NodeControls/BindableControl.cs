@@ -143,7 +143,7 @@ namespace QuataVik.FlexibleTreeView.NodeControls
         protected internal virtual object ConvertSetValue(string propertyName, Type targetType, object value)
         {
             if (value == null) return null;
-            return Convert.ChangeType(value, targetType);
+            return Convert.ChangeType(value, Nullable.GetUnderlyingType(targetType) ?? targetType);
         }
 
         protected virtual object GetValueCore(Node node, string fieldName)
@@ -294,9 +294,10 @@ namespace QuataVik.FlexibleTreeView.NodeControls
             try
             {
                 if (TrySetBoundValue(node, fieldName, value)) return;
-                if (_SetFieldValue(node, fieldName, value)) return;
+                var target = node is BindableNode bindableNode && bindableNode.BoundObject != null ? (object)bindableNode.BoundObject : node;
+                if (ReferenceEquals(target, node) && _SetFieldValue(node, fieldName, value)) return;
 
-                var member = ReflectionAccessor.FindMemberChecked(node, fieldName, ReflectionAccessor.AllReadFlags, true);
+                var member = ReflectionAccessor.FindMemberChecked(target, fieldName, ReflectionAccessor.AllReadFlags, true);
                 if (member is PropertyInfo propertyInfo)
                 {
                     if (propertyInfo.CanWrite)
@@ -304,7 +305,7 @@ namespace QuataVik.FlexibleTreeView.NodeControls
                         var propertyType = propertyInfo.PropertyType;
                         if (propertyType.IsPrimitive || ReflectionAccessor.IsNullableType(propertyType))
                             value = ConvertSetValue(fieldName, propertyType, value);
-                        propertyInfo.SetValue(node, value, null);
+                        propertyInfo.SetValue(target, value, null);
                         return;
                     }
                 }
@@ -312,7 +313,7 @@ namespace QuataVik.FlexibleTreeView.NodeControls
                 {
                     if (fieldInfo.FieldType.IsPrimitive || ReflectionAccessor.IsNullableType(fieldInfo.FieldType))
                         value = ConvertSetValue(fieldName, fieldInfo.FieldType, value);
-                    fieldInfo.SetValue(node, value);
+                    fieldInfo.SetValue(target, value);
                     return;
                 }
             }
