@@ -233,19 +233,19 @@ namespace QuataVik.FlexibleTreeView
                                 iPos = rclItem.X - 1;
                             }
                         }
-                        rclItem.Intersect(rclBounds);
-                        if (rclItem.Width == 0 || rclItem.Height == 0)
+                        Rectangle rclPart = Rectangle.Intersect(rclItem, rclBounds);
+                        if (rclPart.Width == 0 || rclPart.Height == 0)
                         {
                             break;
                         }
-                        resItem.yt = rclItem;
-                        rclItem.Intersect(rclClip);
-                        if (rclItem.Width == 0 || rclItem.Height == 0)
+                        resItem.yt = rclPart;
+                        rclPart.Intersect(rclClip);
+                        if (rclPart.Width == 0 || rclPart.Height == 0)
                         {
                             continue;
                         }
                         resItem.ys = item;
-                        resItem.yu = rclItem;
+                        resItem.yu = rclPart;
                         yield return resItem;
                     }
                 }
@@ -287,11 +287,11 @@ namespace QuataVik.FlexibleTreeView
                     ri.Height -= 2;
                 }
                 Rectangle intersection = Rectangle.Intersect(ri, rclBelow);
+                y0 += kvp.Value - 1;
                 if (intersection.Width <= 0 || intersection.Height <= 0)
                 {
                     continue;
                 }
-                y0 += kvp.Value - 1;
                 atOrarArea.yh = kvp.Key;
                 atOrarArea.yi = ri;
                 atOrarArea.yj = intersection;
@@ -687,7 +687,7 @@ namespace QuataVik.FlexibleTreeView
                 }
 
                 // The spanning control cannot start after the end of its own column
-                TreeColumn tcCell = arv.Columns[iColumnIndex];
+                TreeColumn tcCell = ctcList[iColumnIndex];
                 int iDelta = rclSegmentIntersection.X - tcCell.cfn().RealEndPos;
                 if (iDelta > 0)
                 {
