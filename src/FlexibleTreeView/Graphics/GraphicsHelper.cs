@@ -148,6 +148,7 @@ namespace QuataVik.FlexibleTreeView
             if (bmp != null)
             {
                 context.Graphics.DrawImage(bmp, rect);
+                if (!ReferenceEquals(bmp, image)) bmp.Dispose();
             }
 		}
 
@@ -158,6 +159,7 @@ namespace QuataVik.FlexibleTreeView
             if (bmp != null)
             {
                 context.Graphics.DrawImage(bmp, x, y, width, height);
+                if (!ReferenceEquals(bmp, image)) bmp.Dispose();
             }
         }
 		#endregion
