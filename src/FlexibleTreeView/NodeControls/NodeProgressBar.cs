@@ -202,10 +202,10 @@ namespace QuataVik.FlexibleTreeView.NodeControls
 				return eCompareResult.Equal;
 			}
 			float result = this.GetMaxValue(node1) - this.GetMinValue(node1);
-			float values1 = (result != 0F) ? (this.GetCurrentValue(node1) / result) : 0F;
+			float values1 = (result != 0F) ? ((this.GetCurrentValue(node1) - this.GetMinValue(node1)) / result) : 0F;
 
 			result = this.GetMaxValue(node2) - this.GetMinValue(node2);
-			float values2 = (result != 0F) ? (this.GetCurrentValue(node2) / result) : 0F;
+			float values2 = (result != 0F) ? ((this.GetCurrentValue(node2) - this.GetMinValue(node2)) / result) : 0F;
 
 			if (values1 == values2)
 			{
