@@ -109,13 +109,17 @@ namespace QuataVik.FlexibleTreeView.Data
             }
 
             this.GetBindingProvider().IgnoreValueUpdate++;
-
+            try
+            {
             if (!HasConvertedValue_RevertType(ref pValue, pObjInst, prop.Name, prop.PropertyType))
                 pValue = ConvertToPropertyType(prop.PropertyType, pValue);
 
             prop.SetValue(pObjInst, pValue);
-
+            }
+            finally
+            {
             this.GetBindingProvider().IgnoreValueUpdate--;
+            }
         }
 
         internal virtual object ConvertToPropertyType(Type pPropType, object pValue)
