@@ -135,7 +135,8 @@ namespace QuataVik.FlexibleTreeView
 			}
 			foreach (object item in lDropDownItems)
 				lRetVal.AddItem(item);
-			lRetVal.SelectedIndex = (int)EditorOldValue;
+			object lOldValue = EditorOldValue;
+			lRetVal.SelectedIndex = lOldValue != null ? (int)lOldValue : -1;
 			lWidth = pContext.Bounds.Width + GetEditorGapWidth(pFont);
 			lRetVal.GetPreferredWidth(ref lWidth);
 			ValidateEditorWidth(ref lWidth);
