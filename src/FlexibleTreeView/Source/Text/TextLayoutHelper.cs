@@ -38,8 +38,11 @@ namespace QuataVik.FlexibleTreeView.Text
          lock (sizeCache)
          {
             sizeCache.Clear();
-            italicOverhangs.Clear();
             textIds.Clear();
+         }
+         lock (italicOverhangs)
+         {
+            italicOverhangs.Clear();
          }
       }
 
@@ -407,9 +410,10 @@ namespace QuataVik.FlexibleTreeView.Text
             }
             if (lineWidth > 0)
             {
-               rect = Rectangle.Intersect(new Rectangle(GetAlignedX(alignment, context, lineWidth), lineTop, lineWidth, lineHeight), bounds);
+               rect = new Rectangle(GetAlignedX(alignment, context, lineWidth), lineTop, lineWidth, lineHeight);
                if (clip)
                {
+                  rect.Intersect(bounds);
                   clipped = rect.Height <= 0;
                   if (!clipped)
                   {
