@@ -477,6 +477,7 @@ namespace QuataVik.FlexibleTreeView.Summaries.Items
 
         protected void OnItemChanged()
         {
+            this._ItemChanged?.Invoke(this);
             this.Treeview?.FullRepaint();
         }
 
@@ -742,7 +743,7 @@ namespace QuataVik.FlexibleTreeView.Summaries.Items
 
             // 2. MEMBERS
             current.Alignment = this.Alignment;
-            current.BackgroundColor = this.BackgroundColor;
+            current.BackgroundColor = this.BackgroundColor?.Clone();
             current.BorderColor = this.BorderColor;
             current.Column = this.Column;
             current._DisplayFormat = this.DisplayFormat.Clone();
