@@ -72,7 +72,10 @@ namespace QuataVik.FlexibleTreeView
 			lock (sTextMeasures)
 			{
 				sTextMeasures.Clear();
-				sItalicDict.Clear();
+				lock (sItalicDict)
+				{
+					sItalicDict.Clear();
+				}
 				sTextMeasuresNames.Clear();
 			}
 		}
