@@ -43,7 +43,7 @@ internal sealed class BooleanValueNode : ValueBase {
 				Flag(Convert.ToBoolean(((UInt16Value)other).GetValue()));
 				break;
 			case 0:
-				Flag(Convert.ToBoolean((object)((IntPtrValue)other).GetHandle()));
+				Flag(((IntPtrValue)other).GetHandle() != IntPtr.Zero);
 				break;
 			case 20:
 				Flag(Convert.ToBoolean((object)((NativeIntHolder)other).Value));
