@@ -213,6 +213,8 @@ namespace QuataVik.FlexibleTreeView
         // Поиск контрола с максимальной высотой
         NodeControls.NodeControl nodeControl = null;
         Size nodeSize = Size.Empty;
+        Size maxSize = Size.Empty;
+        Rectangle maxBounds = bounds;
         int maxHeight = 0;
         for (int i = 0; i < nodeControls.Count; i++)
         {
@@ -224,6 +226,8 @@ namespace QuataVik.FlexibleTreeView
           {
             maxHeight = nodeSize.Height;
             nodeControl = item;
+            maxSize = nodeSize;
+            maxBounds = bounds;
           }
 
           bounds.X += width;
@@ -232,8 +236,8 @@ namespace QuataVik.FlexibleTreeView
 
         if (nodeControl != null)
         {
-          bounds.Height = maxHeight;
-          return new NodeControls.NodeControlData(nodeControl, nodeSize, bounds);
+          maxBounds.Height = maxHeight;
+          return new NodeControls.NodeControlData(nodeControl, maxSize, maxBounds);
         }
 
         return null;
@@ -421,19 +425,20 @@ namespace QuataVik.FlexibleTreeView
 
               #region Проверяем видимость итогового значения
 
-              itemBounds.Intersect(rowBounds);
-              if (itemBounds.Width == 0 || itemBounds.Height == 0) //  Видимости нет
+              Rectangle clippedBounds = itemBounds;
+              clippedBounds.Intersect(rowBounds);
+              if (clippedBounds.Width == 0 || clippedBounds.Height == 0) //  Видимости нет
                 break;
 
               SummaryEntry entry = default(SummaryEntry);
-              entry.itemBounds = itemBounds;
+              entry.itemBounds = clippedBounds;
 
-              itemBounds.Intersect(visibleBounds);
-              if (itemBounds.Width == 0 || itemBounds.Height == 0)  // Данной строки итогового значения не видно
+              clippedBounds.Intersect(visibleBounds);
+              if (clippedBounds.Width == 0 || clippedBounds.Height == 0)  // Данной строки итогового значения не видно
                 continue;
 
               entry.item = item;
-              entry.contentBounds = itemBounds;
+              entry.contentBounds = clippedBounds;
 
               current = entry;
               state = 1;
