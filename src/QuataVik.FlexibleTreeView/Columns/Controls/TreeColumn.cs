@@ -809,6 +809,8 @@ namespace QuataVik.FlexibleTreeView.Columns
         }
       }
 
+      int sortMarkX = context.Bounds.Right;
+
       if (Image != null && context.Bounds.Width > 0)
       {
         // draw image and restrict bounds
@@ -824,7 +826,7 @@ namespace QuataVik.FlexibleTreeView.Columns
       if (columnContext.ShowSortMark && SortOrder != SortOrder.None)
       {
         // draw sort mark
-        context.Bounds.Offset(context.Bounds.Width, (context.Treeview.GetColumnHeaderSpace() - headerSortMarkSize.Height) / 2);
+        context.Bounds.Offset(sortMarkX - context.Bounds.X, (context.Treeview.GetColumnHeaderSpace() - headerSortMarkSize.Height) / 2);
         context.Bounds.Size = headerSortMarkSize;
         context.Treeview.ThemeManager.DrawVisualElement(null, headerSortMarkVisual, context, ref context.Bounds);
       }
