@@ -167,7 +167,7 @@ internal static partial class ReflectionAccessor
         ReflectionAccessor.CheckArguments(cause, memberName);
 
         // Create a key for the cache
-        string dictionaryIndex = cause.GetType().ToString() + "|" + memberName;
+        string dictionaryIndex = cause.GetType().ToString() + "|" + memberName + "|" + flags;
 
         // Attempt to get a function from the dictionary
 
@@ -248,7 +248,7 @@ internal static partial class ReflectionAccessor
     {
         CheckArguments(cause, methodName);
 
-        string dictionaryIndex = cause.GetType().ToString() + "|" + methodName;
+        string dictionaryIndex = cause.GetType().ToString() + "|" + methodName + "|" + flags;
 
         MemberInfo methodInfo;
         if (methodInfoDictionary.TryGetValue(dictionaryIndex, out methodInfo) == false)
