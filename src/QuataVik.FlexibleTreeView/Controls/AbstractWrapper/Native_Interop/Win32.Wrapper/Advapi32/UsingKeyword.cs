@@ -4,6 +4,6 @@ internal static class EnumExtensions
 {
     public static bool Contains<T>(this IBitFlags enumsStatus, T value) where T : Enum
     {
-        return enumsStatus[(ulong)(object)value];
+        return enumsStatus[Convert.ToUInt64(value)];
     }
 }
