@@ -435,6 +435,8 @@ namespace QuataVik.FlexibleTreeView
 			switch (msg.Msg)
 			{
 				case WmNcCalcSize:
+					if (msg.WParam == IntPtr.Zero)
+						break;
 					var clientArea = (MessageHelper.NcCalcSizeParams)msg.GetLParam(typeof(MessageHelper.NcCalcSizeParams));
 					if ((Border & eBorder.Left) != 0)
 						clientArea.client.X++;
