@@ -221,6 +221,17 @@ namespace QuataVik.FlexibleTreeView.NodeControls
 		}
 
 
+		protected override string GetValueAsString(Node node, DisplayFormat displayFormat, string fieldName)
+		{
+			if (_enumType == null)
+				return base.GetValueAsString(node, displayFormat, fieldName);
+
+			int index = GetValueByIndex(GetValue<int>(node, fieldName));
+			if ((index >= 0) && (index < DropDownItems.Count))
+				return FormatValue(node, displayFormat, fieldName, DropDownItems[index]);
+			return String.Empty;
+		}
+
 		private int GetValueByIndex(int n)
 		{
 			CheckEnumType();
