@@ -538,7 +538,7 @@ namespace QuataVik.FlexibleTreeView
 			}
 			else
 			{
-				return eCompareResult.Higher;
+				return (eCompareResult)(-pNode2.Text.CompareTo(pNode1.Text));
 			}
 		}
 
