@@ -69,7 +69,7 @@ namespace QuataVik.FlexibleTreeView.Nodes {
 			}
 			if (shifts != null) {
 				foreach (var kvp in shifts) {
-					rows[kvp.Key] = kvp.Value + 1;
+					rows[kvp.Key] = kvp.Value - 1;
 				}
 			}
 		}
