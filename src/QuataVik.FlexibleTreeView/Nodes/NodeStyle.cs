@@ -110,9 +110,9 @@ namespace QuataVik.FlexibleTreeView.Nodes {
 		[SuppressMessage("Style", "IDE1006:Stili di denominazione", Justification = "<In sospeso>")]
 		[System.ComponentModel.Editor("QuataVik.FlexibleTreeView.Design.Editors.ColorGradientEditor, QuataVik.FlexibleTreeView.Design, Version=6.1.0.0, Culture=neutral, PublicKeyToken=a0f39221011ef811", typeof(System.Drawing.Design.UITypeEditor))]
 		public ColorGradient BgndDisabledInactiveColor {
-			get => gradients.Lookup(eColorGradient.HotNodeBkgnd, true, false);
+			get => gradients.Lookup(eColorGradient.NodeBkgndDisabledInactive, true, false);
 			set {
-				gradients.AssignGradient(eColorGradient.HotNodeBkgnd, value, true);
+				gradients.AssignGradient(eColorGradient.NodeBkgndDisabledInactive, value, true);
 				NotifyChanged(eNodeChangeType.Look);
 			}
 		}
