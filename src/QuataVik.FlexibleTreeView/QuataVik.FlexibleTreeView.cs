@@ -321,7 +321,7 @@ namespace QuataVik.FlexibleTreeView
 		{
 			set
 			{
-				if (FocusedNode == value) return;
+				if (value != null && FocusedNode == value) return;
 				if (value != null)
 				{
 					if (ValidateSelectionChange(value, NodeRef.Select))
