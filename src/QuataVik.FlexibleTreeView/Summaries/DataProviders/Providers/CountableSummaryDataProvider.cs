@@ -50,13 +50,12 @@ namespace QuataVik.FlexibleTreeView.Summaries.DataProviders.Providers
     {
       if (summary.Treeview != null && summary.Treeview.IsNodeControlVisible(node, control))
       {
-        ++valuesCount;
-
         var value = control.GetValue(node);
 
         try
         {
           ProcessValue(value);
+          if (value != null) ++valuesCount;
         }
         catch { }
       }
