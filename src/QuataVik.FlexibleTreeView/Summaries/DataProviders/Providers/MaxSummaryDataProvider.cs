@@ -13,16 +13,23 @@ namespace QuataVik.FlexibleTreeView.Summaries.DataProviders.Providers
 
     public override eSummaryOperation Operation => eSummaryOperation.Max;
 		
+    private bool hasValue;
+
     protected override void StartCount()
     {
-      Value = decimal.MinValue;
+      Value = 0m;
+      hasValue = false;
     }
     protected override void ProcessValue(object value)
     {
 			if (value != null)
 			{
 				decimal currentValue = Convert.ToDecimal(value);
-				if (currentValue > Value) Value = currentValue;
+				if (!hasValue || currentValue > Value)
+				{
+					Value = currentValue;
+					hasValue = true;
+				}
 			}
     }
   }
