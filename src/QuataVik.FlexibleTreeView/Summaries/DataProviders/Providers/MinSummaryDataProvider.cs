@@ -13,16 +13,20 @@ namespace QuataVik.FlexibleTreeView.Summaries.DataProviders.Providers
 
     public override eSummaryOperation Operation => eSummaryOperation.Min;
 		
+    private bool hasValue;
+
     protected override void StartCount()
     {
-      Value = decimal.MaxValue;
+      hasValue = false;
+      Value = 0;
     }
     protected override void ProcessValue(object value)
     {
 			if (value != null)
 			{
 				decimal currentValue = Convert.ToDecimal(value);
-				if (currentValue < Value) Value = currentValue;
+				if (!hasValue || currentValue < Value) Value = currentValue;
+				hasValue = true;
 			}
     }
   }
