@@ -455,6 +455,9 @@ namespace QuataVik.FlexibleTreeView.Summary
 		{
 			if (Treeview != null)
 				Treeview.FullRepaint();
+			Action<SummaryItem> handler = ItemChanged;
+			if (handler != null)
+				handler(this);
 		}
 
 		private static void CheckContexts(Node pNode, DrawContext pContext)
