@@ -612,8 +612,9 @@ namespace QuataVik.FlexibleTreeView
 							continue;
 						}
 					}
-					selectionChanged = TrySelectRow(node, j);
-					if (selectionMode == eNodeSelectionMode.Single & selectionChanged)
+					bool rowSelected = TrySelectRow(node, j);
+					selectionChanged |= rowSelected;
+					if (selectionMode == eNodeSelectionMode.Single & rowSelected)
 					{
 						break;
 					}
