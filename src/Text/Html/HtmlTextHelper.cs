@@ -220,7 +220,7 @@ namespace QuataVik.FlexibleTreeView.Text.Html
                 yield break;
 
             var clip = context.Bounds.Bottom;
-            var dictionary = new Dictionary<int, List<HtmlTextTag>>();
+            var dictionary = new Dictionary<Point, List<HtmlTextTag>>();
             var list2 = new List<HtmlTextTag>(10);
             var y = context.Bounds.Top;
             var lineHeight = 0;
@@ -281,7 +281,7 @@ namespace QuataVik.FlexibleTreeView.Text.Html
                                     var fits = size.Width <= width;
                                     if (xOff > 0)
                                     {
-                                        dictionary.Add(xOff << 16 | y, list2);
+                                        dictionary.Add(new Point(xOff, y), list2);
                                         list2 = new List<HtmlTextTag>(10);
                                         y += lineHeight;
                                         if (clipByBounds && y > clip)
@@ -296,7 +296,7 @@ namespace QuataVik.FlexibleTreeView.Text.Html
                                     }
 
                                     list2.Add(htmlTextTag);
-                                    dictionary.Add(htmlTextTag.Bounds.Width << 16 | y, list2);
+                                    dictionary.Add(new Point(htmlTextTag.Bounds.Width, y), list2);
                                     list2 = new List<HtmlTextTag>(10);
                                     y += size.Height;
                                     if (clipByBounds && y > clip)
@@ -351,7 +351,7 @@ namespace QuataVik.FlexibleTreeView.Text.Html
                                             wordTag.Text = text;
                                             if (xOff > 0)
                                             {
-                                                dictionary.Add(xOff << 16 | y, list2);
+                                                dictionary.Add(new Point(xOff, y), list2);
                                                 list2 = new List<HtmlTextTag>(10);
                                                 xOff = 0;
                                                 y += lineHeight;
@@ -377,7 +377,7 @@ namespace QuataVik.FlexibleTreeView.Text.Html
                                             else
                                             {
                                                 list2.Add(wordTag);
-                                                dictionary.Add(wordTag.Bounds.Width << 16 | y, list2);
+                                                dictionary.Add(new Point(wordTag.Bounds.Width, y), list2);
                                                 list2 = new List<HtmlTextTag>(10);
                                                 y += size.Height;
                                                 if (clipByBounds && y > clip)
@@ -410,7 +410,7 @@ namespace QuataVik.FlexibleTreeView.Text.Html
                     {
                         if (xOff > 0)
                         {
-                            dictionary.Add(xOff << 16 | y, list2);
+                            dictionary.Add(new Point(xOff, y), list2);
                             list2 = new List<HtmlTextTag>(10);
                             xOff = 0;
                         }
@@ -428,7 +428,7 @@ namespace QuataVik.FlexibleTreeView.Text.Html
                 }
 
                 if (list2.Count > 0)
-                    dictionary.Add(xOff << 16 | y, list2);
+                    dictionary.Add(new Point(xOff, y), list2);
 
                 if (dictionary.Count <= 0)
                     yield break;
@@ -454,13 +454,13 @@ namespace QuataVik.FlexibleTreeView.Text.Html
                 var mouseInTagId = -1;
                 foreach (var keyValuePair in dictionary)
                 {
-                    var value = TextLayoutHelper.GetAlignedX(align, context, keyValuePair.Key >> 16);
+                    var value = TextLayoutHelper.GetAlignedX(align, context, keyValuePair.Key.X);
                     list2 = keyValuePair.Value;
                     var count = list2.Count;
                     for (var j = 0; j < count; j++)
                     {
                         var htmlTextTag = list2[j];
-                        htmlTextTag.Bounds.Y = keyValuePair.Key & 65535;
+                        htmlTextTag.Bounds.Y = keyValuePair.Key.Y;
                         htmlTextTag.Bounds.X = value;
                         value += htmlTextTag.Bounds.Width;
                         if (clipByBounds)
