@@ -600,7 +600,7 @@ namespace QuataVik.FlexibleTreeView
             {
                 if (!node.HasChildren)
                 {
-                    node.SetCheckStateInternal(eCheckState.Unchecked);
+                    node = node.Parent;
                 }
             }
             else
