@@ -77,15 +77,15 @@ namespace QuataVik.FlexibleTreeView.NodeControls
             if (item.Treeview != Treeview)
             {
                 NodePlusMinus plusMinus;
+                if ((plusMinus = item as NodePlusMinus) != null && GetPlusMinus() != null)
+                    throw new InvalidOperationException(ResourceStrings.Get(-552951500));
                 NodeControlCollection itemLastCollection = item.Treeview?.NodeControls;
                 if (itemLastCollection != null)
                     itemLastCollection.Remove(item);
 
                 base.InsertItem(index, item);
-                if ((plusMinus = item as NodePlusMinus) != null)
+                if (plusMinus != null)
                 {
-                    if (GetPlusMinus() != null)
-                        throw new InvalidOperationException(ResourceStrings.Get(-552951500));
                     SetPlusMinus(plusMinus);
                 }
 
