@@ -85,13 +85,13 @@ namespace QuataVik.FlexibleTreeView
             lines = new Dictionary<int, List<HtmlTextTag>>();
             wordList = new List<HtmlTextTag>(10);
 
-            clientTop = context.Bounds.Top;
+            clientTop = 0;
 
             index = tagList.Count - 1;
             if (index < 0)
                 yield break;
 
-            contextBottom = context.Bounds.Bottom;
+            contextBottom = contextHeight;
 
             lineHeight = 0;
             lineWidth = 0;
@@ -417,7 +417,7 @@ namespace QuataVik.FlexibleTreeView
                     for (int j = 0; j < count1; j++)
                     {
                         currentTag = wordList[j];
-                        currentTag.Bounds.Y = k & 0xffff;
+                        currentTag.Bounds.Y = (k & 0xffff) + context.Bounds.Top;
                         currentTag.Bounds.X = currentLeft;
                         currentLeft += currentTag.Bounds.Width;
                         if (clipByBounds)
@@ -693,7 +693,7 @@ namespace QuataVik.FlexibleTreeView
                 if (bgcolor != System.Drawing.Color.Empty)
                     tag.BackgroundColor = bgcolor;
 
-                if (string.Compare(node.Name, "text", StringComparison.InvariantCultureIgnoreCase) == 0)
+                if (string.Compare(node.Name, "#text", StringComparison.InvariantCultureIgnoreCase) == 0)
                 {
                     tag.Text = node.Value;
                     tag.Index = HtmlTextTag.IndexPart++;
@@ -831,6 +831,7 @@ namespace QuataVik.FlexibleTreeView
             }
 
             pText = pText
+                .Replace("&", "&amp;")
                 .Replace("\r\n", "&lt;br/&gt;")
                 .Replace("\n", "&lt;br/&gt;")
                 .Replace("\r", string.Empty);
@@ -865,7 +866,7 @@ namespace QuataVik.FlexibleTreeView
         {
             try
             {
-                _SerializeToXmlDoc(TextToHtml(pHtmlText));
+                _SerializeToXmlDoc(pHtmlText);
                 return null;
             }
             catch (Exception ex)
