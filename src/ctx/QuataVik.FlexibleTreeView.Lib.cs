@@ -1105,7 +1105,7 @@ internal readonly struct TextRenderingScope : IDisposable
             else
             {
                 ownsGraphics = false;
-                graphics = null;
+                graphics = target;
                 previousHint = TextRenderingHint.SystemDefault;
             }
         }
