@@ -36,7 +36,9 @@ namespace QuataVik.FlexibleTreeView
 		private static void ClearCaches(object state)
 		{
 			lock (textSizeCache)
-				{ textSizeCache.Clear(); italicOverhangCache.Clear(); textIds.Clear(); }
+				{ textSizeCache.Clear(); textIds.Clear(); }
+			lock (italicOverhangCache)
+				{ italicOverhangCache.Clear(); }
 		}
 		internal static int GetLineX(StringAlignment alignment, DrawContext context, int lineWidth)
 		{
@@ -307,10 +309,11 @@ namespace QuataVik.FlexibleTreeView
 				if (lineWidth > 0)
 				{
 					lastLineX = GetLineX(alignment, context, lineWidth);
-					lineRect = Rectangle.Intersect(new Rectangle(lastLineX, top, lineWidth, lineHeight), bounds);
+					lineRect = new Rectangle(lastLineX, top, lineWidth, lineHeight);
 
 					if (clip)
 					{
+						lineRect.Intersect(bounds);
 						clipped = lineRect.Height <= 0;
 						if (!clipped) lineBounds.Add(lineRect);
 					}
