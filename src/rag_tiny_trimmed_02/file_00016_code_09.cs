@@ -54,8 +54,9 @@ internal static class TextHelper
         }
 
         //Calculates the drawn width and returns its value
-        bmpWidth = bmp.MeasureTransparentGap();
-        return bmpWidth;
+        int width = bmp.MeasureTransparentGap();
+        bmpWidth = width == 0 ? bmp.Width : width;
+        return width;
     }
 
     /// <summary>
