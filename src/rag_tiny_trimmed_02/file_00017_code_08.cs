@@ -21,7 +21,7 @@ internal static class RuntimeSupport
     {
         try
         {
-            visualStylesAvailable = Type.GetType("System.Windows.Forms.VisualStyles.VisualStyleRenderer") != null;
+            visualStylesAvailable = typeof(Form).Assembly.GetType("System.Windows.Forms.VisualStyles.VisualStyleRenderer") != null;
         }
         catch
         {
