@@ -1314,7 +1314,7 @@ namespace QuataVik.FlexibleTreeView.Nodes {
 		public T FindChildNodeByText<T>(string text) where T: Node { return FindChildNodeByText<T>(text, false); }
 
 		private static Regex GetRegExByMask(string mask) {
-			if(!string.IsNullOrEmpty(mask) && mask.StartsWith("*") && mask.EndsWith("*")) return new Regex(mask, RegexOptions.Multiline | RegexOptions.Compiled);
+			if(!string.IsNullOrEmpty(mask) && mask.StartsWith("*") && mask.EndsWith("*")) return new Regex("^" + Regex.Escape(mask).Replace("\\*", ".*").Replace("\\?", ".") + "$", RegexOptions.Multiline | RegexOptions.Compiled);
 			return null;
 		}
 
@@ -1344,7 +1344,7 @@ namespace QuataVik.FlexibleTreeView.Nodes {
 					else yield return node_t;
 				}
 
-				if(node.HasChildren && node as T != null) foreach(T nd in Node_FindChildNodesByText<T>(node, text, regex, ignoreCase)) yield return nd;
+				if(node.HasChildren) foreach(T nd in Node_FindChildNodesByText<T>(node, text, regex, ignoreCase)) yield return nd;
 			}
 		}
 
@@ -1359,15 +1359,13 @@ namespace QuataVik.FlexibleTreeView.Nodes {
 
 		private static IEnumerable<T> Node_FindChildNodesByTag<T>(Node parent, object tag, bool flag) where T: Node {
 			foreach(Node node in parent.Nodes) {
-				if(tag != null && !tag.Equals(node.Tag)) continue;
-
-				if(tag == null && node.Tag != null) continue;
+				bool matches = tag == null ? node.Tag == null : tag.Equals(node.Tag);
 
 				var node_t = node as T;
 
-				if(node_t != null) yield return node_t;
+				if(node_t != null && matches) yield return node_t;
 
-				if(node.HasChildren && node as T != null) foreach(T nd in Node_FindChildNodesByTag<T>(node, tag, flag)) yield return nd;
+				if(node.HasChildren) foreach(T nd in Node_FindChildNodesByTag<T>(node, tag, flag)) yield return nd;
 			}
 		}
 
@@ -1377,7 +1375,7 @@ namespace QuataVik.FlexibleTreeView.Nodes {
 
 				if(node_t != null && (filter == null || filter(node_t))) yield return node_t;
 
-				if(node.HasChildren && node as T != null) foreach(T nd in Node_FindChildNodes<T>(node, filter, flag)) yield return nd;
+				if(node.HasChildren) foreach(T nd in Node_FindChildNodes<T>(node, filter, flag)) yield return nd;
 			}
 		}
 		#endregion
