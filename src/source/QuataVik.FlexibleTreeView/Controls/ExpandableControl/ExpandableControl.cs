@@ -246,7 +246,7 @@ namespace QuataVik.FlexibleTreeView
 
 			if (vIsExpanded)
 			{
-				if (this.CustomAreaSize.Width == int.MinValue)
+				if (!vShowTitle || this.CustomAreaSize.Width == int.MinValue)
 					this.CustomAreaSize = this.MeasureCustomArea(pNode, pContext);
 
 				vSize.Height += this.CustomAreaSize.Height;
