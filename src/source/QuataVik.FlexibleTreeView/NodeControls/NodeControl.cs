@@ -636,7 +636,7 @@ namespace QuataVik.FlexibleTreeView.NodeControls
 			{
 				return (eCompareResult)node1.Text.CompareTo(node2.Text);
 			}
-			return eCompareResult.Higher;
+			return (eCompareResult)(-node2.Text.CompareTo(node1.Text));
 		}
 
 		protected virtual NodeControlStyle GetStyle()
