@@ -155,7 +155,7 @@ namespace QuataVik.FlexibleTreeView
 						}
 						if (!readSpan)
 						{
-							TreeColumn column = helper.owner.Columns[this.columnIndex];
+							TreeColumn column = this.columns[this.columnIndex];
 							int overflow = this.clipBounds.X - column.Bounds.RealEndPos;
 							if (overflow > 0)
 							{
@@ -491,9 +491,9 @@ namespace QuataVik.FlexibleTreeView
 							rectangle2.Height -= 2;
 						}
 						Rectangle rectangle3 = Rectangle.Intersect(rectangle2, this.clipArea);
+						this.currentY += keyValuePair.Value - 1;
 						if (rectangle3.Width > 0 && rectangle3.Height > 0)
 						{
-							this.currentY += keyValuePair.Value - 1;
 							NodeLayoutInfo info = new NodeLayoutInfo
 							{
 								Node = keyValuePair.Key,
