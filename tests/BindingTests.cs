@@ -123,6 +123,8 @@ namespace QuataVik.FlexibleTreeView.Tests
 				tree.DataBinding.BidirectionalMode = true;
 				tree.DataBinding.DataSource = table;
 				Node second = tree.Nodes[1];
+				table.Columns["Name"].AllowDBNull = false;
+				Assert.ThrowsAny<Exception>(() => tree.NodeControls.OfType<NodeTextBox>().Single().SetValue(second, null)); // the table refuses it
 
 				table.Rows.Add(5, 4, "Added");
 				Assert.Equal(5, ((BindableNode)second.Nodes[0]).Id);

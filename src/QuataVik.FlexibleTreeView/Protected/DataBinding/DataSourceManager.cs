@@ -64,10 +64,16 @@ namespace QuataVik.FlexibleTreeView.DataBinding
             if (value == null && contextObject is DataRowView)
                 value = DBNull.Value;
             GetBindingProvider().changeCounter++;
-            if (!FormatForDataSource(ref value, contextObject, item.Name, item.PropertyType))
-                value = ConvertValue(item.PropertyType, value);
-            item.SetValue(contextObject, value);
-            GetBindingProvider().changeCounter--;
+            try
+            {
+                if (!FormatForDataSource(ref value, contextObject, item.Name, item.PropertyType))
+                    value = ConvertValue(item.PropertyType, value);
+                item.SetValue(contextObject, value);
+            }
+            finally
+            {
+                GetBindingProvider().changeCounter--;
+            }
         }
         /// <summary>
         /// Casts the passed value to the specified type.
