@@ -25,6 +25,7 @@ namespace QuataVik.FlexibleTreeView.Tests
 		public DayOfWeek Day { get; set; }
 		public string Size { get; set; }
 		public decimal Amount { get; set; }
+		public int? Optional { get; set; }
 		public DateTime When { get; set; }
 	}
 
@@ -197,6 +198,8 @@ namespace QuataVik.FlexibleTreeView.Tests
 				KeyInto(editor, Keys.Enter);
 				Assert.Equal(DayOfWeek.Friday, node.Day);
 			}
+			// An enum whose values aren't their indexes shows the name of the value.
+			Assert.Equal("Write", new NodeComboBoxEnum(typeof(System.IO.FileAccess)) { DataFieldName = "Tag" }.GetValueAsString(new Node { Tag = System.IO.FileAccess.Write }));
 
 			var strings = new NodeComboBoxString { DataFieldName = "Size" };
 			strings.DropDownItems.Add("small");
@@ -234,6 +237,9 @@ namespace QuataVik.FlexibleTreeView.Tests
 				KeyInto(editor, Keys.Enter);
 				Assert.Equal(10m, node.Amount);
 			}
+			// A nullable field takes the value in its own type.
+			new NodeNumeric { DataFieldName = "Optional" }.SetValue(node, 3m);
+			Assert.Equal(3, node.Optional);
 		}
 
 		[Fact]

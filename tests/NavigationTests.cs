@@ -223,6 +223,9 @@ namespace QuataVik.FlexibleTreeView.Tests
 				Assert.Null(tree.FocusedNode);
 				tree.SelectAll();
 				Assert.Equal("Parent,Child1,Child2,Second", Names(tree.SelectedNodes));
+				tree.SelectedNode = null;
+				Assert.Empty(tree.SelectedNodes);
+				tree.SelectAll();
 				tree.SelectedNode = second;
 				Assert.Equal("Second", Names(tree.SelectedNodes));
 				Assert.Same(second, tree.FocusedNode);

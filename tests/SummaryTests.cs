@@ -168,6 +168,20 @@ namespace QuataVik.FlexibleTreeView.Tests
 					Rectangle cell = FooterCell(tree);
 					Assert.Contains(Enumerable.Range(cell.Left, cell.Width), x => Enumerable.Range(cell.Top, cell.Height).Any(y => before.GetPixel(x, y) != after.GetPixel(x, y)));
 				}
+
+				// A node without an amount takes no part: it doesn't lower the average, and alone it gives no minimum or maximum.
+				tree.Nodes.Add(new Node("none"));
+				item.Operation = eSummaryOperation.Average;
+				tree.Snapshot().Dispose();
+				Assert.Equal(":Average=11", values.Last());
+				tree.Nodes.Clear();
+				tree.Nodes.Add(new Node("none"));
+				foreach (var operation in new[] { eSummaryOperation.Max, eSummaryOperation.Min })
+				{
+					item.Operation = operation;
+					tree.Snapshot().Dispose();
+					Assert.Equal(":" + operation + "=0", values.Last());
+				}
 			}
 		}
 
