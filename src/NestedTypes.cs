@@ -47,7 +47,7 @@ namespace QuataVik.FlexibleTreeView
             return false;
 
           visibleOnly = (filterFlags & ColumnFilter.Visible) != 0;
-          if (visibleOnly && !treeView.IsSuspended())
+          if (visibleOnly && !treeView.HasNodeControls())
             return false;
 
           sortableOnly = (filterFlags & ColumnFilter.Sortable) != 0;
@@ -542,7 +542,7 @@ namespace QuataVik.FlexibleTreeView
 
             if (state == -1)
             {
-              if (!treeView.IsSuspended() || (treeView.Columns.Count != 0 && treeView.Columns.VisibleColumnsCount == 0))
+              if (!treeView.HasNodeControls() || (treeView.Columns.Count != 0 && treeView.Columns.VisibleColumnsCount == 0))
               {
                 succeeded = true;
                 return false;
@@ -550,7 +550,7 @@ namespace QuataVik.FlexibleTreeView
 
               controlBounds.X = cursor;
               IEnumerable<NodeControls.NodeControlData> layout;
-              if (!treeView.IsRecalculating())
+              if (!treeView.HasWrap())
               {
                 if (treeView.Columns.Count == 0)
                   layout = helper.CreateLayoutData(node, controlBounds, bounds, layoutContext);

@@ -107,13 +107,13 @@ namespace QuataVik.FlexibleTreeView
 
         bool ShouldPaintNodes()
         {
-            if (!IsSuspended())
+            if (!HasNodeControls())
                 return false;
 
-            if (IsLayoutInvalid())
+            if (HasVolatileSizeControl())
                 return true;
 
-            return IsNodeHoverEnabled();
+            return HasExclusiveVisibility();
         }
 
         public new bool IsDisposed
@@ -343,83 +343,83 @@ namespace QuataVik.FlexibleTreeView
         }
 
 
-        internal bool IsSuspended()
+        internal bool HasNodeControls()
         {
             return measureCache[1];
         }
-        void SetSuspended(bool value)
+        void SetHasNodeControls(bool value)
         {
             measureCache[1] = value;
         }
 
-        internal bool IsInitializing()
+        internal bool HasAutoSizeControl()
         {
             return measureCache[2];
         }
-        void SetInitializing(bool value)
+        void SetHasAutoSizeControl(bool value)
         {
             measureCache[2] = value;
         }
 
-        internal bool IsRecalculating()
+        internal bool HasWrap()
         {
             return measureCache[4];
         }
-        void SetRecalculating(bool value)
+        void SetHasWrap(bool value)
         {
             measureCache[4] = value;
         }
 
-        internal bool IsMouseCaptured()
+        internal bool UsesExpandControl()
         {
             return measureCache[8];
         }
-        void SetMouseCaptured(bool value)
+        void SetUsesExpandControl(bool value)
         {
             measureCache[8] = value;
         }
 
-        internal bool IsKeyboardActive()
+        internal bool HasFillControl()
         {
             return measureCache[16];
         }
-        void SetKeyboardActive(bool value)
+        void SetHasFillControl(bool value)
         {
             measureCache[16] = value;
         }
 
-        internal bool IsSortingEnabled()
+        internal bool UsesDynamicColumnSpan()
         {
             return measureCache[32];
         }
-        void SetSortingEnabled(bool value)
+        void SetUsesDynamicColumnSpan(bool value)
         {
             measureCache[32] = value;
         }
 
-        internal bool IsLayoutInvalid()
+        internal bool HasVolatileSizeControl()
         {
             return measureCache[64];
         }
-        void SetLayoutInvalid(bool value)
+        void SetHasVolatileSizeControl(bool value)
         {
             measureCache[64] = value;
         }
 
-        internal bool IsNodeHoverEnabled()
+        internal bool HasExclusiveVisibility()
         {
             return measureCache[128];
         }
-        void SetNodeHoverEnabled(bool value)
+        void SetHasExclusiveVisibility(bool value)
         {
             measureCache[128] = value;
         }
 
-        internal bool IsAutoScrolling()
+        internal bool HasExtendedColumnControls()
         {
             return measureCache[2048];
         }
-        void SetAutoScrolling(bool value)
+        void SetHasExtendedColumnControls(bool value)
         {
             measureCache[2048] = value;
         }

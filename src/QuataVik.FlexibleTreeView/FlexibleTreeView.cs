@@ -336,7 +336,7 @@ namespace QuataVik.FlexibleTreeView
 			}
 			if (Columns.Count == 0)
 			{
-				if (IsInitializing() || IsKeyboardActive())
+				if (HasAutoSizeControl() || HasFillControl())
 				{
 					MeasureNodeTree(null, true, true);
 				}
@@ -599,7 +599,7 @@ namespace QuataVik.FlexibleTreeView
 			else
 				EndEdit(false);
 			ApplyScrollXShift(HorzScrollBar.Value);
-			if (IsInitializing())
+			if (HasAutoSizeControl())
 			{
 				FullRepaint();
 				return;

@@ -304,7 +304,7 @@ namespace QuataVik.FlexibleTreeView
 				if (focusNode != null) RefreshNodeRow(focusNode, -1);
 				if (stateFlags[64ul] && focusNode != null)
 					CollapseFocusedOrAll();
-				if (Columns.Count == 0 && IsMouseCaptured() && MeasureNodeTree(null, false, false)) ScheduleViewUpdate();
+				if (Columns.Count == 0 && UsesExpandControl() && MeasureNodeTree(null, false, false)) ScheduleViewUpdate();
 				TreeEventHandler e = eventRegistry.bcs<TreeEventHandler>(EventKey.FocusChanged);
 				if (e != null && !HasStateFlag(UpdateFlags.SuppressEvents)) e(this);
 				if (focusNode == null || (focusNode.HasStyle() && focusNode.Style.Font != null)) AutoSizeVisibleColumns2();

@@ -60,7 +60,7 @@ internal sealed class VirtualizedLayout : RowBoundsCache
 
     protected override int CalculateNodeHeight(Node Reference, int Position, out Dictionary<Node, int> Summary)
     {
-        if (!GetTreeView().IsSuspended())
+        if (!GetTreeView().HasNodeControls())
         {
             Summary = null;
             return 0;

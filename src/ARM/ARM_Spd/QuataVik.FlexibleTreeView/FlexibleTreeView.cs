@@ -252,7 +252,7 @@ namespace QuataVik.FlexibleTreeView
 				}
 			}
 
-			if (IsAutoScrolling())
+			if (HasExtendedColumnControls())
 				DrawNodeControls(node, context);
 
 			//draw hot/selected rect

@@ -233,7 +233,7 @@ internal class RowBoundsCache : INodeMetrics
 	{
 		ArgumentChecks.RequireNotNull(node, "ошибка в коде");
 
-		if (!GetTreeView().IsSuspended())
+		if (!GetTreeView().HasNodeControls())
 		{
 			extraBottomBoundsSummary = null;
 			return 0;

@@ -951,15 +951,15 @@ namespace QuataVik.FlexibleTreeView
                     }
                 }
             }
-            SetSuspended(hasNodeControls);
-            SetInitializing(hasAutoSizeCtrl);
-            SetRecalculating(hasWrap);
-            SetSortingEnabled(useDynColSpan);
-            SetMouseCaptured(useExpandControl);
-            SetKeyboardActive(hasFillCtrl);
-            SetLayoutInvalid(hasVolatileSizeCtrl);
-            SetNodeHoverEnabled(hasExclusiveVisibility);
-            SetAutoScrolling(hasExtendedColControls);
+            SetHasNodeControls(hasNodeControls);
+            SetHasAutoSizeControl(hasAutoSizeCtrl);
+            SetHasWrap(hasWrap);
+            SetUsesDynamicColumnSpan(useDynColSpan);
+            SetUsesExpandControl(useExpandControl);
+            SetHasFillControl(hasFillCtrl);
+            SetHasVolatileSizeControl(hasVolatileSizeCtrl);
+            SetHasExclusiveVisibility(hasExclusiveVisibility);
+            SetHasExtendedColumnControls(hasExtendedColControls);
         }
 
         /// <summary>

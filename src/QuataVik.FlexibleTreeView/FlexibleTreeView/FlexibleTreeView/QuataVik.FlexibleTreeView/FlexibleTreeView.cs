@@ -41,7 +41,7 @@ namespace QuataVik.FlexibleTreeView
 							this.state = -1;
 							this.columnPosition = -1;
 							this.columnsWrapped = (this.drawOptions & ControlPartFilter.FirstVisibleNode) != 0;
-							if (helper.owner.IsSortingEnabled())
+							if (helper.owner.UsesDynamicColumnSpan())
 							{
 								bool useNodeSpans = helper.owner.stateFlags[1099511627776uL];
 								for (int i = 0; i < this.controls.Count; i++)
