@@ -295,7 +295,7 @@ namespace QuataVik.FlexibleTreeView
             {
                 pageIndex = value;
 
-                RaiseVertScrollPosChanged();
+                RaiseHorzScrollPosChanged();
 
                 ViewUpdate();
             }

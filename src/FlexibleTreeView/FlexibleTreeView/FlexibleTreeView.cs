@@ -179,7 +179,7 @@ namespace QuataVik.FlexibleTreeView
             add { eventRegistry.AddHandler(EventKey.HorzScrollPosChanged, value); }
             remove { eventRegistry.RemoveHandler(EventKey.HorzScrollPosChanged, value); }
         }
-        internal void RaiseVertScrollPosChanged()
+        internal void RaiseHorzScrollPosChanged()
         {
             TreeEventHandler horzScrollPosChanged = eventRegistry.ResolveHandler<TreeEventHandler>(EventKey.HorzScrollPosChanged);
 

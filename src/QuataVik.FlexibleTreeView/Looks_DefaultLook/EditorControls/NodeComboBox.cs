@@ -186,8 +186,8 @@ namespace QuataVik.FlexibleTreeView.NodeControls
 		{
 			get
 			{
-				int index = (int)base.EditorOldValue;
-				return GetValueByIndex(index);
+				int value = (int)base.EditorOldValue;
+				return GetIndexByValue(value);
 			}
 		}
 		protected override object EditorNewValue
@@ -197,11 +197,11 @@ namespace QuataVik.FlexibleTreeView.NodeControls
 				int index = (int)base.EditorNewValue;
 				if (index == -1)
 					return index;
-				return GetIndexByValue(index);
+				return GetValueByIndex(index);
 			}
 			set
 			{
-				base.EditorNewValue = GetValueByIndex((int)value);
+				base.EditorNewValue = GetIndexByValue((int)value);
 			}
 		}
 		#endregion
@@ -226,13 +226,13 @@ namespace QuataVik.FlexibleTreeView.NodeControls
 			if (_enumType == null)
 				return base.GetValueAsString(node, displayFormat, fieldName);
 
-			int index = GetValueByIndex(GetValue<int>(node, fieldName));
+			int index = GetIndexByValue(GetValue<int>(node, fieldName));
 			if ((index >= 0) && (index < DropDownItems.Count))
 				return FormatValue(node, displayFormat, fieldName, DropDownItems[index]);
 			return String.Empty;
 		}
 
-		private int GetValueByIndex(int n)
+		private int GetIndexByValue(int n)
 		{
 			CheckEnumType();
 
@@ -245,11 +245,11 @@ namespace QuataVik.FlexibleTreeView.NodeControls
 				throw new InvalidOperationException("EnumType must be assigned first.");
 		}
 
-		private int GetIndexByValue(int value)
+		private int GetValueByIndex(int index)
 		{
 			CheckEnumType();
 
-			return (int)_values.GetValue(value);
+			return (int)_values.GetValue(index);
 		}
 	}
 	public class NodeComboBoxString : NodeComboBox
