@@ -218,9 +218,9 @@ internal sealed class RangeSet
         {
             range = item;
 
-            if (range.att < min)
+            if (range.start < min)
             {
-                min = range.att;
+                min = range.start;
             }
         }
 
@@ -242,9 +242,9 @@ internal sealed class RangeSet
         {
             range = item;
 
-            if (range.atu > max)
+            if (range.end > max)
             {
-                max = range.atu;
+                max = range.end;
             }
         }
 
@@ -266,7 +266,7 @@ internal sealed class RangeSet
         {
             RowRange item = ranges[index];
             range = item;
-            total += range.atv();
+            total += range.RowCount();
         }
 
         return total;
@@ -305,7 +305,7 @@ internal sealed class RangeSet
             {
                 range = item;
 
-                if (range.atv(value))
+                if (range.Contains(value))
                 {
                     return true;
                 }
@@ -325,7 +325,7 @@ internal sealed class RangeSet
             {
                 range = item;
 
-                if (range.atv(other))
+                if (range.Contains(other))
                 {
                     return true;
                 }
@@ -355,7 +355,7 @@ internal sealed class RangeSet
         {
             range = item;
 
-            for (int value = range.att;  value <= range.atu; value++)
+            for (int value = range.start;  value <= range.end; value++)
             {
                 action(value);
             }
@@ -406,27 +406,27 @@ internal sealed class RangeSet
 
             range = item;
 
-            if (removed.atv(range))
+            if (removed.Contains(range))
             {
                 remove.Add(range);
             }
-            else if (range.att <= removed.att)
+            else if (range.start <= removed.start)
             {
-                if (range.atu >= removed.atu)
-                    replacement = new RowRange(range.att, range.atu - removed.atv());
-                else if (range.atu >= removed.att)
-                    replacement = new RowRange(range.att, removed.att - 1);
+                if (range.end >= removed.end)
+                    replacement = new RowRange(range.start, range.end - removed.RowCount());
+                else if (range.end >= removed.start)
+                    replacement = new RowRange(range.start, removed.start - 1);
             }
-            else if (range.att <= removed.atu)
+            else if (range.start <= removed.end)
             {
-                replacement = new RowRange(removed.att, range.atu - removed.atv());
+                replacement = new RowRange(removed.start, range.end - removed.RowCount());
             }
             else
             {
-                replacement = new RowRange(range.att - removed.atv(), range.atu - removed.atv());
+                replacement = new RowRange(range.start - removed.RowCount(), range.end - removed.RowCount());
             }
 
-            if (replacement.att >= 0)
+            if (replacement.start >= 0)
             {
                 remove.Add(range);
                 add.Add(replacement);
@@ -461,28 +461,28 @@ internal sealed class RangeSet
 
         foreach (RowRange range in ranges)
         {
-            replacement.atv(-1, -1);
+            replacement.Set(-1, -1);
 
-            if (range.att >= inserted.att)
+            if (range.start >= inserted.start)
             {
-                replacement.atv(range.att + inserted.atv(), range.atu + inserted.atv());
+                replacement.Set(range.start + inserted.RowCount(), range.end + inserted.RowCount());
             }
-            else if (range.atv(inserted.att))
+            else if (range.Contains(inserted.start))
             {
                 if (extend)
                 {
-                    replacement.atv(range.att, range.atu + inserted.atv());
+                    replacement.Set(range.start, range.end + inserted.RowCount());
                 }
                 else
                 {
-                    add.Add(new RowRange(range.att, inserted.att - 1));
-                    add.Add(new RowRange(inserted.atu + 1, range.atu + inserted.atv()));
+                    add.Add(new RowRange(range.start, inserted.start - 1));
+                    add.Add(new RowRange(inserted.end + 1, range.end + inserted.RowCount()));
 
                     remove.Add(position);
                 }
             }
 
-            if (replacement.att >= 0)
+            if (replacement.start >= 0)
             {
                 remove.Add(position);
                 add.Add(replacement);
@@ -510,18 +510,18 @@ internal sealed class RangeSet
         {
             range = item;
 
-            if (range.atv(value))
+            if (range.Contains(value))
             {
                 ranges.Remove(range);
 
-                if (value > range.att)
+                if (value > range.start)
                 {
-                    AddMerged(new RowRange(range.att, value - 1));
+                    AddMerged(new RowRange(range.start, value - 1));
                 }
 
-                if (value < range.atu)
+                if (value < range.end)
                 {
-                    AddMerged(new RowRange(value + 1, range.atu));
+                    AddMerged(new RowRange(value + 1, range.end));
                 }
 
                 MergeRanges();
@@ -584,9 +584,9 @@ internal sealed class RangeSet
                         {
                             other = ranges[inner];
                             
-                            if (current.atw(other))
+                            if (current.Touches(other))
                             {
-                                current.atx(other);
+                                current.Merge(other);
                                 ranges[inner] = current;
                                 ranges.RemoveAt(outer);
                                 merged = true;
@@ -657,16 +657,16 @@ internal sealed class RangeSet
         {
             RowRange range = ranges[index];
 
-            if (range.atu > value)
+            if (range.end > value)
             {
-                if (range.atv(next))
+                if (range.Contains(next))
                 {
                     return next;
                 }
 
-                if (range.att < min)
+                if (range.start < min)
                 {
-                    min = range.att;
+                    min = range.start;
                 }
             }
         }
@@ -691,16 +691,16 @@ internal sealed class RangeSet
         {
             RowRange range = ranges[index];
 
-            if (range.att < value)
+            if (range.start < value)
             {
-                if (range.atv(previous))
+                if (range.Contains(previous))
                 {
                     return previous;
                 }
 
-                if (range.atu > max)
+                if (range.end > max)
                 {
-                    max = range.atu;
+                    max = range.end;
                 }
             }
         }
@@ -712,10 +712,10 @@ internal sealed class RangeSet
 internal struct RowRange
 {
     [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-    public int att;
+    public int start;
 
     [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-    public int atu;
+    public int end;
 
     public RowRange (int value)
         : this(value, value)
@@ -724,57 +724,57 @@ internal struct RowRange
 
     public RowRange (int start, int end)
     {
-        att = start;
-        atu = end;
+        this.start = start;
+        this.end = end;
     }
 
     public int Start
     {
-        get { return att; }
-        set { att = value; }
+        get { return start; }
+        set { start = value; }
     }
 
     public int End
     {
-        get { return atu; }
-        set { atu = value; }
+        get { return end; }
+        set { end = value; }
     }
 
-    public int atv ()
+    public int RowCount ()
     {
-        return atu - att + 1;
+        return end - start + 1;
     }
 
     public int GetLength ()
     {
-        return atv();
+        return RowCount();
     }
 
-    public bool atv (int value)
+    public bool Contains (int value)
     {
-        return value >= att && value <= atu;
+        return value >= start && value <= end;
     }
 
-    public bool atv (RowRange other)
+    public bool Contains (RowRange other)
     {
-        return other.att >= att && other.atu <= atu;
+        return other.start >= start && other.end <= end;
     }
 
-    public void atv (int start, int end)
+    public void Set (int start, int end)
     {
-        att = start;
-        atu = end;
+        this.start = start;
+        this.end = end;
     }
 
-    public bool atw (RowRange other)
+    public bool Touches (RowRange other)
     {
-        return other.att <= atu + 1 && other.atu >= att - 1;
+        return other.start <= end + 1 && other.end >= start - 1;
     }
 
-    public void atx (RowRange other)
+    public void Merge (RowRange other)
     {
-        att = Math.Min(att, other.att);
-        atu = Math.Max(atu, other.atu);
+        start = Math.Min(start, other.start);
+        end = Math.Max(end, other.end);
     }
 }
 
