@@ -96,7 +96,7 @@ namespace QuataVik.FlexibleTreeView
 							if (this.clipBounds.Width <= 0)
 							{
 								this.clipBounds.Width = 0;
-								this.dut();
+								this.DisposeLeadingControlEnumerator();
 								this.columnEnumerator = null;
 							}
 							else
@@ -125,7 +125,7 @@ namespace QuataVik.FlexibleTreeView
 								this.state = 1;
 								return true;
 							}
-							this.dus();
+							this.DisposeControlEnumerator();
 							this.columnEnumerator = null;
 							return false;
 						}
@@ -137,7 +137,7 @@ namespace QuataVik.FlexibleTreeView
 								this.state = 3;
 								return true;
 							}
-							this.duu();
+							this.DisposeColumnControlEnumerator();
 							this.columnEnumerator = null;
 							return false;
 						}
@@ -150,7 +150,7 @@ namespace QuataVik.FlexibleTreeView
 								this.state = 2;
 								return true;
 							}
-							this.dut();
+							this.DisposeLeadingControlEnumerator();
 							this.columnEnumerator = null;
 						}
 						if (!readSpan)
@@ -174,7 +174,7 @@ namespace QuataVik.FlexibleTreeView
 									this.state = 4;
 									return true;
 								}
-								this.duv();
+								this.DisposeSpanControlEnumerator();
 								this.columnEnumerator = null;
 								readSpan = false;
 								if (this.columnIndex >= this.columns.Count)
@@ -224,7 +224,7 @@ namespace QuataVik.FlexibleTreeView
 									this.state = 3;
 									return true;
 								}
-								this.duu();
+								this.DisposeColumnControlEnumerator();
 								this.columnEnumerator = null;
 								return false;
 							}
@@ -349,7 +349,7 @@ namespace QuataVik.FlexibleTreeView
 							this.state = 1;
 							return true;
 						}
-						this.dvn();
+						this.DisposeRowEnumerator();
 						this.cellEnumerator = null;
 						return false;
 					}
@@ -363,7 +363,7 @@ namespace QuataVik.FlexibleTreeView
 								this.state = 2;
 								return true;
 							}
-							this.dvp();
+							this.DisposeColumnCellEnumerator();
 							this.cellEnumerator = null;
 							this.cellInfo.contentBounds = this.savedArea;
 							this.savedArea = default(Rectangle);
@@ -394,7 +394,7 @@ namespace QuataVik.FlexibleTreeView
 						this.state = -5;
 						readColumnCells = true;
 					}
-					this.dvo();
+					this.DisposeColumnEnumerator();
 					this.columnEnumerator = null;
 					this.visibleBounds = default(Rectangle);
 					this.columnBounds = default(Rectangle);
@@ -505,7 +505,7 @@ namespace QuataVik.FlexibleTreeView
 							return true;
 						}
 					}
-					this.dwe();
+					this.DisposeAreaEnumerator();
 					this.areaEnumerator = default(Dictionary<Node, int>.Enumerator);
 					return false;
 				}
@@ -540,20 +540,20 @@ namespace QuataVik.FlexibleTreeView
 				{
 				case -3:
 				case 1:
-					dvn();
+					DisposeRowEnumerator();
 					break;
 				case -4:
-					dvo();
+					DisposeColumnEnumerator();
 					break;
 				case -5:
 				case 2:
 					try
 					{
-						dvp();
+						DisposeColumnCellEnumerator();
 					}
 					finally
 					{
-						dvo();
+						DisposeColumnEnumerator();
 					}
 					break;
 				}
@@ -583,21 +583,21 @@ namespace QuataVik.FlexibleTreeView
 				return ((IEnumerable<SummaryEntry>)this).GetEnumerator();
 			}
 
-			private void dvn()
+			private void DisposeRowEnumerator()
 			{
 				state = -1;
 				if (cellEnumerator != null)
 					cellEnumerator.Dispose();
 			}
 
-			private void dvo()
+			private void DisposeColumnEnumerator()
 			{
 				state = -1;
 				if (columnEnumerator != null)
 					columnEnumerator.Dispose();
 			}
 
-			private void dvp()
+			private void DisposeColumnCellEnumerator()
 			{
 				state = -4;
 				if (cellEnumerator != null)
@@ -625,7 +625,7 @@ namespace QuataVik.FlexibleTreeView
 			void IDisposable.Dispose()
 			{
 				if (state == -3 || state == 1)
-					dwe();
+					DisposeAreaEnumerator();
 			}
 
 			IEnumerator<NodeLayoutInfo> IEnumerable<NodeLayoutInfo>.GetEnumerator()
@@ -650,7 +650,7 @@ namespace QuataVik.FlexibleTreeView
 				return ((IEnumerable<NodeLayoutInfo>)this).GetEnumerator();
 			}
 
-			private void dwe()
+			private void DisposeAreaEnumerator()
 			{
 				state = -1;
 				areaEnumerator.Dispose();

@@ -780,19 +780,19 @@ namespace QuataVik.FlexibleTreeView
                         {
                             case -3:
                             case 1:
-                                dus();
+                                DisposeControlEnumerator();
                                 break;
                             case -4:
                             case 2:
-                                dut();
+                                DisposeLeadingControlEnumerator();
                                 break;
                             case -5:
                             case 3:
-                                duu();
+                                DisposeColumnControlEnumerator();
                                 break;
                             case -6:
                             case 4:
-                                duv();
+                                DisposeSpanControlEnumerator();
                                 break;
                         }
                     }
@@ -824,28 +824,28 @@ namespace QuataVik.FlexibleTreeView
                         return ((IEnumerable<NodeControlData>)this).GetEnumerator();
                     }
 
-                    private void dus()
+                    private void DisposeControlEnumerator()
                     {
                         state = -1;
                         if (columnEnumerator != null)
                             columnEnumerator.Dispose();
                     }
 
-                    private void dut()
+                    private void DisposeLeadingControlEnumerator()
                     {
                         state = -1;
                         if (columnEnumerator != null)
                             columnEnumerator.Dispose();
                     }
 
-                    private void duu()
+                    private void DisposeColumnControlEnumerator()
                     {
                         state = -1;
                         if (columnEnumerator != null)
                             columnEnumerator.Dispose();
                     }
 
-                    private void duv()
+                    private void DisposeSpanControlEnumerator()
                     {
                         state = -1;
                         if (columnEnumerator != null)
