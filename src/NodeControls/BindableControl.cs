@@ -294,7 +294,7 @@ namespace QuataVik.FlexibleTreeView.NodeControls
             try
             {
                 if (TrySetBoundValue(node, fieldName, value)) return;
-                var target = node is BindableNode bindableNode && bindableNode.BoundObject != null ? (object)bindableNode.BoundObject : node;
+                var target = node is BindableNode bindableNode && bindableNode.BoundObject != null ? bindableNode.BoundObject : node;
                 if (ReferenceEquals(target, node) && _SetFieldValue(node, fieldName, value)) return;
 
                 var member = ReflectionAccessor.FindMemberChecked(target, fieldName, ReflectionAccessor.AllReadFlags, true);
