@@ -378,7 +378,7 @@ namespace QuataVik.FlexibleTreeView
 			}
 			BeginUpdate();
 			ResetDragState(true);
-			SetAnimationEnabled(false);
+			SetCanStartDrag(false);
 			ProcessCursorMouse();
 			RefreshHotNode();
 			FullRepaint();

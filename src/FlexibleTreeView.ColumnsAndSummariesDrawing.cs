@@ -517,7 +517,7 @@ public partial class FlexibleTreeView : Control, IMessageFilter
 
                 if (mouseEventArgs.Handled)
                 {
-                    SetAnimationEnabled(false);
+                    SetCanStartDrag(false);
                     HitTester = DisplayMode.None;
                 }
             }
@@ -735,7 +735,7 @@ public partial class FlexibleTreeView : Control, IMessageFilter
             {
                 if (!TryHandleMouseAction(e))
                 {
-                    if (IsAnimationEnabled())
+                    if (CanStartDrag())
                     {
                         if (SelectedNode != null && GraphicsHelper.GetDist(e.Location, DragOrigin) > DragDropOptions.DragStartSensitivity)
                         {
@@ -745,7 +745,7 @@ public partial class FlexibleTreeView : Control, IMessageFilter
                             {
                                 DoDragDropNodes(nodes, eventArgs.AllowedEffects);
                             }
-                            SetAnimationEnabled(false);
+                            SetCanStartDrag(false);
                         }
                     }
                     else if (DragDropState.IsDragging == false)

@@ -95,7 +95,7 @@ namespace QuataVik.FlexibleTreeView
          if (Tooltips.Enabled && IsCursorOverTree())
          {
             idleTimer.Enabled = false;
-            if (GetBitFlag())
+            if (IsTooltipShown())
             {
                OnTooltipDelayElapsed(null, null);
             }
@@ -219,7 +219,7 @@ namespace QuataVik.FlexibleTreeView
             TooltipProvider.Show(this, position, text, data);
             resizeTimer.Interval = TooltipProvider.HideDelay;
             resizeTimer.Enabled = true;
-            SetBitFlag(true);
+            SetTooltipShown(true);
          }
          else
          {
@@ -259,7 +259,7 @@ namespace QuataVik.FlexibleTreeView
          lastSelectedNode = null;
          pressedControl = null;
          resizingColumn = null;
-         SetBitFlag(false);
+         SetTooltipShown(false);
       }
 
 

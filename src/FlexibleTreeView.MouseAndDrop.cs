@@ -209,19 +209,19 @@ namespace QuataVik.FlexibleTreeView
 		}
 		internal void SetCursorSafely(Cursor cursor)
 		{
-			SetKeyNavigationEnabled(true);
+			SetSettingCursor(true);
 			Cursor = cursor;
-			SetKeyNavigationEnabled(false);
+			SetSettingCursor(false);
 		}
 		internal void ResetCursor()
 		{
 			Cursor c = currentCursor ?? Cursors.Default;
-			SetKeyNavigationEnabled(true);
+			SetSettingCursor(true);
 			if (Cursor != c)
 			{
 				Cursor = c;
 			}
-			SetKeyNavigationEnabled(false);
+			SetSettingCursor(false);
 		}
 		private bool IsCursorOverTree() => IsPointInTree(Control.MousePosition);
 		private bool IsPointInTree(Point screenPoint)
@@ -249,7 +249,7 @@ namespace QuataVik.FlexibleTreeView
 		public void DoDragDropNodes(IEnumerable<Node> nodes, DragDropEffects allowedEffects)
 		{
 			ArgumentChecks.RequireNotNull((object)nodes, nameof(nodes));
-			SetAnimationEnabled(false);
+			SetCanStartDrag(false);
 			List<Node> nodeList = new List<Node>(nodes);
 			if (nodeList.Count == 0)
 			{
@@ -488,7 +488,7 @@ namespace QuataVik.FlexibleTreeView
 				e.Effect = DragDropEffects.None;
 				return;
 			}
-			SetAnimationEnabled(false);
+			SetCanStartDrag(false);
 			Point clientLocation = PointToClient(new Point(e.X, e.Y));
 
 			SetScrollTimerMode(InvalidateKind.None, true);

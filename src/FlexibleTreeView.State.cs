@@ -131,11 +131,11 @@ namespace QuataVik.FlexibleTreeView
             return pendingAutoSizeColumns.Count != 0;
         }
 
-        bool IsKeyNavigationEnabled()
+        bool IsSettingCursor()
         {
             return measureCache[256];
         }
-        void SetKeyNavigationEnabled(bool value)
+        void SetSettingCursor(bool value)
         {
             measureCache[256] = value;
         }
@@ -213,12 +213,12 @@ namespace QuataVik.FlexibleTreeView
             return HasFocusWithin();
         }
 
-        internal bool IsAnimationEnabled()
+        internal bool CanStartDrag()
         {
             return measureCache[512];
         }
 
-        internal void SetAnimationEnabled(bool value)
+        internal void SetCanStartDrag(bool value)
         {
             measureCache[512] = value;
         }

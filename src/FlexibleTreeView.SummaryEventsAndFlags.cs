@@ -105,12 +105,12 @@ namespace QuataVik.FlexibleTreeView
 				formattedvalue = null;
 		}
 
-		private bool GetBitFlag()
+		private bool IsTooltipShown()
 		{
 			return measureCache[1024ul];
 		}
 
-		private void SetBitFlag(bool value)
+		private void SetTooltipShown(bool value)
 		{
 			measureCache[1024ul] = value;
 		}

@@ -77,7 +77,7 @@ namespace QuataVik.FlexibleTreeView
 				}
 			}
 		}
-		public override Cursor Cursor { get { return base.Cursor; } set { base.Cursor = value; if (!IsKeyNavigationEnabled()) currentCursor = value; } }
+		public override Cursor Cursor { get { return base.Cursor; } set { base.Cursor = value; if (!IsSettingCursor()) currentCursor = value; } }
 		private bool ShouldSerializeBorder()
 		{
 			return Border != eBorder.All;

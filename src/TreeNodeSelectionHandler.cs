@@ -322,7 +322,7 @@ internal class TreeNodeSelectionHandler : ChangeTracker
 			return;
 		}
 		TreeViewHost.Values[StateKey.MouseDownNodeWasSelected] = args.Node?.IsSelected ?? false;
-		TreeViewHost.SetAnimationEnabled(TreeViewHost.DragDropOptions.AllowDrag && args.IsMouseOverNodeHighlight && (args.NodeControl == null || !args.NodeControl.IsInternal));
+		TreeViewHost.SetCanStartDrag(TreeViewHost.DragDropOptions.AllowDrag && args.IsMouseOverNodeHighlight && (args.NodeControl == null || !args.NodeControl.IsInternal));
 		TreeViewHost.HitTester = ((!TreeViewHost.Options.Selection.AllowMultiSelectByMouse || args.IsMouseOverNodeHighlight || args.NodeControl != null) ? DisplayMode.Normal : DisplayMode.SelectionRectangle);
 		if (!args.IsMouseOverNodeHighlight && args.NodeControl == null)
 		{
@@ -367,7 +367,7 @@ internal class TreeNodeSelectionHandler : ChangeTracker
 		{
 			HandleMouseSelect(args);
 		}
-		TreeViewHost.SetAnimationEnabled(false);
+		TreeViewHost.SetCanStartDrag(false);
 		TreeViewHost.ResetDragState(false);
 		NodeControl nodeControl = TreeViewHost.Values.FindOrDefault<NodeControl>(StateKey.MouseDownNodeControl);
 		if (nodeControl != null && (args.NodeControl == null || nodeControl != args.NodeControl))
@@ -386,7 +386,7 @@ internal class TreeNodeSelectionHandler : ChangeTracker
 
 	protected virtual void SelectOnMouse(MouseActionArgs args)
 	{
-		if (!args.Node.IsSelected || !TreeViewHost.IsAnimationEnabled())
+		if (!args.Node.IsSelected || !TreeViewHost.CanStartDrag())
 		{
 			HandleNodeMouseDown(args);
 		}
