@@ -27,7 +27,7 @@ internal static class EmbeddedResources2
 
 internal sealed class MethodInterpreter
 {
-	// Entry points of ServiceLicenseProvider (see src/k_Dp/ServiceLicenseProvider.cs).
+	// Entry points of ServiceLicenseProvider (see src/ServiceLicenseProvider.cs).
 	private const string GetLicenseId = "!c;gnBPD38";
 	private const string CreateLicenseId = "UMXmeBPD2g";
 	private const string ResolveLicenseId = "ib`ROBPD2^";
