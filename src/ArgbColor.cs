@@ -2,7 +2,7 @@ using System;
 using System.Drawing;
 
 /// <summary>
-///   The other part of <see cref="ArgbColor" /> (source/Additions/Drawing.cs): a colour held both as RGB and as
+///   The other part of <see cref="ArgbColor" /> (Drawing.cs): a colour held both as RGB and as
 ///   HSL (hue 0-359, saturation and luminance 0-100), so that its luminance can be changed.
 /// </summary>
 internal sealed partial class ArgbColor
