@@ -13,24 +13,21 @@ namespace QuataVik.FlexibleTreeView.Summaries.DataProviders.Providers
 
     public override eSummaryOperation Operation => eSummaryOperation.Max;
 		
-    private bool hasValue;
-
     protected override void StartCount()
     {
-      Value = 0m;
-      hasValue = false;
+      Value = decimal.MinValue;
     }
     protected override void ProcessValue(object value)
     {
 			if (value != null)
 			{
 				decimal currentValue = Convert.ToDecimal(value);
-				if (!hasValue || currentValue > Value)
-				{
-					Value = currentValue;
-					hasValue = true;
-				}
+				if (currentValue > Value) Value = currentValue;
 			}
+    }
+    protected override void FinishCount(int valuesCount)
+    {
+      if (valuesCount == 0) Value = 0;
     }
   }
 }
