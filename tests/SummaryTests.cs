@@ -11,6 +11,7 @@ using QuataVik.FlexibleTreeView.NodeControls;
 using QuataVik.FlexibleTreeView.Nodes;
 using QuataVik.FlexibleTreeView.Summaries;
 using QuataVik.FlexibleTreeView.Summaries.Items;
+using QuataVik.FlexibleTreeView.Themes;
 using Xunit;
 
 namespace QuataVik.FlexibleTreeView.Tests
@@ -390,6 +391,12 @@ namespace QuataVik.FlexibleTreeView.Tests
 				Assert.Equal(new[] { item }, tree.Summaries.Treeview);
 				Assert.False(item.Wrap);
 				Assert.Equal(1, tree.Summaries.Treeview.LevelsCount);
+
+				// A copy of the item, as the editor makes, has a background of its own.
+				item.BackgroundColor = new ColorGradient(Color.Blue);
+				var copy = (TreeviewSummaryItem)item.Clone();
+				copy.BackgroundColor.Top = Color.Red;
+				Assert.Equal(Color.Blue, item.BackgroundColor.Top);
 			}
 		}
 	}

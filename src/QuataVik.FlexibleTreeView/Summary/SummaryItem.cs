@@ -652,7 +652,7 @@ namespace QuataVik.FlexibleTreeView.Summary
 		{
 			SummaryItem result = (SummaryItem)Activator.CreateInstance(GetType());
 			result.Alignment = Alignment;
-			result.BackgroundColor = BackgroundColor;
+			result.BackgroundColor = BackgroundColor != null ? BackgroundColor.Clone() : null;
 			result.BorderColor = BorderColor;
 			result.Column = Column;
 			result.fDisplayFormat = DisplayFormat.Clone();
